@@ -1,0 +1,8 @@
+/// <summary>
+/// KawaseBlur is zero, so an unset field holds it.
+/// </summary>
+public enum BlurType {
+	KawaseBlur,
+	DualBlur,
+	RadialBlur,
+}

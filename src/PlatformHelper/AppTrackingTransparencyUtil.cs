@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace PlatformHelper
+{
+    public class AppTrackingTransparencyUtil
+    {
+        public static void RequestIosIDFA()
+        {
+           
+        }
+       
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace PlatformHelper
+{
+    public class DevicesInfo
+    {
+
+        public static string GetVendorID()
+        {
+            return SystemInfo.deviceUniqueIdentifier;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Scene
+{
+    //宠物
+    class RdrPet : BaseRdrActor
+    {
+    }
+}
