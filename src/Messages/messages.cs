@@ -2,7 +2,6 @@ using pb = global::Google.Protobuf;
 using pbc = global::Google.Protobuf.Collections;
 using pbr = global::Google.Protobuf.Reflection;
 
-namespace Messages {
 
 /// <summary>
 /// Save-data record for talents: one points counter per set (TalentPoint, TalentPoint2,
@@ -20,7 +19,7 @@ public sealed class playerTalent : pb::IMessage<playerTalent>, pb::IMessage {
   public static pbr::MessageDescriptor Descriptor {
     // Index 15 must match this message's position in the file descriptor. Reordering or inserting
     // messages there shifts the index and points reflection and JSON output at the wrong type.
-    get { return global::Messages.MessagesReflection.Descriptor.MessageTypes[15]; }
+    get { return global::MessagesReflection.Descriptor.MessageTypes[15]; }
   }
 
   [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
@@ -411,7 +410,7 @@ public sealed class playerStory : pb::IMessage<playerStory>, pb::IMessage {
   [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
   public static pbr::MessageDescriptor Descriptor {
     // Index 16 must follow playerTalent's index 15 in descriptor order.
-    get { return global::Messages.MessagesReflection.Descriptor.MessageTypes[16]; }
+    get { return global::MessagesReflection.Descriptor.MessageTypes[16]; }
   }
 
   [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
@@ -535,7 +534,7 @@ public sealed class shopTypes : pb::IMessage<shopTypes>, pb::IMessage {
 
   [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
   public static pbr::MessageDescriptor Descriptor {
-    get { return global::Messages.MessagesReflection.Descriptor.MessageTypes[17]; }
+    get { return global::MessagesReflection.Descriptor.MessageTypes[17]; }
   }
 
   [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
@@ -548,9 +547,9 @@ public sealed class shopTypes : pb::IMessage<shopTypes>, pb::IMessage {
   /// Tag 10 is field 1, length-delimited. Every item is written as its own tagged, length-prefixed
   /// entry because messages cannot be packed.
   /// </summary>
-  private static readonly pb::FieldCodec<global::Messages.savedAbsItem> _repeated_shopItems_codec
-      = pb::FieldCodec.ForMessage(10, global::Messages.savedAbsItem.Parser);
-  private readonly pbc::RepeatedField<global::Messages.savedAbsItem> shopItems_ = new pbc::RepeatedField<global::Messages.savedAbsItem>();
+  private static readonly pb::FieldCodec<global::savedAbsItem> _repeated_shopItems_codec
+      = pb::FieldCodec.ForMessage(10, global::savedAbsItem.Parser);
+  private readonly pbc::RepeatedField<global::savedAbsItem> shopItems_ = new pbc::RepeatedField<global::savedAbsItem>();
 
   [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
   public shopTypes() {
@@ -570,7 +569,7 @@ public sealed class shopTypes : pb::IMessage<shopTypes>, pb::IMessage {
   }
 
   [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
-  public pbc::RepeatedField<global::Messages.savedAbsItem> ShopItems {
+  public pbc::RepeatedField<global::savedAbsItem> ShopItems {
     get { return shopItems_; }
   }
 
@@ -650,6 +649,4 @@ public sealed class shopTypes : pb::IMessage<shopTypes>, pb::IMessage {
       }
     }
   }
-}
-
 }
