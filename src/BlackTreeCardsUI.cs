@@ -467,7 +467,7 @@ public class BlackTreeCardsUI : UI.UIScene
                                     break;
                                 }
                                 _selectDeltailsUI.SetCardID(card.id);
-                                _selectDeltailsUI.ShowEvents();
+                                _selectDeltailsUI.ShowEvents(true);
                                 _selectDeltailsUI.isCustom = true;
                                 _selectDeltailsUI.isShow = true;
                                 _selectDeltailsUI.rootTransform.SetSiblingIndex(8);

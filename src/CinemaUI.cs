@@ -46,7 +46,7 @@ class CinemaUI : UIScene
     /// Returns false when the sid is 0 or a cinema is already open, so a second cinema never
     /// replaces the running one.
     /// </summary>
-    public static bool OpenWith(int cinemaSid, Action<int, int> callBack, int actionParam1, int otherEleId)
+    public static bool OpenWith(int cinemaSid, Action<int, int> callBack = null, int actionParam1 = 0, int otherEleId = 0)
     {
         if (cinemaSid == 0)
         {

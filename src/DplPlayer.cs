@@ -2895,7 +2895,7 @@ class DplPlayer : SingletonDataPool<DplPlayer>
         {
             BT_LevelUp();
             TopLeftUI.PreviewMapLevel();
-            TipsUI_V2.ShowMapNameTips(string.Format(T.t("black_tree_level_up"), T.t("roman_" + bt_level)), openTips: false);
+            TipsUI_V2.ShowMapNameTips(string.Format(T.t("black_tree_level_up"), T.t("roman_" + bt_level)), showLevel: false);
         }
         if (cfg_event.text_title_type != 0)
         {
@@ -3435,7 +3435,7 @@ class DplPlayer : SingletonDataPool<DplPlayer>
         foreach (var key in dictShop.Keys)
         {
             List<AbsItem> listItem = dictShop[key];
-            shopTypes shopTypes = new shopTypes();
+            global::shopTypes shopTypes = new global::shopTypes();
             for (int i = 0; i < listItem.Count; i++)
             {
                 shopTypes.ShopItems.Add(savedAbsItem.Parser.ParseFrom(listItem[i].SerializeSavedProto()));

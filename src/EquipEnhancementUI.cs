@@ -292,7 +292,7 @@ public class EquipEnhancementUI : UIScene
                 break;
             case KeyCode.E:
                 AudioUtil.PlayPageTurning();
-                SelectType();
+                SelectType(true);
                 break;
         }
     }

@@ -248,20 +248,20 @@ public class GameMain : MonoBehaviour
             return;
         lastSaveTime = currTime;
         byte[] content = SingletonDataPool<DplPlayer>.Instance.SerializeProto();
-        GameSaveMgr.Instance.setSavedObj("DplPlayer", content);
+        GameSaveMgr.Instance.setSavedObj("DplPlayer", content, false);
         LogicScene lgScene = Singleton<LogicScene>.Instance;
         byte[] lgScenee = Singleton<LogicScene>.Instance.SerializeProto();
         // The key includes mapId, so each map keeps its own saved scene.
-        GameSaveMgr.Instance.setSavedObj("LogicScene_" + lgScene.mapId, lgScenee);
+        GameSaveMgr.Instance.setSavedObj("LogicScene_" + lgScene.mapId, lgScenee, false);
         //权宜之计，没有将playerId存储了到LogicScene中
         byte[] myHero = Singleton<LogicScene>.Instance.self.SerializeProto();
-        GameSaveMgr.Instance.setSavedObj("LgcPlayer", myHero);
+        GameSaveMgr.Instance.setSavedObj("LgcPlayer", myHero, false);
 
         Singleton<Scene.MapManager>.Instance.saveCurMapRoute();
-        GameSaveMgr.Instance.save();
+        GameSaveMgr.Instance.save(null);
         Singleton<AccountAnalysis>.Instance.onClientRunning();
-        Singleton<AccountAnalysis>.Instance.save();
-        Singleton<AccountAchievement>.Instance.save();
+        Singleton<AccountAnalysis>.Instance.save(null);
+        Singleton<AccountAchievement>.Instance.save(null);
     }
 
     void PrintKeyName()

@@ -15,7 +15,7 @@ class GetRewardUI : UIScene
     /// <summary>
     /// arr holds pairs of item config id and count, so its length should be even.
     /// </summary>
-    public static GetRewardUI OpenWith(int[] arr, Action<int> callback, int actionParam)
+    public static GetRewardUI OpenWith(int[] arr, Action<int> callback = null, int actionParam = 0)
     {
         GetRewardUI ui = UIManager.Instance.FindOrOpenScene<GetRewardUI>(true);
         ui.Init(arr,callback,actionParam);

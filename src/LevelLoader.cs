@@ -279,7 +279,7 @@ public class LevelLoader : Singleton<LevelLoader>
         MapTreeNode spreadNode;
         string subStyleTag = (nextDt.subStyle.Length > 0) ? "_" + nextDt.subStyle : "";
         nextDt.roomType = "Connect" + subStyleTag;
-        JSONArray varialblePathes = MapTopology.Instance.getStyledLevelFileDataByIdxArea(nextDt.roomType);
+        JSONArray varialblePathes = MapTopology.Instance.getStyledLevelFileDataByIdxArea(nextDt.roomType, new int[0]);
         varialblePathes = MapTopology.Instance.getNumMatchConInGroup(varialblePathes, 2);
         JSONArray havingPath = MapTopology.Instance.getAllMatchRoom(connectorToSpread, varialblePathes);
         JSONArray unexpectableRooms = MapTopology.Instance.getUnexceptbleRoom(connectorToSpread, varialblePathes);

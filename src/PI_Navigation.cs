@@ -240,7 +240,7 @@ internal class PI_Navigation : BaseSubUI
 			{
 				UIManager.Instance.CloseScene<PlayerInfoUI>();
 				// The game is saved synchronously before the state switches to login.
-				GameMain.SaveGame(async: false);
+				GameMain.SaveGame(false);
 				Singleton<StateManager>.Instance.Change(StateType.Login);
 			}
 		}, 0f, 1);

@@ -62,7 +62,7 @@ internal class TaskState
 		Array.Clear(arrAimNum, 0, arrAimNum.Length);
 	}
 
-	public static TaskState Create(int sid)
+	public static TaskState Create(int sid = 0)
 	{
 		int last = listCache.Count - 1;
 		if (last >= 0)

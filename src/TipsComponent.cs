@@ -32,11 +32,11 @@ public class TipsComponent
   {
     if ((Object) TipsComponent.spUp == (Object) null)
     {
-      TipsComponent.spUp = ResCenter.Instance.Load<Sprite>("ui/atlas/tips/flag1.png", false);
-      TipsComponent.spDown = ResCenter.Instance.Load<Sprite>("ui/atlas/tips/flag2.png", false);
-      TipsComponent.spEnhance = ResCenter.Instance.Load<Sprite>("ui/atlas/equipment/05.png", false);
+      TipsComponent.spUp = ResCenter.Instance.Load<Sprite>("ui/atlas/tips/flag1.png");
+      TipsComponent.spDown = ResCenter.Instance.Load<Sprite>("ui/atlas/tips/flag2.png");
+      TipsComponent.spEnhance = ResCenter.Instance.Load<Sprite>("ui/atlas/equipment/05.png");
     }
-    GameObject gameObject = ResCenter.Instance.Load<GameObject>("ui/panel/player_info/tips_component.prefab", false);
+    GameObject gameObject = ResCenter.Instance.Load<GameObject>("ui/panel/player_info/tips_component.prefab");
     this.rtRoot = gameObject.transform as RectTransform;
     this.uiCache = gameObject.GetComponent<UICache>();
   }
@@ -135,7 +135,7 @@ public class TipsComponent
   private Sprite GetQuality(int quality)
   {
     if ((Object) this.arrTipsBg[quality] == (Object) null)
-      this.arrTipsBg[quality] = ResCenter.Instance.Load<Sprite>("ui/atlas/tips/tips_bg" + quality.ToString() + ".png", false);
+      this.arrTipsBg[quality] = ResCenter.Instance.Load<Sprite>("ui/atlas/tips/tips_bg" + quality.ToString() + ".png");
     return this.arrTipsBg[quality];
   }
 

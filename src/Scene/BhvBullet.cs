@@ -292,7 +292,7 @@ namespace Scene {
                 {
                     if (cfgbullet.end_skill != 0) {
                         bool anyExe = false;
-                        var targets = scene.GetNearbyEnemy(lgcBullet, cfgbullet.end_radius);
+                        var targets = scene.GetNearbyEnemy(lgcBullet, cfgbullet.end_radius, int.MaxValue);
                         var sk = Cfgskill.Get(cfgbullet.end_skill);
                         var talent_sk = Cfgtalent_skill.Get(lgcBullet.talentSkillSid);
                         for (int i = 0; i < targets.Count; i++) {

@@ -20,7 +20,7 @@ namespace Scene
 				{
 					var th = Singleton<Brain>.Instance.GetThinker(element.id) as ThkrMonster;
 					//如果是怪物，因为用的是自己的思考流程，所以要手动强制下一次的思考
-					th.Think();
+					th.Think(0);
 				}
 			}
 			else if (element is LgcPlayer)

@@ -800,7 +800,7 @@ namespace Scene
                 VInt2 off = bulletTost.startPos * actor.scale / 100;
                 off.x = actor.faceRight ? off.x : -off.x;
                 bullet.pos = actor.pos + off;
-                bullet.InitFromCfg(bulletTost.bulletID);
+                bullet.InitFromCfg(bulletTost.bulletID, 1);
                 bullet.id = DplPlayer.uniqueIdGen;
                 bullet.sacredAndTalentPercent = sacredAndTalentPercent;
                 int targetId = imageTarget == null ? 0 : imageTarget.id;

@@ -140,7 +140,7 @@ namespace Scene
                         arrActors[j].AddBuff(listBuff1[i], elementId, false, false, 0, 0);
                     // The skill is applied only to buff1 targets.
                     if (cfg.skill1 != 0)
-                        arrActors[j].ApplySkill(o, cfgskill, null, 0);
+                        arrActors[j].ApplySkill(o, cfgskill, null, 0, 100, 0);
                 }
             }
 

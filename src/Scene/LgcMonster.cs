@@ -297,7 +297,7 @@ namespace Scene
             // HP is forced to 0 so the death paths treat the monster as gone; no OnDead rewards
             // are paid here.
             ReplaceAttr((int)COUNTER.HP, 0);
-            UI.UIManager.Instance.FindOrOpenScene<HudUI>().RequestHUD(this, 0);
+            UI.UIManager.Instance.FindOrOpenScene<HudUI>().RequestHUD(this, 0, 0);
             Singleton<Brain>.Instance.RemoveThinker(id);
 
             BaseBehavior bhv = BaseBehavior.Create<BhvDisappear>(this);
@@ -306,7 +306,7 @@ namespace Scene
 
         protected override void OnDead(long killer, int killSkill, int killWeapon)
         {
-            UI.UIManager.Instance.FindOrOpenScene<HudUI>().RequestHUD(this, 0);
+            UI.UIManager.Instance.FindOrOpenScene<HudUI>().RequestHUD(this, 0, 0);
 
             //死亡去除buff
             RemoveAllBuff();

@@ -1007,7 +1007,7 @@ namespace Scene
 		}
 
 		//刷新装备 或天赋 生效事件效果 接口
-		public void FlushByDpl(bool equip, bool talent, bool events)
+		public void FlushByDpl(bool equip, bool talent = false, bool events = false)
 		{
 			if (equip)
 			{
@@ -1028,7 +1028,7 @@ namespace Scene
 			if (talent)
 			{
 				UpdateTalent();
-				TickBuff();// 会添加天赋buff
+				TickBuff(0);// 会添加天赋buff
 			}
 			
 			if (events)

@@ -1311,7 +1311,7 @@ namespace Scene
 			item.pos = new VInt2(worldPos);
 			if (!string.IsNullOrEmpty(cfg.camera_param))
 				item.cameraZoomId = Singleton<CameraMgr>.Instance.createZoomTrigger(cfg.camera_param, item.pos);
-			item.InitFromCfg(roleID);
+			item.InitFromCfg(roleID, 1);
 			AddElement(item);
 		}
 		void GenCinemaTrigger(Cfgmap_element cfg, Vector3 worldPos)
@@ -1323,7 +1323,7 @@ namespace Scene
 			trigger.id = DplPlayer.uniqueIdGen;
 			trigger.mapElementId = cfg.id;
 			trigger.pos = new VInt2(worldPos);
-			trigger.InitFromCfg(roleID);
+			trigger.InitFromCfg(roleID, 1);
 			AddElement(trigger);
 		}
 
@@ -1357,7 +1357,7 @@ namespace Scene
 					lift.id = DplPlayer.uniqueIdGen;
 					lift.mapElementId = listWaitElevatorId[j];
 					lift.pos = eleCfg.param == 0 ? posLower : posUpper;
-					lift.InitFromCfg(eleCfg.id);
+					lift.InitFromCfg(eleCfg.id, 1);
 					lift.SetEndPoint(posLower, posUpper);
 					AddElement(lift);
 					break;
@@ -1399,7 +1399,7 @@ namespace Scene
 				plat.mapElementId = listWaitMovePlatformId[i];
 				plat.pos = pos1;
 				plat.SetPoint(pos1, pos2);
-				plat.InitFromCfg(platCfg.id);
+				plat.InitFromCfg(platCfg.id, 1);
 				AddElement(plat);
 			}
 			listWaitMovePlatform.Clear();
