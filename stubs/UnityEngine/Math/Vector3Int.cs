@@ -1,0 +1,22 @@
+// Stand-in for UnityEngine.Vector3Int (Unity engine).
+using System;
+
+namespace UnityEngine
+{
+    public struct Vector3Int : IEquatable<Vector3Int>
+    {
+        public int x;
+        public int y;
+        public int z;
+
+        public Vector3Int(int x, int y, int z) { this.x = x; this.y = y; this.z = z; }
+
+        public static bool operator ==(Vector3Int a, Vector3Int b) => a.x == b.x && a.y == b.y && a.z == b.z;
+        public static bool operator !=(Vector3Int a, Vector3Int b) => !(a == b);
+
+        public bool Equals(Vector3Int other) => x == other.x && y == other.y && z == other.z;
+        public override bool Equals(object other) => other is Vector3Int v && Equals(v);
+        public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 4) ^ (z.GetHashCode() >> 4);
+        public override string ToString() => "(" + x + ", " + y + ", " + z + ")";
+    }
+}
