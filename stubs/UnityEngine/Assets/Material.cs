@@ -1,0 +1,26 @@
+// Stand-in for UnityEngine.Material (Unity engine).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    // Keeps its shader and the properties set on it; a property never set reads as zero or null.
+    public class Material : Object
+    {
+        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+        readonly Dictionary<string, Vector4> vectors = new Dictionary<string, Vector4>();
+        readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
+
+        Material() { }
+
+        public Material(Shader shader) { this.shader = shader; }
+
+        public Shader shader { get; set; }
+
+        public void SetFloat(string name, float value) { floats[name] = value; }
+        public float GetFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0f;
+        // A colour is kept as a vector property, as the engine keeps it.
+        public void SetColor(string name, Color value) { vectors[name] = value; }
+        public void SetTexture(string name, Texture value) { textures[name] = value; }
+        public Vector4 GetVector(string name) => vectors.TryGetValue(name, out Vector4 v) ? v : Vector4.zero;
+    }
+}
