@@ -10,9 +10,27 @@ namespace UnityEngine
         readonly Dictionary<string, Vector4> vectors = new Dictionary<string, Vector4>();
         readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 
+        // The renderer that made this material as its own copy, if one did.
+        internal Renderer owner;
+
         Material() { }
 
         public Material(Shader shader) { this.shader = shader; }
+
+        internal Material(Material source)
+        {
+            shader = source.shader;
+            foreach (var kv in source.floats) floats[kv.Key] = kv.Value;
+            foreach (var kv in source.vectors) vectors[kv.Key] = kv.Value;
+            foreach (var kv in source.textures) textures[kv.Key] = kv.Value;
+        }
+
+        internal override Object CloneObject()
+        {
+            Material copy = new Material(this);
+            copy.name = name;
+            return copy;
+        }
 
         public Shader shader { get; set; }
 

@@ -17,6 +17,13 @@ namespace UnityEngine
         public TextureWrapMode wrapMode { get; set; } = TextureWrapMode.Repeat;
         public int anisoLevel { get; set; } = 1;
 
+        internal override Object CloneObject()
+        {
+            Texture copy = (Texture)base.CloneObject();
+            if (m_Pixels != null) copy.m_Pixels = (Color[])m_Pixels.Clone();
+            return copy;
+        }
+
         internal void Allocate(int w, int h)
         {
             m_Width = w;

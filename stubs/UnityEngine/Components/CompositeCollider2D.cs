@@ -7,7 +7,7 @@ namespace UnityEngine
     // Nothing here feeds it source colliders, so its geometry has no paths.
     public class CompositeCollider2D : Collider2D
     {
-        readonly List<Vector2[]> paths = new List<Vector2[]>();
+        List<Vector2[]> paths = new List<Vector2[]>();
 
         public enum GeometryType
         {

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public class PolygonCollider2D : Collider2D
     {
-        readonly List<Vector2[]> paths = new List<Vector2[]>();
+        List<Vector2[]> paths = new List<Vector2[]>();
 
         // Setting a path past the last one adds empty paths up to it.
         public void SetPath(int index, List<Vector2> points)

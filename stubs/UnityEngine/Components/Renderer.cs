@@ -10,10 +10,21 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
 
-        // A renderer that was given no material gets its own blank one on first read.
+        // Reading it gives this renderer its own copy of the material it was given (a blank one if
+        // none), made on the first read, so other renderers sharing the material keep theirs.
         public Material material
         {
-            get => m_Material ?? (m_Material = new Material((Shader)null));
+            get
+            {
+                if (m_Material == null || m_Material.owner != this)
+                {
+                    Material copy = m_Material == null ? new Material((Shader)null) : new Material(m_Material);
+                    if (m_Material != null) copy.name = m_Material.name + " (Instance)";
+                    copy.owner = this;
+                    m_Material = copy;
+                }
+                return m_Material;
+            }
             set => m_Material = value;
         }
 
