@@ -35,28 +35,18 @@ namespace UnityEngine
 
         public static string dataPath { get { return Path.Combine(RepoRoot, "Assets"); } }
 
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsPlayer;
+        public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
 
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 
         public static bool isPlaying { get { return true; } }
 
-        public static bool isEditor { get { return false; } }
-
-        public static bool isMobilePlatform
-        {
-            get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; }
-        }
-
-        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.NotReachable;
+        // No network here.
+        public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
 
         public static int targetFrameRate { get; set; } = -1;
 
         public static bool runInBackground { get; set; }
-
-        public static string version { get { return "1.0"; } }
-
-        public static string productName { get { return "Game"; } }
 
         // Set once Quit has been asked for; the Player stops its loop then.
         internal static bool quitRequested;
@@ -67,8 +57,6 @@ namespace UnityEngine
             quitRequested = true;
             Engine.Broadcast("OnApplicationQuit");
         }
-
-        public static void Quit(int exitCode) { Quit(); }
 
         // No network here: the address is only remembered.
         public static void OpenURL(string url) { lastOpenedUrl = url; }

@@ -18,14 +18,6 @@ namespace UnityEngine
             set { if (go != null) go.name = value; else base.name = value; }
         }
 
-        public string tag
-        {
-            get { return go.tag; }
-            set { go.tag = value; }
-        }
-
-        public bool CompareTag(string tag) { return go.CompareTag(tag); }
-
         public T GetComponent<T>() { return go.GetComponent<T>(); }
 
         public Component GetComponent(Type type) { return go.GetComponent(type); }
@@ -35,12 +27,6 @@ namespace UnityEngine
         public bool TryGetComponent<T>(out T component) { return go.TryGetComponent(out component); }
 
         public bool TryGetComponent(Type type, out Component component) { return go.TryGetComponent(type, out component); }
-
-        public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-
-        public void GetComponents<T>(List<T> results) { go.GetComponents(results); }
-
-        public Component[] GetComponents(Type type) { return go.GetComponents(type); }
 
         public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
 
@@ -61,12 +47,6 @@ namespace UnityEngine
         public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
 
         public T GetComponentInParent<T>(bool includeInactive) { return go.GetComponentInParent<T>(includeInactive); }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return go.GetComponentsInParent<T>(includeInactive); }
-
-        public void SendMessage(string methodName) { go.SendMessage(methodName); }
-
-        public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
 
         internal override void OnDestroyed() { Engine.TearDown(this); }
 

@@ -13,14 +13,12 @@ namespace UnityEngine
         {
             internal string method;
             internal double due;
-            internal float repeat;
             internal int frame;
         }
 
         private sealed class PendingOperation
         {
             internal AsyncOperation op;
-            internal Func<bool> ready;
             internal Action run;
             internal int frame;
         }
@@ -85,24 +83,6 @@ namespace UnityEngine
             return null;
         }
 
-        internal static List<Object> FindObjects(Type type, bool includeInactive, bool firstOnly)
-        {
-            List<Object> found = new List<Object>();
-            foreach (GameObject g in AllGameObjects())
-            {
-                if (!includeInactive && !g.activeInHierarchy) continue;
-                if (type.IsInstanceOfType(g)) found.Add(g);
-                foreach (Component c in g.components)
-                {
-                    if (!type.IsInstanceOfType(c)) continue;
-                    if (!includeInactive && c is Behaviour b && !b.enabledFlag) continue;
-                    found.Add(c);
-                }
-                if (firstOnly && found.Count > 0) break;
-            }
-            return found;
-        }
-
         // ---- messages ----
 
         internal static MethodInfo FindMethod(Type type, string name)
@@ -147,17 +127,6 @@ namespace UnityEngine
         {
             object r = Call(mb, message);
             if (r is IEnumerator e && mb.go != null && mb.go.activeInHierarchy) StartCoroutine(mb, e);
-        }
-
-        internal static void SendMessage(GameObject go, string methodName, object value)
-        {
-            foreach (Component c in go.components.ToArray())
-            {
-                if (!(c is MonoBehaviour mb)) continue;
-                MethodInfo m = FindMethod(mb.GetType(), methodName);
-                if (m == null) continue;
-                Run(m, mb, m.GetParameters().Length == 0 ? null : new object[] { value });
-            }
         }
 
         internal static void Broadcast(string message)
@@ -400,7 +369,6 @@ namespace UnityEngine
         {
             GameObject dst = new GameObject(src.name, src.trans is RectTransform, src.placeholder);
             dst.activeSelfFlag = src.activeSelfFlag;
-            dst.tag = src.tag;
             dst.layer = src.layer;
             dst.trans.CopyFrom(src.trans);
             if (parent != null)
@@ -635,14 +603,14 @@ namespace UnityEngine
                     continue;
                 }
                 object y = top.Current;
-                if (y is IEnumerator nested && !(y is CustomYieldInstruction))
+                if (y is IEnumerator nested)
                 {
                     co.stack.Push(nested);
                     continue;
                 }
                 co.waitingOn = y;
                 co.waitFrame = Time.frameCount;
-                co.waitStart = y is WaitForSecondsRealtime ? Time.realtime : Time.timeValue;
+                co.waitStart = Time.timeValue;
                 return;
             }
         }
@@ -654,7 +622,6 @@ namespace UnityEngine
             if (endOfFrame) return false;
             if (co.waitFrame >= Time.frameCount) return false;
             if (w is WaitForSeconds s) return Time.timeValue + 1e-5 >= co.waitStart + s.seconds;
-            if (w is CustomYieldInstruction c) return !c.keepWaiting;
             if (w is Coroutine other) return other.done;
             if (w is AsyncOperation op) return op.isDone;
             return true;
@@ -671,12 +638,11 @@ namespace UnityEngine
 
         // ---- Invoke ----
 
-        internal static void AddInvoke(MonoBehaviour mb, string method, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour mb, string method, float time)
         {
             Invocation inv = new Invocation();
             inv.method = method;
             inv.due = Time.timeValue + time;
-            inv.repeat = repeat;
             inv.frame = Time.frameCount;
             mb.invocations.Add(inv);
         }
@@ -690,12 +656,7 @@ namespace UnityEngine
                 {
                     if (mb.destroyed) break;
                     if (!mb.invocations.Contains(inv) || inv.frame >= Time.frameCount || Time.timeValue + 1e-5 < inv.due) continue;
-                    if (inv.repeat > 0f)
-                    {
-                        inv.due += inv.repeat;
-                        inv.frame = Time.frameCount;
-                    }
-                    else mb.invocations.Remove(inv);
+                    mb.invocations.Remove(inv);
                     MethodInfo m = FindMethod(mb.GetType(), inv.method);
                     if (m == null) Debug.LogError("Trying to Invoke method: " + mb.GetType().Name + "." + inv.method + " couldn't be called.");
                     else if (m.GetParameters().Length == 0) Run(m, mb, null);
@@ -705,11 +666,10 @@ namespace UnityEngine
 
         // ---- async operations ----
 
-        internal static void AddOperation(AsyncOperation op, Func<bool> ready, Action run)
+        internal static void AddOperation(AsyncOperation op, Action run)
         {
             PendingOperation p = new PendingOperation();
             p.op = op;
-            p.ready = ready;
             p.run = run;
             p.frame = Time.frameCount;
             operations.Add(p);
@@ -719,7 +679,7 @@ namespace UnityEngine
         {
             foreach (PendingOperation p in operations.ToArray())
             {
-                if (p.frame >= Time.frameCount || (p.ready != null && !p.ready())) continue;
+                if (p.frame >= Time.frameCount) continue;
                 operations.Remove(p);
                 if (p.run != null) p.run();
                 p.op.Finish();

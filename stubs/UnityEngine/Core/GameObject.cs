@@ -58,13 +58,7 @@ namespace UnityEngine
             }
         }
 
-        public bool isStatic { get; set; }
-
-        public string tag { get; set; } = "Untagged";
-
         public int layer { get; set; }
-
-        public bool CompareTag(string tag) { return this.tag == tag; }
 
         public void SetActive(bool value)
         {
@@ -120,25 +114,6 @@ namespace UnityEngine
             foreach (Component c in components)
                 if (type.IsInstanceOfType(c)) { component = c; return true; }
             return false;
-        }
-
-        public T[] GetComponents<T>()
-        {
-            List<T> list = new List<T>();
-            GetComponents(list);
-            return list.ToArray();
-        }
-
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            foreach (Component c in components)
-                if (c is T t) results.Add(t);
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            return components.FindAll(c => type.IsInstanceOfType(c)).ToArray();
         }
 
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
@@ -221,37 +196,9 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            List<T> list = new List<T>();
-            for (Transform t = trans; t != null; t = t.parentTrans)
-            {
-                if (!includeInactive && !t.go.activeInHierarchy) continue;
-                foreach (Component c in t.go.components)
-                    if (c is T x) list.Add(x);
-            }
-            return list.ToArray();
-        }
-
-        public void SendMessage(string methodName) { Engine.SendMessage(this, methodName, null); }
-
-        public void SendMessage(string methodName, object value) { Engine.SendMessage(this, methodName, value); }
-
         public static GameObject Find(string name)
         {
             return Engine.FindGameObject(name);
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            foreach (GameObject go in Engine.AllGameObjects())
-                if (go.activeInHierarchy && go.tag == tag) return go;
-            return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Engine.AllGameObjects().FindAll(go => go.activeInHierarchy && go.tag == tag).ToArray();
         }
 
         internal override void OnDestroyed() { Engine.TearDown(this); }

@@ -19,8 +19,6 @@ namespace UnityEngine
 
         public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID() { return instanceId; }
-
         public override string ToString()
         {
             return name + " (" + GetType().FullName + ")";
@@ -131,36 +129,6 @@ namespace UnityEngine
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
         {
             return Engine.Clone(original, parent, true, position, rotation);
-        }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return (T)FindObjectOfType(typeof(T));
-        }
-
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object
-        {
-            return (T)Engine.FindObjects(typeof(T), includeInactive, true).Find(o => true);
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            return Engine.FindObjects(type, false, true).Find(o => true);
-        }
-
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            return Engine.FindObjects(typeof(T), false, false).ConvertAll(o => (T)o).ToArray();
-        }
-
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
-        {
-            return Engine.FindObjects(typeof(T), includeInactive, false).ConvertAll(o => (T)o).ToArray();
-        }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return Engine.FindObjects(type, false, false).ToArray();
         }
     }
 }

@@ -11,14 +11,6 @@ namespace UnityEngine
             Vertical = 1
         }
 
-        public enum Edge
-        {
-            Left = 0,
-            Right = 1,
-            Top = 2,
-            Bottom = 3
-        }
-
         private Vector2 anchorMinValue = new Vector2(0.5f, 0.5f);
         private Vector2 anchorMaxValue = new Vector2(0.5f, 0.5f);
         private Vector2 pivotValue = new Vector2(0.5f, 0.5f);
@@ -145,45 +137,15 @@ namespace UnityEngine
                 sizeDeltaValue = new Vector2(sizeDeltaValue.x, size - pr.height * (anchorMaxValue.y - anchorMinValue.y));
         }
 
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-        {
-            bool vertical = edge == Edge.Top || edge == Edge.Bottom;
-            bool fromMax = edge == Edge.Top || edge == Edge.Right;
-            float anchor = fromMax ? 1f : 0f;
-            if (vertical)
-            {
-                anchorMinValue = new Vector2(anchorMinValue.x, anchor);
-                anchorMaxValue = new Vector2(anchorMaxValue.x, anchor);
-                sizeDeltaValue = new Vector2(sizeDeltaValue.x, size);
-                float y = fromMax ? -inset - size * (1f - pivotValue.y) : inset + size * pivotValue.y;
-                anchoredPos = new Vector2(anchoredPos.x, y);
-            }
-            else
-            {
-                anchorMinValue = new Vector2(anchor, anchorMinValue.y);
-                anchorMaxValue = new Vector2(anchor, anchorMaxValue.y);
-                sizeDeltaValue = new Vector2(size, sizeDeltaValue.y);
-                float x = fromMax ? -inset - size * (1f - pivotValue.x) : inset + size * pivotValue.x;
-                anchoredPos = new Vector2(x, anchoredPos.y);
-            }
-        }
-
-        public void GetLocalCorners(Vector3[] fourCornersArray)
+        public void GetWorldCorners(Vector3[] fourCornersArray)
         {
             Rect r = rect;
             fourCornersArray[0] = new Vector3(r.x, r.y, 0f);
             fourCornersArray[1] = new Vector3(r.x, r.y + r.height, 0f);
             fourCornersArray[2] = new Vector3(r.x + r.width, r.y + r.height, 0f);
             fourCornersArray[3] = new Vector3(r.x + r.width, r.y, 0f);
-        }
-
-        public void GetWorldCorners(Vector3[] fourCornersArray)
-        {
-            GetLocalCorners(fourCornersArray);
             for (int i = 0; i < 4; i++) fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
         }
-
-        public void ForceUpdateRectTransforms() { }
 
         internal override void CopyFrom(Transform other)
         {

@@ -34,15 +34,12 @@ namespace UnityEngine
             frames = 0;
             scale = 1f;
             fixedDeltaTime = 0.02f;
-            maximumDeltaTime = 1f / 3f;
             inFixedStep = false;
         }
 
         public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : FrameSeconds * scale; } }
 
         public static float unscaledDeltaTime { get { return FrameSeconds; } }
-
-        public static float smoothDeltaTime { get { return FrameSeconds * scale; } }
 
         public static float timeScale
         {
@@ -56,28 +53,12 @@ namespace UnityEngine
 
         public static float time { get { return (float)(inFixedStep ? fixedTimeValue : timeValue); } }
 
-        public static double timeAsDouble { get { return inFixedStep ? fixedTimeValue : timeValue; } }
-
         public static float unscaledTime { get { return (float)unscaled; } }
-
-        public static double unscaledTimeAsDouble { get { return unscaled; } }
 
         public static float realtimeSinceStartup { get { return (float)realtime; } }
 
-        public static double realtimeSinceStartupAsDouble { get { return realtime; } }
-
-        public static float timeSinceLevelLoad { get { return (float)(timeValue - levelLoadTime); } }
-
         public static int frameCount { get { return frames; } }
 
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-
-        public static float fixedUnscaledDeltaTime { get { return fixedDeltaTime; } }
-
-        public static float fixedTime { get { return (float)fixedTimeValue; } }
-
-        public static float maximumDeltaTime { get; set; } = 1f / 3f;
-
-        public static int captureFramerate { get; set; }
+        internal static float fixedDeltaTime { get; set; } = 0.02f;
     }
 }

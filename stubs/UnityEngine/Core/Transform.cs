@@ -64,6 +64,11 @@ namespace UnityEngine
 
         private static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 
+        public Vector3 right
+        {
+            get { return rotation * Vector3.right; }
+        }
+
         public Transform parent
         {
             get { return parentTrans; }
@@ -81,8 +86,6 @@ namespace UnityEngine
         }
 
         public int childCount { get { return children.Count; } }
-
-        public bool hasChanged { get; set; }
 
         public void SetParent(Transform parent) { SetParent(parent, true); }
 
@@ -113,12 +116,6 @@ namespace UnityEngine
 
         private static float Div(float a, float b) { return b == 0f ? a : a / b; }
 
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
-        {
-            this.position = position;
-            this.rotation = rotation;
-        }
-
         public Transform GetChild(int index)
         {
             if (index < 0 || index >= children.Count) throw new UnityException("Transform child out of bounds");
@@ -144,15 +141,6 @@ namespace UnityEngine
             return t;
         }
 
-        public Transform FindChild(string n) { return Find(n); }
-
-        public bool IsChildOf(Transform parent)
-        {
-            for (Transform t = this; t != null; t = t.parentTrans)
-                if (t == parent) return true;
-            return false;
-        }
-
         public int GetSiblingIndex()
         {
             return parentTrans == null ? Engine.RootIndex(this) : parentTrans.children.IndexOf(this);
@@ -172,11 +160,6 @@ namespace UnityEngine
 
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
-        public void DetachChildren()
-        {
-            foreach (Transform c in children.ToArray()) c.SetParent(null, true);
-        }
-
         public Vector3 TransformPoint(Vector3 p)
         {
             Vector3 local = localPosition + localRot * Scale(localScl, p);
@@ -195,6 +178,17 @@ namespace UnityEngine
         public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
 
         public void Rotate(Vector3 eulers) { localRot = localRot * Quaternion.Euler(eulers); }
+
+        // Turns the transform by angle degrees about axis through the world point.
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            Vector3 n = axis.normalized;
+            float half = angle * (float)Math.PI / 360f;
+            float s = (float)Math.Sin(half);
+            Quaternion q = new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
+            position = point + q * (position - point);
+            rotation = q * rotation;
+        }
 
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
