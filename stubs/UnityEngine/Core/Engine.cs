@@ -369,6 +369,7 @@ namespace UnityEngine
         {
             GameObject dst = new GameObject(src.name, src.trans is RectTransform, src.placeholder);
             dst.activeSelfFlag = src.activeSelfFlag;
+            dst.tag = src.tag;
             dst.layer = src.layer;
             dst.trans.CopyFrom(src.trans);
             if (parent != null)

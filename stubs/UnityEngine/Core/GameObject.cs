@@ -58,6 +58,10 @@ namespace UnityEngine
             }
         }
 
+        public string tag { get; set; } = "Untagged";
+
+        public bool CompareTag(string tag) { return this.tag == tag; }
+
         public int layer { get; set; }
 
         public void SetActive(bool value)
