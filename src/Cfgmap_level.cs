@@ -1,4 +1,3 @@
-using cfg;
 
 /// <summary>
 /// Table of level setup rows. FillBinary loads the packed data; each row is decoded only when first

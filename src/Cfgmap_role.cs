@@ -1,4 +1,3 @@
-using cfg;
 
 /// <summary>
 /// Table of roles placed in levels. Rows are decoded lazily from FillBinary data, as in the other

@@ -1,4 +1,3 @@
-using cfg;
 
 /// <summary>
 /// Table of minimap markers. Rows are decoded on first request and cached by index and by id.
