@@ -1225,7 +1225,7 @@ public class CameraMgr : Singleton<CameraMgr>
             {
                 quitBlur();
             }
-        });
+        }, -1);
     }
 
     /// <summary>

@@ -2894,7 +2894,7 @@ class DplPlayer : SingletonDataPool<DplPlayer>
         if (cfg_event.type == (int)EventType.BlackTreeLevelUP)
         {
             BT_LevelUp();
-            TopLeftUI.PreviewMapLevel();
+            UI.TopLeftUI.PreviewMapLevel();
             TipsUI_V2.ShowMapNameTips(string.Format(T.t("black_tree_level_up"), T.t("roman_" + bt_level)), showLevel: false);
         }
         if (cfg_event.text_title_type != 0)
@@ -2974,7 +2974,7 @@ class DplPlayer : SingletonDataPool<DplPlayer>
             if (UI.UIManager.Instance.IsOpenUI<CinemaUI>()) { return; }
             BlackTreeGetCardUI.Open(id);
             TimerUtil.RemoveTimeOut(timer);
-        });
+        }, -1);
     }
 
     public int GetCardInLevel(int cardID)
