@@ -49,12 +49,6 @@ namespace UnityEngine
         public T GetComponentInParent<T>(bool includeInactive) { return go.GetComponentInParent<T>(includeInactive); }
 
         internal override void OnDestroyed() { Engine.TearDown(this); }
-
-        internal override Object CloneObject()
-        {
-            GameObject copy = Engine.CloneHierarchy(go);
-            return copy.components[go.components.IndexOf(this)];
-        }
     }
 
     // Stand-in for UnityEngine.Behaviour: a component that can be enabled and disabled.

@@ -360,11 +360,6 @@ namespace UnityEngine
             return map[original];
         }
 
-        internal static GameObject CloneHierarchy(GameObject go)
-        {
-            return (GameObject)Clone(go, null, false, null, null);
-        }
-
         private static GameObject BuildClone(GameObject src, Transform parent, Dictionary<Object, Object> map)
         {
             GameObject dst = new GameObject(src.name, src.trans is RectTransform, src.placeholder);

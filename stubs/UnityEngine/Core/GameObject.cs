@@ -207,6 +207,5 @@ namespace UnityEngine
 
         internal override void OnDestroyed() { Engine.TearDown(this); }
 
-        internal override Object CloneObject() { return Engine.CloneHierarchy(this); }
     }
 }
