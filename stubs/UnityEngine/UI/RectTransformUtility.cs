@@ -1,0 +1,47 @@
+// Stand-in for UnityEngine.RectTransformUtility (Unity UI).
+namespace UnityEngine
+{
+    /// <summary>
+    /// Maps between screen pixels and UI space: without a camera the world is in screen pixels (an
+    /// overlay canvas); with one, through the camera's orthographic view.
+    /// </summary>
+    public static class RectTransformUtility
+    {
+        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint)
+        {
+            if (cam == null)
+                return new Vector2(worldPoint.x, worldPoint.y);
+            var p = cam.WorldToScreenPoint(worldPoint);
+            return new Vector2(p.x, p.y);
+        }
+
+        public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
+        {
+            if (cam == null)
+            {
+                worldPoint = new Vector3(screenPoint.x, screenPoint.y, rect.position.z);
+                return true;
+            }
+            var camPos = cam.transform.position;
+            float depth = rect.position.z - camPos.z;
+            worldPoint = cam.ScreenToWorldPoint(new Vector3(screenPoint.x, screenPoint.y, depth));
+            worldPoint.z = rect.position.z;
+            return true;
+        }
+
+        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
+        {
+            localPoint = Vector2.zero;
+            if (!ScreenPointToWorldPointInRectangle(rect, screenPoint, cam, out var world))
+                return false;
+            var local = rect.InverseTransformPoint(world);
+            localPoint = new Vector2(local.x, local.y);
+            return true;
+        }
+
+        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
+        {
+            return ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out var local) && rect.rect.Contains(local);
+        }
+    }
+}
