@@ -21,5 +21,8 @@ namespace UnityEngine.EventSystems
         }
 
         public virtual bool IsActive() => isActiveAndEnabled;
+
+        /// <summary>True once the component has been destroyed.</summary>
+        public bool IsDestroyed() => this == null;
     }
 }

@@ -25,6 +25,9 @@ namespace UnityEngine.InputSystem.Controls
 
         public bool wasReleasedThisFrame => released;
 
+        /// <summary>1 while pressed, else 0.</summary>
+        public float value => down ? 1f : 0f;
+
         internal bool pendingIsDown => pendingDown;
 
         internal bool pendingWasPressed => pressedSinceLatch;

@@ -42,7 +42,7 @@ namespace UnityEngine.Rendering
     }
 
     /// <summary>A post-processing effect's settings; the game's effects derive from it.</summary>
-    public abstract class VolumeComponent : ScriptableObject
+    public abstract class VolumeComponent : Object
     {
         public bool active { get; set; } = true;
     }
@@ -56,7 +56,7 @@ namespace UnityEngine.Rendering
         {
             if (!components.TryGetValue(typeof(T), out var c))
             {
-                c = ScriptableObject.CreateInstance<T>();
+                c = (VolumeComponent)Activator.CreateInstance(typeof(T), true);
                 components[typeof(T)] = c;
             }
             return (T)c;

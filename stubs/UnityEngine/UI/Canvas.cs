@@ -105,7 +105,7 @@ namespace UnityEngine
             if (cam != null)
             {
                 var ct = cam.transform;
-                rt.position = ct.position + ct.forward * planeDistance;
+                rt.position = ct.position + ct.rotation * new Vector3(0f, 0f, planeDistance);
                 rt.rotation = ct.rotation;
                 rt.localScale = Vector3.one * (2f * cam.orthographicSize * scaleFactor / Screen.height);
             }

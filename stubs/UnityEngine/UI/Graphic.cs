@@ -45,7 +45,7 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual Material defaultMaterial => s_DefaultMaterial ??= new Material(Shader.Find("UI/Default"));
+        public virtual Material defaultMaterial => s_DefaultMaterial ??= new Material((Shader)null);
 
         public virtual Texture mainTexture => null;
 

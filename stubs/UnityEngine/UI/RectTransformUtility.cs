@@ -3,7 +3,8 @@ namespace UnityEngine
 {
     /// <summary>
     /// Maps between screen pixels and UI space: without a camera the world is in screen pixels (an
-    /// overlay canvas); with one, through the camera's orthographic view.
+    /// overlay canvas); with one, through the camera's orthographic view (centred on the camera,
+    /// 2 * orthographicSize high over Screen.height pixels).
     /// </summary>
     public static class RectTransformUtility
     {
@@ -11,8 +12,10 @@ namespace UnityEngine
         {
             if (cam == null)
                 return new Vector2(worldPoint.x, worldPoint.y);
-            var p = cam.WorldToScreenPoint(worldPoint);
-            return new Vector2(p.x, p.y);
+            var ct = cam.transform;
+            var local = Quaternion.Inverse(ct.rotation) * (worldPoint - ct.position);
+            float unitsPerPixel = 2f * cam.orthographicSize / Screen.height;
+            return new Vector2(local.x / unitsPerPixel + Screen.width * 0.5f, local.y / unitsPerPixel + Screen.height * 0.5f);
         }
 
         public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
@@ -22,10 +25,12 @@ namespace UnityEngine
                 worldPoint = new Vector3(screenPoint.x, screenPoint.y, rect.position.z);
                 return true;
             }
-            var camPos = cam.transform.position;
-            float depth = rect.position.z - camPos.z;
-            worldPoint = cam.ScreenToWorldPoint(new Vector3(screenPoint.x, screenPoint.y, depth));
-            worldPoint.z = rect.position.z;
+            var ct = cam.transform;
+            float unitsPerPixel = 2f * cam.orthographicSize / Screen.height;
+            var onCamera = new Vector3((screenPoint.x - Screen.width * 0.5f) * unitsPerPixel, (screenPoint.y - Screen.height * 0.5f) * unitsPerPixel, 0f);
+            var planeDepth = (Quaternion.Inverse(ct.rotation) * (rect.position - ct.position)).z;
+            onCamera.z = planeDepth;
+            worldPoint = ct.position + ct.rotation * onCamera;
             return true;
         }
 
