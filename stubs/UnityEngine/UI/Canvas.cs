@@ -69,9 +69,8 @@ namespace UnityEngine
         {
             for (var t = transform.parent; t != null; t = t.parent)
             {
-                var found = t.GetComponents<Canvas>();
-                if (found.Length > 0)
-                    return found[0];
+                if (t.TryGetComponent(out Canvas found))
+                    return found;
             }
             return null;
         }
@@ -92,9 +91,8 @@ namespace UnityEngine
 
         void LayoutRoot()
         {
-            var scalers = GetComponents<CanvasScaler>();
-            if (scalers.Length > 0 && scalers[0].enabled)
-                scaleFactor = scalers[0].ScaleFor(Screen.width, Screen.height);
+            if (TryGetComponent(out CanvasScaler scaler) && scaler.enabled)
+                scaleFactor = scaler.ScaleFor(Screen.width, Screen.height);
             var rt = transform as RectTransform;
             if (rt == null)
                 return;

@@ -57,8 +57,7 @@ namespace UnityEngine.UI
         {
             get
             {
-                var found = GetComponents<CanvasRenderer>();
-                return found.Length > 0 ? found[0] : null;
+                return TryGetComponent(out CanvasRenderer found) ? found : null;
             }
         }
 
@@ -69,9 +68,8 @@ namespace UnityEngine.UI
             {
                 for (var t = transform; t != null; t = t.parent)
                 {
-                    var found = t.GetComponents<Canvas>();
-                    if (found.Length > 0)
-                        return found[0];
+                    if (t.TryGetComponent(out Canvas found))
+                        return found;
                 }
                 return null;
             }
@@ -126,15 +124,12 @@ namespace UnityEngine.UI
                 return false;
             for (var t = transform; t != null; t = t.parent)
             {
-                foreach (var g in t.GetComponents<CanvasGroup>())
-                {
-                    if (!g.enabled)
-                        continue;
-                    if (!g.blocksRaycasts)
-                        return false;
-                    if (g.ignoreParentGroups)
-                        return true;
-                }
+                if (!t.TryGetComponent(out CanvasGroup g) || !g.enabled)
+                    continue;
+                if (!g.blocksRaycasts)
+                    return false;
+                if (g.ignoreParentGroups)
+                    return true;
             }
             return true;
         }

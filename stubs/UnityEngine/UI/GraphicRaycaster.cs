@@ -16,8 +16,7 @@ namespace UnityEngine.UI
         {
             get
             {
-                var found = GetComponents<Canvas>();
-                return found.Length > 0 ? found[0] : null;
+                return TryGetComponent(out Canvas found) ? found : null;
             }
         }
 

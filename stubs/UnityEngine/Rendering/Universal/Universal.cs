@@ -30,8 +30,7 @@ namespace UnityEngine.Rendering.Universal
         /// <summary>The camera's additional data, added on first use.</summary>
         public static UniversalAdditionalCameraData GetUniversalAdditionalCameraData(this Camera camera)
         {
-            var found = camera.gameObject.GetComponents<UniversalAdditionalCameraData>();
-            return found.Length > 0 ? found[0] : camera.gameObject.AddComponent<UniversalAdditionalCameraData>();
+            return camera.TryGetComponent(out UniversalAdditionalCameraData data) ? data : camera.gameObject.AddComponent<UniversalAdditionalCameraData>();
         }
     }
 
