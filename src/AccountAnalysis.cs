@@ -5,7 +5,6 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using Steamworks;
 using ThinkingAnalytics;
-using ThinkingAnalytics.Utils;
 using UnityEngine;
 using UnityEngine.Serialization;
 

@@ -1,6 +1,5 @@
 using Game;
 using QUARIZAPlayer;
-using ThinkingSDKAPI;
 using Quariza.Util;
 using Google.Protobuf;
 using Http;
