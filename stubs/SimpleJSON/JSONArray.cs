@@ -13,6 +13,8 @@ namespace SimpleJSON
 
         public override JSONNodeType Tag => JSONNodeType.Array;
 
+        public override string Value => ToString();
+
         public override int Count => items.Count;
 
         /// <summary>An index outside the array reads as a missing node; setting at Count appends.</summary>

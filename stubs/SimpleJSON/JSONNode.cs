@@ -12,7 +12,7 @@ namespace SimpleJSON
     {
         public abstract JSONNodeType Tag { get; }
 
-        /// <summary>The value as text: a string as is, a number or bool in JSON spelling, empty for containers.</summary>
+        /// <summary>The value as text: a string as is, a number or bool in JSON spelling, an array or object as its JSON text.</summary>
         public virtual string Value => "";
 
         public virtual int Count => 0;

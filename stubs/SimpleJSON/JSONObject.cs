@@ -11,6 +11,8 @@ namespace SimpleJSON
 
         public override JSONNodeType Tag => JSONNodeType.Object;
 
+        public override string Value => ToString();
+
         public override int Count => order.Count;
 
         public override IEnumerable<string> Keys => order.ToArray();
