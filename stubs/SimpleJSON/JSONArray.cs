@@ -1,5 +1,4 @@
 // Stand-in for SimpleJSON.JSONArray (SimpleJSON library): an ordered list of JSON values.
-using System;
 using System.Collections.Generic;
 using System.Text;
 
@@ -7,8 +6,6 @@ namespace SimpleJSON
 {
     public class JSONArray : JSONNode
     {
-        private static readonly Random shuffleRandom = new Random();
-
         private readonly List<JSONNode> items = new List<JSONNode>();
 
         public override JSONNodeType Tag => JSONNodeType.Array;
@@ -50,12 +47,12 @@ namespace SimpleJSON
             return copy;
         }
 
-        /// <summary>Shuffles the items in place and returns this array.</summary>
+        /// <summary>Shuffles the items in place (with the engine's seedable Random) and returns this array.</summary>
         public JSONArray RandomSort()
         {
             for (int i = items.Count - 1; i > 0; i--)
             {
-                int j = shuffleRandom.Next(i + 1);
+                int j = UnityEngine.Random.Range(0, i + 1);
                 JSONNode tmp = items[i];
                 items[i] = items[j];
                 items[j] = tmp;
