@@ -43,9 +43,9 @@ namespace UnityEngine
                 double r11 = 1.0 - 2.0 * (x * x + z * z);
                 double r00 = 1.0 - 2.0 * (y * y + z * z);
                 double r20 = 2.0 * (x * z - w * y);
-                double sx = Math.Max(-1.0, Math.Min(1.0, -r12));
-                double ex = Math.Asin(sx), ey, ez;
-                if (Math.Abs(sx) < 0.9999999)
+                double cx = Math.Sqrt(r10 * r10 + r11 * r11);
+                double ex = Math.Atan2(-r12, cx), ey, ez;
+                if (cx > 1E-05)
                 {
                     ey = Math.Atan2(r02, r22);
                     ez = Math.Atan2(r10, r11);
@@ -66,7 +66,7 @@ namespace UnityEngine
             d %= 360.0;
             if (d < 0.0) d += 360.0;
             float f = (float)d;
-            return f >= 360f ? 0f : f;
+            return f >= 360f ? 0f : f + 0f;
         }
 
         public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
