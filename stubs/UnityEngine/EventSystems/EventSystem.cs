@@ -8,7 +8,14 @@ namespace UnityEngine.EventSystems
         static readonly List<EventSystem> systems = new List<EventSystem>();
 
         /// <summary>The first enabled event system.</summary>
-        public static EventSystem current => systems.Count > 0 ? systems[0] : null;
+        public static EventSystem current
+        {
+            get
+            {
+                systems.RemoveAll(s => s == null);
+                return systems.Count > 0 ? systems[0] : null;
+            }
+        }
 
         protected override void OnEnable()
         {
@@ -29,9 +36,10 @@ namespace UnityEngine.EventSystems
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             raycastResults.Clear();
-            foreach (var r in BaseRaycaster.active)
+            BaseRaycaster.active.RemoveAll(r => r == null);
+            foreach (var r in BaseRaycaster.active.ToArray())
             {
-                if (r != null && r.IsActive())
+                if (r.IsActive())
                     r.Raycast(eventData, raycastResults);
             }
             raycastResults.Sort((a, b) =>
