@@ -35,6 +35,9 @@ namespace UnityEngine
         public Shader shader { get; set; }
 
         public void SetFloat(string name, float value) { floats[name] = value; }
+        // An int is kept as a float property, as the engine keeps it.
+        public void SetInt(string name, int value) { floats[name] = value; }
+        public void SetVector(string name, Vector4 value) { vectors[name] = value; }
         public float GetFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0f;
         // A colour is kept as a vector property, as the engine keeps it.
         public void SetColor(string name, Color value) { vectors[name] = value; }
