@@ -1,0 +1,48 @@
+using System;
+using System.IO;
+
+/// <summary>
+/// DataBuilder DATA_DIR STREAMING_ASSETS_DIR: writes OriginalFile/config.bt from
+/// DATA_DIR/config/*.tsv, OriginalFile/forbiddenword.bt from DATA_DIR/forbiddenword.txt and
+/// OriginalFile/language/LANG.bt from each DATA_DIR/language/LANG.tsv. A file whose bytes would not
+/// change is left alone.
+/// </summary>
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        if (args.Length != 2)
+        {
+            Console.Error.WriteLine("usage: DataBuilder DATA_DIR STREAMING_ASSETS_DIR");
+            return 2;
+        }
+        string dataDir = args[0];
+        string outDir = Path.Combine(args[1], "OriginalFile");
+        try
+        {
+            Save(Path.Combine(outDir, "config.bt"), DataFiles.BuildConfig(Path.Combine(dataDir, "config")));
+            Save(Path.Combine(outDir, "forbiddenword.bt"), DataFiles.BuildForbiddenWords(File.ReadAllLines(Path.Combine(dataDir, "forbiddenword.txt"))));
+            foreach (string file in Directory.GetFiles(Path.Combine(dataDir, "language"), "*.tsv"))
+            {
+                string lang = Path.GetFileNameWithoutExtension(file);
+                Save(Path.Combine(outDir, "language", lang + ".bt"), DataFiles.BuildLanguage(File.ReadAllText(file), file));
+            }
+        }
+        catch (InvalidDataException e)
+        {
+            Console.Error.WriteLine("DataBuilder: " + e.Message);
+            return 1;
+        }
+        return 0;
+    }
+
+    static void Save(string path, byte[] bytes)
+    {
+        if (File.Exists(path) && ((ReadOnlySpan<byte>)File.ReadAllBytes(path)).SequenceEqual(bytes))
+        {
+            return;
+        }
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        File.WriteAllBytes(path, bytes);
+    }
+}
