@@ -424,7 +424,7 @@ public class AccountAnalysis : Singleton<AccountAnalysis>
         if (analysisData.interactiveMapEleId == null)
             analysisData.interactiveMapEleId = new Dictionary<int, int>();
         onAnalysisAdd(iEleID, 1, ref analysisData.interactiveMapEleId, true);
-        if (iEleType == (int)InteractiveEleType.TALENT_EVENT)
+        if (iEleType == (int)Scene.ElementType.Monster)
         {
             Singleton<AchievementCustom>.Instance.checkAchievementAnalysisAdd(11,0,iEleID, 1);
         }

@@ -4,7 +4,7 @@
 static class AttrType
 {
     /// <summary>
-    /// Ids start at 1 and run without gaps up to 41. A new attribute should take 42 and raise COUNT
+    /// Ids start at 1 and run without gaps up to 43. A new attribute should take 44 and raise COUNT
     /// to match.
     /// </summary>
     public const int HP = 1;                    // 当前生命值
@@ -55,10 +55,16 @@ static class AttrType
     public const int IMMUNE_RIGOR = 40;       //免疫僵直(专精词缀属性)
     public const int CD_SCALE = 41;       //缩短技能CD概率(专精词缀属性)
     /// <summary>
-    /// One past the highest id, 41. An array sized COUNT and indexed by id leaves slot 0 unused,
-    /// with HP at [1] and CD_SCALE at [41].
+    /// Ids 42 and up lie past the 42 attributes that CalculateFinalAttrs raises by their per-mille
+    /// increase at id plus 100, so these two take no such increase.
     /// </summary>
-    public const int COUNT = 42;
+    public const int GOLD_UP = 42;          // 金币倍率(百分比，怪物金币与掉落金币)
+    public const int SOUL_UP = 43;          // 魂倍率(百分比，怪物掉魂)
+    /// <summary>
+    /// One past the highest id, 43. An array sized COUNT and indexed by id leaves slot 0 unused,
+    /// with HP at [1] and SOUL_UP at [43].
+    /// </summary>
+    public const int COUNT = 44;
     /// <summary>
     /// This is a literal, not derived from COUNT, so adding an attribute leaves it unchanged.
     /// </summary>

@@ -1,8 +1,4 @@
-using Game;
-using QUARIZAPlayer;
-using Quariza.Util;
 using Google.Protobuf;
-using Http;
 using UI;
 using Scene;
 using System;
@@ -13,7 +9,6 @@ using PlayerPrefs = UnityEngine.PlayerPrefs;
 using Random = UnityEngine.Random;
 using System.Linq;
 using Object = UnityEngine.Object;
-using TD_Core;
 
 
 public class BlackTreeCardSelectUI : UIScene

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using UI;
-using UI.ImageHolder;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -140,7 +139,7 @@ public class BlacksmithUI : UIScene
         Init();
         fadeState = FadeState.Open;
         InitController();
-        HelpUI.OpenWith((int)LayoutType.EQUIPMENT_ENHANCEMENT_EXTRACTOR);
+        HelpUI.OpenWith(8);
     }
 
     /// <summary>
@@ -968,7 +967,7 @@ public class BlacksmithUI : UIScene
                 var value = items[i * 2 + 1];
                 var ownValue = dpl.GetSackItemCount(key);
                 // Coins are counted from the player's gold, not from the sack.
-                if (Cfgitem.Get(key).type == ItemType.Coin)
+                if (Cfgitem.Get(key).type == ItemType.GOLD)
                 {
                     ownValue = dpl.gold;
                 }
@@ -998,7 +997,7 @@ public class BlacksmithUI : UIScene
                 {
                     var key = items[i * 2];
                     var value = items[i * 2 + 1];
-                    if (Cfgitem.Get(key).type == ItemType.Coin)
+                    if (Cfgitem.Get(key).type == ItemType.GOLD)
                     {
                         dpl.gold -= value;
                         // Only the gold amount is reported to analytics. It stays 0 when the
@@ -1314,7 +1313,7 @@ public class BlacksmithUI : UIScene
             }
 
             var ownValue = SingletonDataPool<DplPlayer>.Instance.GetSackItemCount(sid);
-            if (item.type == ItemType.Coin)
+            if (item.type == ItemType.GOLD)
             {
                 ownValue = SingletonDataPool<DplPlayer>.Instance.gold;
             }

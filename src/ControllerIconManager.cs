@@ -1,4 +1,3 @@
-using EB;
 using System;
 using System.Collections.Generic;
 using System.Linq;

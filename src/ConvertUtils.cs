@@ -1,4 +1,3 @@
-using EB;
 using System;
 /// <summary>
 /// Formats durations, dates, money and large numbers for display.

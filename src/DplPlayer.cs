@@ -138,7 +138,7 @@ class DplPlayer : SingletonDataPool<DplPlayer>
     private int blacksmithQualitySortAuthority;
 
     #region Equip
-    public int[] arrEquiped = new int[(int)EquipSlot.SLOT_COUNT];
+    public int[] arrEquiped = new int[EquipConst.SLOT_COUNT];
     #endregion
     #region Pet
 
@@ -399,12 +399,12 @@ class DplPlayer : SingletonDataPool<DplPlayer>
         {
             PreloadUtil.PreloadTalentSkillRes(talentId);
         }
-        Equipment weapon = GetSackItem(arrEquiped[(int)EquipSlot.SLOT_WEAPON1]) as Equipment;
+        Equipment weapon = GetSackItem(arrEquiped[EquipConst.SLOT_WEAPON1]) as Equipment;
         if (weapon != null)
         {
             PreloadUtil.PreloadEquipRes(weapon.sid);
         }
-        weapon = GetSackItem(arrEquiped[(int)EquipSlot.SLOT_WEAPON2]) as Equipment;
+        weapon = GetSackItem(arrEquiped[EquipConst.SLOT_WEAPON2]) as Equipment;
         if (weapon != null)
         {
             PreloadUtil.PreloadEquipRes(weapon.sid);
@@ -610,7 +610,7 @@ class DplPlayer : SingletonDataPool<DplPlayer>
         {
             // Pet sacreds are not recorded in dictSacred here, and a sacred already owned does not
             // re-run its function unlock.
-            if (Cfgsacred.Get(item.sid).function != (int)SacredFunction.ADD_PET)
+            if (Cfgsacred.Get(item.sid).function != SacredFunc.SummonPet)
             {
                 if (!dictSacred.ContainsKey(item.sid))
                 {
@@ -1100,7 +1100,7 @@ class DplPlayer : SingletonDataPool<DplPlayer>
         // whatever the fuse method.
         equip.attrs[23] = equip.baseAttrs[23] = Mathf.Max(equip.baseAttrs[23], material.baseAttrs[23]);
         equip.attrs[24] = equip.baseAttrs[24] = Mathf.Max(equip.baseAttrs[24], material.baseAttrs[24]);
-        if (equip.cfgequip.sub_type == (int)EquipSubType.SHIELD)
+        if (equip.cfgequip.sub_type == WeaponType.Shield)
         {
             Cfgshield_skill equipSkill = Cfgshield_skill.Get(equip.skill);
             Cfgshield_skill materialSkill = Cfgshield_skill.Get(material.skill);
@@ -1277,7 +1277,7 @@ class DplPlayer : SingletonDataPool<DplPlayer>
     private void InitNewPlayerEquip()
     {
         int[] arr = Cfgglobal.GetIntArray("INIT_PLAYER_EQUIP");
-        for(int i = 0, counti = (int)EquipSlot.SLOT_COUNT; i < counti && i < arr.Length; ++i)
+        for(int i = 0, counti = EquipConst.SLOT_COUNT; i < counti && i < arr.Length; ++i)
         {
             int id = arr[i];
             if(0 == id) { continue; }
@@ -1296,7 +1296,7 @@ class DplPlayer : SingletonDataPool<DplPlayer>
     }
     private void ClearEquip()
     {
-        Array.Clear(arrEquiped, 0, (int)EquipSlot.SLOT_COUNT);
+        Array.Clear(arrEquiped, 0, EquipConst.SLOT_COUNT);
     }
     public playerEquip SerializeEquipProto()
     {
@@ -1329,15 +1329,15 @@ class DplPlayer : SingletonDataPool<DplPlayer>
     /// <summary>
     /// 装备一件装备, 适用单手武器和双手武器
     /// </summary>
-    /// <param name="slotIndex">EquipSlot.*</param>
+    /// <param name="slotIndex">EquipConst.SLOT_*</param>
     public void WormEquip(int slotIndex, int equipId)
     {
         // For weapon slots the two hands are kept consistent: a two-handed weapon fills both
         // hands, and a one-hander clears the other hand if it held a two-hander or this same item.
         arrEquiped[slotIndex] = equipId;
-        if(slotIndex <= (int)EquipSlot.SLOT_WEAPON2)
+        if(slotIndex <= EquipConst.SLOT_WEAPON2)
         {
-            int oppsiteIndex = (slotIndex == (int)EquipSlot.SLOT_WEAPON1) ? (int)EquipSlot.SLOT_WEAPON2 : (int)EquipSlot.SLOT_WEAPON1;
+            int oppsiteIndex = (slotIndex == EquipConst.SLOT_WEAPON1) ? EquipConst.SLOT_WEAPON2 : EquipConst.SLOT_WEAPON1;
             Equipment e1 = GetSackItem(arrEquiped[slotIndex]) as Equipment;
             Equipment e2 = GetSackItem(arrEquiped[oppsiteIndex]) as Equipment;
             // e1 is assumed non-null; equipId must be a sack item whenever a weapon slot is set.
@@ -1359,7 +1359,7 @@ class DplPlayer : SingletonDataPool<DplPlayer>
 
         // Weapon resources are preloaded only for a real item; equipId 0 clears the slot without
         // loading.
-        if(slotIndex <= (int)EquipSlot.SLOT_WEAPON2 && equipId > 0)
+        if(slotIndex <= EquipConst.SLOT_WEAPON2 && equipId > 0)
         {
             PreloadUtil.PreloadEquipRes((GetSackItem(equipId) as Equipment).sid);
         }
@@ -1624,12 +1624,12 @@ class DplPlayer : SingletonDataPool<DplPlayer>
         if (cfg.cost == 0)
         {
             arrFuncUnlock[cfg.function] = true;
-            if (cfg.function == (int)SacredFunction.IMMUNE_BUFF && !listImmuneBuff.Contains(cfg.common_param))
+            if (cfg.function == SacredFunc.Buff && !listImmuneBuff.Contains(cfg.common_param))
             {
                 listImmuneBuff.Add(cfg.common_param);
                 return;
             }
-            if (cfg.function == (int)SacredFunction.DESTORY_BUILDING && !listDestoryBuilding.Contains(cfg.common_param))
+            if (cfg.function == SacredFunc.DestoryBuilding && !listDestoryBuilding.Contains(cfg.common_param))
             {
                 listDestoryBuilding.Add(cfg.common_param);
             }
@@ -1648,11 +1648,11 @@ class DplPlayer : SingletonDataPool<DplPlayer>
             {
                 if (arrFuncUnlock[cfg.function])
                 {
-                    if (cfg.function == (int)SacredFunction.IMMUNE_BUFF && !listImmuneBuff.Contains(cfg.common_param))
+                    if (cfg.function == SacredFunc.Buff && !listImmuneBuff.Contains(cfg.common_param))
                     {
                         listImmuneBuff.Add(cfg.common_param);
                     }
-                    else if (cfg.function == (int)SacredFunction.DESTORY_BUILDING && !listDestoryBuilding.Contains(cfg.common_param))
+                    else if (cfg.function == SacredFunc.DestoryBuilding && !listDestoryBuilding.Contains(cfg.common_param))
                     {
                         listDestoryBuilding.Add(cfg.common_param);
                     }
@@ -1669,15 +1669,15 @@ class DplPlayer : SingletonDataPool<DplPlayer>
             if (cfg != null)
             {
                 arrFuncUnlock[cfg.function] = true;
-                if (cfg.function == (int)SacredFunction.IMMUNE_BUFF && !listImmuneBuff.Contains(cfg.common_param))
+                if (cfg.function == SacredFunc.Buff && !listImmuneBuff.Contains(cfg.common_param))
                 {
                     listImmuneBuff.Add(cfg.common_param);
                 }
-                else if (cfg.function == (int)SacredFunction.DESTORY_BUILDING && !listDestoryBuilding.Contains(cfg.common_param))
+                else if (cfg.function == SacredFunc.DestoryBuilding && !listDestoryBuilding.Contains(cfg.common_param))
                 {
                     listDestoryBuilding.Add(cfg.common_param);
                 }
-                else if (cfg.function == (int)SacredFunction.SACRED_WEAPON && cfg.equip_type != 0)
+                else if (cfg.function == SacredFunc.Weapon && cfg.equip_type != 0)
                 {
                     // Weapon bonuses add up per equip type, so two sacreds of the same type stack.
                     arrSacredWeapon[cfg.equip_type] += cfg.equip_param;
@@ -1700,11 +1700,11 @@ class DplPlayer : SingletonDataPool<DplPlayer>
         {
             if (cfg.cost == 0)
             {
-                if (cfg.function == (int)SacredFunction.IMMUNE_BUFF && !listImmuneBuff.Contains(cfg.common_param))
+                if (cfg.function == SacredFunc.Buff && !listImmuneBuff.Contains(cfg.common_param))
                 {
                     listImmuneBuff.Add(cfg.common_param);
                 }
-                else if (cfg.function == (int)SacredFunction.DESTORY_BUILDING && !listDestoryBuilding.Contains(cfg.common_param))
+                else if (cfg.function == SacredFunc.DestoryBuilding && !listDestoryBuilding.Contains(cfg.common_param))
                 {
                     listDestoryBuilding.Add(cfg.common_param);
                 }
@@ -2137,8 +2137,8 @@ class DplPlayer : SingletonDataPool<DplPlayer>
         if (recoverPlayerState && null != player && player.GetAttr(AttrType.HP) > 0)
         {
             player.ExitRoguelike();
-            player.ReplaceAttr(AttrType.HP, player.GetFinalAttr(AttrType.HP_MAX));
-            player.ReplaceAttr(AttrType.MP, player.GetFinalAttr(AttrType.MP_MAX));
+            player.ReplaceAttr(AttrType.HP, player.GetFinalAttr(AttrType.MAX_HP));
+            player.ReplaceAttr(AttrType.MP, player.GetFinalAttr(AttrType.MAX_MP));
         }
         listMapRoute.Clear();
         listPassedTheme.Clear();
@@ -2368,14 +2368,14 @@ class DplPlayer : SingletonDataPool<DplPlayer>
     {
         switch (monster.cfg.type)
         {
-            case (int)MonsterType.ELITE:
+            case RoleType.NORMAL:
+                arrKillMonsterNum[(int)MapKillMonsterType.NORMAL]++;
+                break;
+            case RoleType.ELITE:
                 arrKillMonsterNum[(int)MapKillMonsterType.ELITE]++;
                 break;
-            case (int)MonsterType.BOSS:
+            case RoleType.BOSS:
                 arrKillMonsterNum[(int)MapKillMonsterType.BOSS]++;
-                break;
-            case (int)MonsterType.BOSS2:
-                arrKillMonsterNum[(int)MapKillMonsterType.BOSS2]++;
                 break;
             default:
                 break;
@@ -2398,10 +2398,10 @@ class DplPlayer : SingletonDataPool<DplPlayer>
     #region Roguelike
     private void InitRoguelike()
     {
-        // Role types run from 1 to BOSS; EVIL_HEAD has no tables, so looking it up later throws.
-        for (int i = 1; i <= (int)RoguelikeRoleType.BOSS; i++)
+        // Role types run from 1 to MAX; NPC has no tables, so looking it up later throws.
+        for (int i = 1; i <= RoleType.MAX; i++)
         {
-            if (i == (int)RoguelikeRoleType.EVIL_HEAD) { continue; }
+            if (i == RoleType.NPC) { continue; }
             dictRogueSkillLevel.Add(i, new Dictionary<RogueSkillAbility, int>());
             dictRogueBuff.Add(i, new List<int>());
         }
@@ -2464,9 +2464,9 @@ class DplPlayer : SingletonDataPool<DplPlayer>
         Array.Clear(arrCurrPlayerPool, 0, 3);
         listPlayerAbility.Clear();
 
-        for (int i = 1; i <= (int)RoguelikeRoleType.BOSS; i++)
+        for (int i = 1; i <= RoleType.MAX; i++)
         {
-            if (i == (int)RoguelikeRoleType.EVIL_HEAD) { continue; }
+            if (i == RoleType.NPC) { continue; }
             dictRogueSkillLevel[i].Clear();
             dictRogueBuff[i].Clear();
         }
@@ -2891,7 +2891,7 @@ class DplPlayer : SingletonDataPool<DplPlayer>
     {
         Cfgevent cfg_event = Cfgevent.Get(_event);
         if (cfg_event == null) { return; }
-        if (cfg_event.type == (int)EventType.BlackTreeLevelUP)
+        if (cfg_event.type == ENUM_EVENT.BlackTreeLevelUP)
         {
             BT_LevelUp();
             UI.TopLeftUI.PreviewMapLevel();
@@ -2923,7 +2923,7 @@ class DplPlayer : SingletonDataPool<DplPlayer>
         int level = 0;
         foreach (var item in listEvent)
         {
-            if (Cfgevent.Get(item).type == (int)EventType.BlackTreeLevelUP)
+            if (Cfgevent.Get(item).type == ENUM_EVENT.BlackTreeLevelUP)
             {
                 level++;
             }

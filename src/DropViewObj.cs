@@ -1,6 +1,3 @@
-using EBattleTask;
-using Events;
-using MarchingBytes;
 using Scene;
 using UnityEngine;
 

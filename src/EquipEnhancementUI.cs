@@ -441,7 +441,7 @@ public class EquipEnhancementUI : UIScene
                 int own = dpl.GetSackItemCount(item_id);
                 // Coin-type items are checked against gold, not the sack count, so gold costs have
                 // to be checked here rather than through GetSackItemCount.
-                if ((int) ItemType.COIN == Cfgitem.Get(item_id).type)
+                if (ItemType.GOLD == Cfgitem.Get(item_id).type)
                 {
                     own = dpl.gold;
                 }
@@ -471,7 +471,7 @@ public class EquipEnhancementUI : UIScene
                 {
                     var item_id = items[i * 2];
                     var item_count = items[i * 2 + 1];
-                    if ((int) ItemType.COIN == Cfgitem.Get(item_id).type)
+                    if (ItemType.GOLD == Cfgitem.Get(item_id).type)
                     {
                         dpl.gold -= item_count;
                         // Only the last coin entry is reported to analytics. Any other coin
@@ -581,7 +581,7 @@ public class EquipEnhancementUI : UIScene
                     var item_id = items[(i - 1) * 2];
                     var item_count = items[(i - 1) * 2 + 1];
                     int own = dpl.GetSackItemCount(item_id);
-                    if ((int)ItemType.COIN == Cfgitem.Get(item_id).type)
+                    if (ItemType.GOLD == Cfgitem.Get(item_id).type)
                     {
                         own = dpl.gold;
                     }
@@ -645,7 +645,7 @@ public class EquipEnhancementUI : UIScene
             return;
         }
 
-        // Attributes are indexed by StatType. Entries that are zero or negative are skipped, so
+        // Attributes are indexed by AttrType. Entries that are zero or negative are skipped, so
         // showCount counts only the visible rows.
         var equip = list[selectIndex].Copy() as Equipment;
 
@@ -667,7 +667,7 @@ public class EquipEnhancementUI : UIScene
                     cache = equipAttrs.Add(uiCache.listGameObject[4]).GetComponent<UICache>();
                 }
 
-                if (i >= (int) StatType.HEALTH_POINT_UPPER && i <= (int) StatType.SYNTHESIS_POWER)
+                if (i >= (int) AttrType.MAX_HP && i <= (int) AttrType.DARK)
                 {
                     cache.listImage[0].sprite =
                         ResCenter.Instance.Load<Sprite>("ui/atlas/player_info/" + attr_name[i] + ".png");
@@ -677,7 +677,7 @@ public class EquipEnhancementUI : UIScene
 
                 // DMG takes two entries shown as "min-max", and i++ skips the second so it does
                 // not appear as its own row.
-                if ((int) StatType.DMG == i)
+                if ((int) AttrType.DMG_A == i)
                 {
                     cache.listImage[0].sprite =
                         ResCenter.Instance.Load<Sprite>("ui/atlas/player_info/" + attr_name[i] + ".png");

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Google.Protobuf;
-using ObjectPool;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using EB;
 
 /// <summary>
 /// Global multicast delegates. Subscribers must remove themselves, or these static fields will keep

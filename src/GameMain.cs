@@ -4,7 +4,6 @@ using Scene;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.UI;
-using Utils;
 
 /// <summary>
 /// Long-lived root object created by Launcher; it loads config and data, runs the state machine

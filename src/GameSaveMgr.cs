@@ -833,18 +833,18 @@ public class slotDisplayData
         MAP_STYLE = Singleton<MapMgr>.Instance.curMapCfg.mtype;
 
         LEVEL = player.level;
-        HP = player.GetAttr(PropertyType.HP);
-        MAX_HP = player.GetFinalAttr(PropertyType.MAXHP);
-        ATK = player.GetFinalAttr(PropertyType.AP);
-        DEF = player.GetFinalAttr(PropertyType.DEF);
-        MATK = player.GetFinalAttr(PropertyType.MAP);
-        MDEF = player.GetFinalAttr(PropertyType.MAT);
-        NIMBLE = player.GetFinalAttr(PropertyType.NIMBLE);
-        LUCKY = player.GetFinalAttr(PropertyType.LUCKY);
-        CRIT = player.GetFinalAttr(PropertyType.CRIT);
-        CRIT_DAMAGE = player.GetFinalAttr(PropertyType.CRIT_DAMAGE);
-        EXP = player.GetFinalAttr(PropertyType.EXP);
-        MAX_EXP = player.GetFinalAttr(PropertyType.ExpMax);
+        HP = player.GetAttr(AttrType.HP);
+        MAX_HP = player.GetFinalAttr(AttrType.MAX_HP);
+        ATK = player.GetFinalAttr(AttrType.ATK);
+        DEF = player.GetFinalAttr(AttrType.DEF);
+        MATK = player.GetFinalAttr(AttrType.MATK);
+        MDEF = player.GetFinalAttr(AttrType.MDEF);
+        NIMBLE = player.GetFinalAttr(AttrType.NIMBLE);
+        LUCKY = player.GetFinalAttr(AttrType.LUCKY);
+        CRIT = player.GetFinalAttr(AttrType.CRIT);
+        CRIT_DAMAGE = player.GetFinalAttr(AttrType.CRIT_DAMAGE);
+        EXP = player.GetFinalAttr(AttrType.EXP);
+        MAX_EXP = player.GetFinalAttr(AttrType.MAX_EXP);
         COIN = dplPlayer.gold;
         SOUL = dplPlayer.soul;
     }

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using UI;
 using UnityEngine;
 using UnityEngine.UI;
-using cfg.rpc;
-using Common;
-using Basic;
 
 internal class GroupInfoUI : UIScene
 {

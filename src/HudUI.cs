@@ -373,7 +373,7 @@ class HudUI : UIScene
 			SetPos(element.pos.vec3 + posOffset);
 			root.gameObject.SetActive(true);
 			lastHp = monster.GetAttr(AttrType.HP);
-			int maxHp = monster.GetFinalAttr(AttrType.MaxHp);
+			int maxHp = monster.GetFinalAttr(AttrType.MAX_HP);
 			hpAimAmount = lastHp / (float)maxHp;
 			hpAimAmount = hpAimAmount > 1 ? 1 : hpAimAmount;
 			// When the bar is created, it snaps to the current health instead of animating toward
@@ -434,7 +434,7 @@ class HudUI : UIScene
 			if (lastHp != hp)
 			{
 				lastHp = hp;
-				int maxHp = monster.GetFinalAttr(AttrType.MaxHp);
+				int maxHp = monster.GetFinalAttr(AttrType.MAX_HP);
 				hpAimAmount = lastHp / (float)maxHp;
 				hpAimAmount = hpAimAmount > 1 ? 1 : hpAimAmount;
 				// The speed is set to close the whole gap in 0.2 s. For example, going from 0.9 to
@@ -445,7 +445,7 @@ class HudUI : UIScene
 			SetPos(renderElement.root.position + posOffset);
 			// Death or an unavailable state ends the item on this frame. The position and buffs
 			// are still updated once before that.
-			if (hp == 0 || monster.state != LgcElementState.Available)
+			if (hp == 0 || monster.state != (int)MonsterState.NORMAL)
 			{
 				remainTime = 0;
 			}
@@ -605,7 +605,7 @@ class HudUI : UIScene
 
 			root.gameObject.SetActive(true);
 			lastHp = monster.GetAttr(AttrType.HP);
-			int maxHp = monster.GetFinalAttr(AttrType.MaxHp);
+			int maxHp = monster.GetFinalAttr(AttrType.MAX_HP);
 			hpAimAmount = lastHp / (float)maxHp;
 			hpAimAmount = hpAimAmount > 1 ? 1 : hpAimAmount;
 			hpAmount = hpAimAmount;
@@ -623,7 +623,7 @@ class HudUI : UIScene
 			}
 			LogicScene logic = LogicScene.Instance;
 			LgcMonster monster = logic.GetElement(elementId) as LgcMonster;
-			if (monster == null || monster.state != LgcElementState.Available)
+			if (monster == null || monster.state != (int)MonsterState.NORMAL)
 			{
 				remainTime = 0;
 				return;
@@ -674,7 +674,7 @@ class HudUI : UIScene
 			if (hp != lastHp)
 			{
 				lastHp = hp;
-				int maxHp = monster.GetFinalAttr(AttrType.MaxHp);
+				int maxHp = monster.GetFinalAttr(AttrType.MAX_HP);
 				hpAimAmount = hp / (float)maxHp;
 				hpAimAmount = hpAimAmount > 1 ? 1 : hpAimAmount;
 				// This bar closes its gap in 0.25 s, while the stagger bar below closes its gap in
@@ -828,7 +828,7 @@ class HudUI : UIScene
 			txtName.text = T.t(monster.cfg.name);
 			root.gameObject.SetActive(true);
 			lastHp = monster.GetAttr(AttrType.HP);
-			int maxHp = monster.GetFinalAttr(AttrType.MaxHp);
+			int maxHp = monster.GetFinalAttr(AttrType.MAX_HP);
 			hpAimAmount = lastHp / (float)maxHp;
 			hpAimAmount = hpAimAmount > 1 ? 1 : hpAimAmount;
 			hpAmount = hpAimAmount;
@@ -853,7 +853,7 @@ class HudUI : UIScene
 			}
 			LogicScene logic = LogicScene.Instance;
 			LgcMonster monster = logic.GetElement(elementId) as LgcMonster;
-			if (monster == null || monster.state != LgcElementState.Available)
+			if (monster == null || monster.state != (int)MonsterState.NORMAL)
 			{
 				remainTime = 0;
 				return;
@@ -893,7 +893,7 @@ class HudUI : UIScene
 			if (hp != lastHp)
 			{
 				lastHp = hp;
-				int maxHp = monster.GetFinalAttr(AttrType.MaxHp);
+				int maxHp = monster.GetFinalAttr(AttrType.MAX_HP);
 				hpAimAmount = hp / (float)maxHp;
 				hpAimAmount = hpAimAmount > 1 ? 1 : hpAimAmount;
 				hpSpeed = Mathf.Abs(hpAimAmount - hpAmount) * 4;

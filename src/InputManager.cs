@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using ThinkingAnalytics;
 using Scene;
 using UI;
-using CFG;
 using System;
 using System.IO;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using Google.Protobuf;
-using PBDefine;
 using Scene;
 using System;
 using System.IO;

@@ -1,6 +1,3 @@
-using TransportStrategy.Sys;
-using TransportStrategy.UI.Condition;
-using TransportStrategy.UI.Dialogue;
 using UnityEngine;
 using UnityEngine.UI;
 using Scene;

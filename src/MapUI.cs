@@ -1,9 +1,7 @@
 using System;
 using MiniMap;
 using Scene;
-using TransportStrategy.Sys;
 using UI;
-using UI.Common;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

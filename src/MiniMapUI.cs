@@ -1,12 +1,10 @@
 using System;
 using System.Linq;
-using GameEvent;
 using MiniMap;
 using UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using MIVATIX;
 using Scene;
 using Steamworks;
 

@@ -1,8 +1,6 @@
-using MIVATIX;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UI;
-using UI.cfg;
 using UnityEngine.UI;
 
 /// <summary>

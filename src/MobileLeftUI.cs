@@ -1,4 +1,3 @@
-using MIVATIX;
 using Scene;
 using UI;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using Scene;
 using UI;
-using UI.cfg;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UI;
-using UI.Talisman;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using System;
 using UI;
-using UI.Talisman;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -80,7 +80,7 @@ class PickEquipUI : UIScene {
         arrEquipment[0] = comTarget.item as Equipment;
         // Every sub type except crossbow counts as a hand weapon. A hand weapon can replace either
         // of the two equipped hand slots.
-        isHandWeapon = arrEquipment[0].cfgequip.sub_type != EquipSubType.CROSS_BOW;
+        isHandWeapon = arrEquipment[0].cfgequip.sub_type != WeaponType.Bow;
         // The second equipped panel only exists for hand weapons.
         uiCache.listTransform[2].gameObject.SetActive(isHandWeapon);
 

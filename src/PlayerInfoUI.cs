@@ -1,5 +1,3 @@
-using com.zenlara.game.config;
-using com.zenlara.game.define;
 using Scene;
 using System;
 using System.Collections.Generic;

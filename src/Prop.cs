@@ -1,4 +1,3 @@
-using ObjectPool;
 using Scene;
 
 public partial class Prop : AbsItem

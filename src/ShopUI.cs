@@ -3,8 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
-using Config;
-using TD_DPL;
 using UI;
 using Scene;
 

@@ -2,7 +2,6 @@ using UI;
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using LCommand;
 
 public class StoryUI : UIScene
 {

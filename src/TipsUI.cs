@@ -1,9 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UI;
-using Config;
 using Scene;
-using TD_DPL;
 
 /// <summary>
 /// Banner for task updates (state 0) and map names (state 1); fade steps come from the base class

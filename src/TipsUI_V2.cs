@@ -1,10 +1,7 @@
-using Config;
 using Scene;
-using TD_DPL;
 using UI;
 using UnityEngine;
 using UnityEngine.UI;
-using UNO;
 
 /// <summary>
 /// Single-style banner for map names, plus a level preview on random-theme maps.

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using Config;
-using TD_DPL;
 using UI;
 
 /// <summary>

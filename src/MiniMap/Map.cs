@@ -3,8 +3,6 @@ using UnityEngine;
 using System;
 using System.Linq;
 using Scene;
-using Framework.Managers;
-using TeleportCity;
 
 namespace MiniMap
 {
@@ -985,19 +983,19 @@ namespace MiniMap
             if (ble == null) return false;
             switch (ble.EType)
             {
-                // A sleeping monster is shown only when its entry is first created and showSelf is
+                // An NPC is shown only when its entry is first created and showSelf is
                 // set. After that, updates skip it.
                 case ElementType.Monster when ble is LgcMonster lm:
-                    if (lm.state == (int)ENUM_MONSTER_STATE.Sleep)
+                    if (lm.state == (int)MonsterState.NPC)
                     {
                         if (!isCreate || !lm.showSelf) return false;
                     }
-                    if (lm.state == (int)ENUM_MONSTER_STATE.Normal)
+                    if (lm.state == (int)MonsterState.NORMAL)
                     {
                         // A normal monster is hidden when it is not shown for the task, is being
                         // removed or dissolving, or has no HP left.
                         if (!lm.taskShow || lm.needRemove || lm.dissolve > 0) return false;
-                        if (lm.GetAttr((int)Egcc.ENUM_Attr_Type.Attr_Cur_HP) <= 0) return false;
+                        if (lm.GetAttr((int)AttrType.HP) <= 0) return false;
                     }
                     break;
                 case ElementType.Monster:
@@ -1060,11 +1058,11 @@ namespace MiniMap
                     case ElementType.Monster:
                         {
                             LgcMonster lgc = ble as LgcMonster;
-                            if (lgc.state == (int)ENUM_MONSTER_STATE.Sleep)
+                            if (lgc.state == (int)MonsterState.NPC)
                             {
-                                // A sleeping monster whose talk scene ends in a challenge event
+                                // An NPC whose talk scene ends in a challenge event
                                 // uses state 2, so it gets its own icon.
-                                if (lgc.cfg.talk != 0 && Cfgcinema.Get(lgc.cfg.talk).end_event != 0 && Cfgevent.Get(Cfgcinema.Get(lgc.cfg.talk).end_event).type == (int)ENUM_EVENT.Challenge)
+                                if (lgc.cfg.talk != 0 && Cfgcinema.Get(lgc.cfg.talk).end_event != 0 && Cfgevent.Get(Cfgcinema.Get(lgc.cfg.talk).end_event).type == ENUM_EVENT.Challenge)
                                 {
                                     state = 2;
                                 }

@@ -51,7 +51,7 @@ namespace Scene
             {
                 if (_dissolve != value)
                 {
-                    SetChangeFlag((int)ElementChangeFlag.Dissolve);
+                    SetChangeFlag((int)ElementChangeFlag.DissolveChange);
                     _dissolve = value;
                 }
             }
@@ -69,7 +69,7 @@ namespace Scene
             {
                 if (_scale != value)
                 {
-                    SetChangeFlag((int)ElementChangeFlag.Scale);
+                    SetChangeFlag((int)ElementChangeFlag.ScaleChange);
                     _scale = value;
                 }
             }
@@ -82,7 +82,7 @@ namespace Scene
             {
                 if (_faceRight != value)
                 {
-                    SetChangeFlag((int)ElementChangeFlag.FaceRight);
+                    SetChangeFlag((int)ElementChangeFlag.FaceChange);
                     _faceRight = value;
                 }
             }
@@ -96,7 +96,7 @@ namespace Scene
             {
                 if (_pos != value)
                 {
-                    SetChangeFlag((int)ElementChangeFlag.Pos);
+                    SetChangeFlag((int)ElementChangeFlag.PosChange);
                     _pos = value;
                     landPos = value;
                 }
@@ -113,7 +113,7 @@ namespace Scene
             {
                 if (_alpha != value)
                 {
-                    SetChangeFlag((int)ElementChangeFlag.Alpha);
+                    SetChangeFlag((int)ElementChangeFlag.AlphaChange);
                     _alpha = value;
                 }
             }
@@ -128,7 +128,7 @@ namespace Scene
                     return;
 
                 _showSelf = value;
-                SetChangeFlag((int)ElementChangeFlag.ShowSelf);
+                SetChangeFlag((int)ElementChangeFlag.ShowChange);
             }
         }
         protected virtual void CheckShowSelf()
@@ -139,7 +139,7 @@ namespace Scene
         {
             if (_pos != p)
             {
-                SetChangeFlag((int)ElementChangeFlag.Transfer);
+                SetChangeFlag((int)ElementChangeFlag.TransferPos);
                 _pos = p;
             }
         }
@@ -481,7 +481,7 @@ namespace Scene
                 applyed = true;
                 var newbuff = LgcBuff.Create(sid, this, ownerId, magicAtk, isEquipSkillBuff, srcSkill, srcWeapon);
                 listBuff.Add(newbuff);
-                SetChangeFlag((int)ElementChangeFlag.Buff);
+                SetChangeFlag((int)ElementChangeFlag.BuffListChange);
             }
             else
             {
@@ -491,7 +491,7 @@ namespace Scene
                     buff.remainTime = 0;
                     var newbuff = LgcBuff.Create(sid, this, ownerId, magicAtk, isEquipSkillBuff, srcSkill, srcWeapon);
                     listBuff.Add(newbuff);
-                    SetChangeFlag((int)ElementChangeFlag.Buff);
+                    SetChangeFlag((int)ElementChangeFlag.BuffListChange);
                 }
             }
             return applyed;
@@ -647,7 +647,7 @@ namespace Scene
         {
             spriteColorDelta = time;
             spriteColor = newColor;
-            SetChangeFlag((int)ElementChangeFlag.SpriteColor);
+            SetChangeFlag((int)ElementChangeFlag.ColorChange);
         }
         /// <summary>
         /// 上一帧动作帧改变次数
@@ -733,7 +733,7 @@ namespace Scene
                 actionType = type;
                 _actionId = id;
                 actionLoop = loop;
-                SetChangeFlag((int)ElementChangeFlag.ActionFrame);
+                SetChangeFlag((int)ElementChangeFlag.ActionChange);
                 spriteIndex = atlasAction.range.x;
                 cycleFrameTime = atlasAction.cycleFrameTime;
                 skipFrameTime = atlasAction.skipFrames.Length;

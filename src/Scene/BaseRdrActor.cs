@@ -35,7 +35,7 @@ namespace Scene
             cache.shadowRenderer.enabled = actor.showShadow;
 
             // The shadow is hidden while the actor is dead.
-            cache.shadowRenderer.enabled = actor.showShadow && actor.GetAttr((int)ATTR.HP) > 0;
+            cache.shadowRenderer.enabled = actor.showShadow && actor.GetAttr((int)AttrType.HP) > 0;
             SpriteRenderer renderer = cache != null ? cache.renderer : null;
             if (cfg.shader.Length >= 3 && renderer != null)
             {
@@ -108,31 +108,31 @@ namespace Scene
             if ((isNewFrame) && (elementNow.changeFlag > 0))
             {
 
-                if (elementNow.GetChangeFlag((int)LgcChangeFlag.BUFF))
+                if (elementNow.GetChangeFlag((int)ElementChangeFlag.BuffListChange))
                 {
                     CheckBuffVfx(elementNow);
                 }
-                if (actor.GetChangeFlag((int)LgcChangeFlag.FACE_RIGHT))
+                if (actor.GetChangeFlag((int)ElementChangeFlag.FaceChange))
                 {
                     root.localScale = elementNow.faceRight ? Vector3.one * currScale / 100
                         : faceLeftScale * currScale / 100;
                 }
-                if (actor.GetChangeFlag((int)LgcChangeFlag.POSX))
+                if (actor.GetChangeFlag((int)ElementChangeFlag.PosChange))
                 {
                     // Dead actors keep their last transform.
-                    if (actor.GetAttr((int)ATTR.HP) > 0)
+                    if (actor.GetAttr((int)AttrType.HP) > 0)
                     {
                         root.localScale = elementNow.faceRight ? Vector3.one * currScale / 100
                        : faceLeftScale * currScale / 100;
                         root.position = actor.renderPos;
                     }
-                    cache.shadowRenderer.enabled = actor.showShadow && actor.GetAttr((int)ATTR.HP) > 0;
+                    cache.shadowRenderer.enabled = actor.showShadow && actor.GetAttr((int)AttrType.HP) > 0;
                 }
-                if (actor.GetChangeFlag((int)LgcChangeFlag.SHOW_SHADOW))
+                if (actor.GetChangeFlag((int)ElementChangeFlag.ShadowChange))
                 {
-                    cache.shadowRenderer.enabled = actor.showShadow && actor.GetAttr((int)ATTR.HP) > 0;
+                    cache.shadowRenderer.enabled = actor.showShadow && actor.GetAttr((int)AttrType.HP) > 0;
                 }
-                if (actor.GetChangeFlag((int)LgcChangeFlag.GHOST))
+                if (actor.GetChangeFlag((int)ElementChangeFlag.FrozenChange))
                 {
                     SpriteRenderer renderer = cache != null ? cache.renderer : null;
                     if (renderer != null)
@@ -142,7 +142,7 @@ namespace Scene
                         renderer.SetPropertyBlock(propertyBlock);
                     }
                 }
-                if (actor.GetChangeFlag((int)LgcChangeFlag.MAGIC))
+                if (actor.GetChangeFlag((int)ElementChangeFlag.BloomChange))
                 {
                     ResetBloom(actor);
                 }

@@ -141,7 +141,7 @@ namespace Scene {
             // Motion 5 orbits the owner at circleDis, 1800 units above its position, and
             // disappears once the owner is gone or dead.
             if (cfgbullet.motion == 5) {
-                if (Singleton<LogicScene>.Instance.GetElement(lgcBullet.ownerId) is not BaseLgcActor targetActor || targetActor.GetFinalAttr((int)ActorAttr.HP) <= 0) {
+                if (Singleton<LogicScene>.Instance.GetElement(lgcBullet.ownerId) is not BaseLgcActor targetActor || targetActor.GetFinalAttr((int)AttrType.HP) <= 0) {
                     collideDoor = collideTrap = collideWall = false;
                     finished = true;
                     element.needRemove = true;
@@ -231,10 +231,10 @@ namespace Scene {
                 for (int i = 0; i < results.Count; i++) {
                     var result = results[i];
                     anyExe |= result.ApplySkill(lgcBullet, sk,talent_sk, lgcBullet.sacredAndTalentPercent, lgcBullet.damageRatio,lgcBullet.equipSid);
-                    if (sk.aim_buff != 0 && result.GetAttr((int)ActorAttr.HP) > 0 && sk.aim_buff_odds >= LgcRandomNumber.Get()) {
+                    if (sk.aim_buff != 0 && result.GetAttr((int)AttrType.HP) > 0 && sk.aim_buff_odds >= LgcRandomNumber.Get()) {
                         result.AddBuff(sk.aim_buff, lgcBullet.ownerId, sk.hurt_type == 2, false, cfgbullet.fly_skill,lgcBullet.equipSid);
                     }
-                    if(sk.aim_aura != 0 && result.GetAttr((int)ActorAttr.HP) > 0) {
+                    if(sk.aim_aura != 0 && result.GetAttr((int)AttrType.HP) > 0) {
                         result.AddAura(sk.aim_aura);
                     }
                 }
@@ -298,10 +298,10 @@ namespace Scene {
                         for (int i = 0; i < targets.Count; i++) {
                             var result = targets[i];
                             anyExe |= result.ApplySkill(lgcBullet, sk, talent_sk, lgcBullet.sacredAndTalentPercent, lgcBullet.damageRatio,lgcBullet.equipSid);
-                            if (sk.aim_buff != 0 && result.GetAttr((int)ActorAttr.HP) > 0 && sk.aim_buff_odds >= LgcRandomNumber.Get()) {
+                            if (sk.aim_buff != 0 && result.GetAttr((int)AttrType.HP) > 0 && sk.aim_buff_odds >= LgcRandomNumber.Get()) {
                                 result.AddBuff(sk.aim_buff, lgcBullet.ownerId, sk.hurt_type == 2, false, cfgbullet.end_skill,lgcBullet.equipSid);
                             }
-                            if (sk.aim_aura != 0 && result.GetAttr((int)ActorAttr.HP) > 0) {
+                            if (sk.aim_aura != 0 && result.GetAttr((int)AttrType.HP) > 0) {
                                 result.AddAura(sk.aim_aura);
                             }
                         }

@@ -1,7 +1,4 @@
-using Logic;
-using Manager;
 using UI;
-using UI.Element;
 using UnityEngine;
 
 namespace Scene

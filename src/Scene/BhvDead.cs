@@ -1,5 +1,3 @@
-using Logic;
-using Manager;
 using System;
 using System.Collections.Generic;
 using ThinkingAnalytics;

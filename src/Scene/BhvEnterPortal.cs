@@ -1,5 +1,3 @@
-using Logic;
-using Manager;
 using UnityEngine;
 
 namespace Scene
@@ -124,7 +122,7 @@ namespace Scene
                 finished = true;
                 if (lgcPortal.cfg.type == 17)
                 {
-                    lgcPortal.state = (int)LgcResBuilding.State.GONE;
+                    lgcPortal.state = (int)ENUM_PORTAL_STATE.Completed;
                 }
                 var player = SingletonDataPool<DplPlayer>.Instance;
                 // param -2 returns to the last exit door and map level; a positive param with a

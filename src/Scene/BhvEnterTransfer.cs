@@ -1,5 +1,3 @@
-using Logic;
-using Manager;
 using UI;
 using UnityEngine;
 using UnityEngine.EventSystems;

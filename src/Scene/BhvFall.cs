@@ -1,5 +1,3 @@
-using Logic;
-using Manager;
 using UnityEngine;
 
 namespace Scene

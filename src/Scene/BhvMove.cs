@@ -21,7 +21,7 @@ namespace Scene
 				return;
 			}
 
-			element.SetAction(ActionType.Move, -1, true, player.GetFinalAttr(AttrType.Mspeed));
+			element.SetAction(ActionType.Move, -1, true, player.GetFinalAttr(AttrType.MOVE_SPEED));
 			player.ResetFaceByWant();
 			fall = false;
 			ghostDelta = player.cfg.ghost[6];

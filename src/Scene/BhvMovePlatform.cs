@@ -31,7 +31,7 @@ namespace Scene
             VInt2 oldPos = lgcMovePlatform.pos;
             VInt2 newPos = oldPos;
             Cfgbuilding cfg = lgcMovePlatform.cfg;
-            if (cfg.type == (int)BUILDINGTYPE.movePingtai)
+            if (cfg.type == (int)BUILDING_TYPE.MOVE_PLATFORM)
             {
                 // speed is in units per second, so it is scaled by delta in ms; for example speed
                 // 3000 and delta 16 give 48.
@@ -50,7 +50,7 @@ namespace Scene
 
                 newPos = VInt2.Lerp(from, to, posDelta, posDistance);
             } 
-            else if (cfg.type == (int)BUILDINGTYPE.balance)
+            else if (cfg.type == (int)BUILDING_TYPE.ORBIT_MOVE_PLATFORM)
             {
                 // arr_param[1] is degrees per second and arr_param[0] the swing radius; the unit
                 // direction is scaled by 1000, hence the division.

@@ -135,7 +135,7 @@ namespace Scene
             {
                 hasSetAction = true;
                 // The animation plays at the actor's move speed rate.
-                element.SetAction(ActionType.Move, -1, true, lgcActor.GetFinalAttr(AttrType.moveSpeedRate));
+                element.SetAction(ActionType.Move, -1, true, lgcActor.GetFinalAttr(AttrType.MOVE_SPEED));
             }
 
             element.pos = newPos;

@@ -46,7 +46,7 @@ namespace Scene
                     continue;
 
                 //  检查碰撞范围
-                if (player.GetAttr(AttrType.hp) <= 0 || !IntMath.IsRectIntersect(element.pos, attackRect, player.pos, player.collideRect))
+                if (player.GetAttr(AttrType.HP) <= 0 || !IntMath.IsRectIntersect(element.pos, attackRect, player.pos, player.collideRect))
                     continue;
 
                 BhvShield behavior = player.currBehavior as BhvShield;
@@ -76,10 +76,10 @@ namespace Scene
                     bool apply = player.ApplySkill(element, cfgskill, null, 0, 100, equipSid);
 
                     //  Buff ID非0，角色存活，敌方Buff
-                    if (cfgskill.aim_buff != 0 && player.GetAttr(AttrType.hp) > 0 && cfgskill.aim_buff_odds >= LgcRandomNumber.Get())
+                    if (cfgskill.aim_buff != 0 && player.GetAttr(AttrType.HP) > 0 && cfgskill.aim_buff_odds >= LgcRandomNumber.Get())
                         player.AddBuff(cfgskill.aim_buff, element.id, cfgskill.hurt_type == 2, false, skillId);
 
-                    if (cfgskill.aim_aura != 0 && player.GetAttr(AttrType.hp) > 0)
+                    if (cfgskill.aim_aura != 0 && player.GetAttr(AttrType.HP) > 0)
                         player.AddAura(cfgskill.aim_aura);
 
                     // Without repeat triggers the player is hit at most once per cast.

@@ -80,9 +80,9 @@ namespace Scene
             {
                 for (int a = 0; a < count; ++a)
                 {
-                    // Drop chance is the special_drop attribute plus cri_ratio scaled by SMFR
+                    // Drop chance is the SMFB attribute plus LUCKY scaled by SMFR
                     // percent, and it is recomputed on every roll.
-                    var odds = player.GetFinalAttr(FinalAttr.special_drop) + player.GetFinalAttr(FinalAttr.cri_ratio) * Cfgglobal.SMFR / 100;//掉落率
+                    var odds = player.GetFinalAttr(AttrType.SMFB) + player.GetFinalAttr(AttrType.LUCKY) * Cfgglobal.SMFR / 100;//掉落率
                     var odds1 = LgcRandomNumber.Get();
                     if (odds1 <= odds)
                     {
@@ -103,7 +103,7 @@ namespace Scene
             {
                 for (int a = 0; a < count; ++a)
                 {
-                    var odds = player.GetFinalAttr(FinalAttr.normal_drop) + player.GetFinalAttr(FinalAttr.cri_ratio) * Cfgglobal.NMFR / 100;//掉落率
+                    var odds = player.GetFinalAttr(AttrType.NMFB) + player.GetFinalAttr(AttrType.LUCKY) * Cfgglobal.NMFR / 100;//掉落率
                     var odds1 = LgcRandomNumber.Get();
                     if (odds1 <= odds)
                     {
@@ -288,10 +288,10 @@ namespace Scene
                 {
                     int odds = 0;
                     if (cfgitem.type == 4)
-                        odds = player.GetFinalAttr(FinalAttr.gold_drop);
+                        odds = player.GetFinalAttr(AttrType.GOLD_UP);
                     else if (cfgitem.type == 6)
-                        odds = player.GetFinalAttr(FinalAttr.exp_drop);
-                    // Percentage bonus: 50 gold with gold_drop 20 gives 50 + 10 = 60. Items with
+                        odds = player.GetFinalAttr(AttrType.EXP_UP);
+                    // Percentage bonus: 50 gold with GOLD_UP 20 gives 50 + 10 = 60. Items with
                     // overlay 1 never get it.
                     count += count * odds / 100;
                 }

@@ -59,7 +59,7 @@ namespace Scene
                 {
                     state = 1;
                     reCloseDelta = 0;
-                    this.SetChangeFlag((int)ElementChangeFlag.State);
+                    this.SetChangeFlag((int)ElementChangeFlag.StateChange);
                 }
             }
             if (waitDropDelta > 0)
@@ -107,7 +107,7 @@ namespace Scene
 
             state = 2;
             reCloseDelta = cfg.param;
-            this.SetChangeFlag((int)ElementChangeFlag.State);
+            this.SetChangeFlag((int)ElementChangeFlag.StateChange);
             waitDropDelta = 600;
         }
 

@@ -20,10 +20,10 @@ namespace Scene
         private bool hasTriggerAttr;
         public bool isEquipSkillBuff;
         /// <summary>
-        /// Per-attribute bonuses this buff adds, indexed by ATTR and summed into the holder's final
+        /// Per-attribute bonuses this buff adds, indexed by AttrType and summed into the holder's final
         /// stats by AddAttsTo.
         /// </summary>
-        private int[] attrs = new int[(int)ATTR.INDEX_MAX];
+        private int[] attrs = new int[(int)AttrType.WITH_RATIO_COUNT];
         private int srcSkill;
         private int srcWeapon;
         /// <summary>
@@ -34,7 +34,7 @@ namespace Scene
         #region 网络交互
         /// <summary>
         /// Writes every runtime field so a peer can rebuild the buff exactly; attrs go out as a
-        /// flat list of ATTR.INDEX_MAX values.
+        /// flat list of AttrType.WITH_RATIO_COUNT values.
         /// </summary>
         public buff SerializeProto()
         {
@@ -75,7 +75,7 @@ namespace Scene
             this.srcSkill = data.SrcSkill;
             this.srcWeapon = data.SrcWeapon;
             // Clearing first keeps a shorter incoming list from leaving stale values past its end,
-            // and longer lists are cut at ATTR.INDEX_MAX.
+            // and longer lists are cut at AttrType.WITH_RATIO_COUNT.
             System.Array.Clear(this.attrs, 0, this.attrs.Length);
             int count = Mathf.Min(data.Attrs.Count, this.attrs.Length);
             for (int i = 0; i < count; ++i)
@@ -242,7 +242,7 @@ namespace Scene
             }
             ++triggerCount;
             bool stateChange = false;
-            // A positive hurt_type changes HP and a negative one changes DEFENSE; 1 or -1 is a
+            // A positive hurt_type changes HP and a negative one changes MP; 1 or -1 is a
             // flat value, 4 or -4 is per mille of attrHurt, and the others are per mille of the
             // max or current value.
             if (cfg.hurt_type > 0)
@@ -255,17 +255,17 @@ namespace Scene
                 }
                 else if (cfg.hurt_type != 1)
                 {
-                    int baseHp = cfg.hurt_type == 2 ? actor.GetFinalAttr((int)ATTR.MAX_HP) : actor.GetAttr((int)ATTR.HP);
+                    int baseHp = cfg.hurt_type == 2 ? actor.GetFinalAttr((int)AttrType.MAX_HP) : actor.GetAttr((int)AttrType.HP);
                     // Above one million the per mille is taken in float so baseHp times hurt does
                     // not overflow int, for example 3,000,000 times 500.
                     hurt = baseHp > 1000000 ? (int)(baseHp * 0.001f * hurt)
                         : baseHp * hurt / 1000;
                 }
-                actor.AddAttr((int)ATTR.HP, hurt, ownerId, srcSkill, srcWeapon);
+                actor.AddAttr((int)AttrType.HP, hurt, ownerId, srcSkill, srcWeapon);
                 stateChange = hurt != 0;
                 if (stateChange)
                 {
-                    bool actorAlive = actor.GetAttr((int)ATTR.HP) > 0;
+                    bool actorAlive = actor.GetAttr((int)AttrType.HP) > 0;
                     BloodUI bloodScene = actorAlive ? UI.UIManager.Instance.FindScene<BloodUI>() : null;
                     if (bloodScene != null)
                     {
@@ -309,10 +309,10 @@ namespace Scene
                 }
                 else if (cfg.hurt_type != -1)
                 {
-                    int defense = cfg.hurt_type == -2 ? actor.GetFinalAttr((int)ATTR.MAX_DEFENSE) : actor.GetAttr((int)ATTR.DEFENSE);
+                    int defense = cfg.hurt_type == -2 ? actor.GetFinalAttr((int)AttrType.MAX_MP) : actor.GetAttr((int)AttrType.MP);
                     hurt = defense * hurt / 1000;
                 }
-                actor.AddAttr((int)ATTR.DEFENSE, hurt, ownerId, srcSkill, srcWeapon);
+                actor.AddAttr((int)AttrType.MP, hurt, ownerId, srcSkill, srcWeapon);
                 stateChange = hurt != 0;
                 if (stateChange)
                 {
@@ -337,7 +337,7 @@ namespace Scene
             return stateChange;
         }
         /// <summary>
-        /// attr_change holds index and value pairs; HP and DEFENSE are skipped because Trigger
+        /// attr_change holds index and value pairs; HP and MP are skipped because Trigger
         /// changes them directly.
         /// </summary>
         private bool TriggerAttr(BaseLgcActor actor)
@@ -357,8 +357,8 @@ namespace Scene
                 for (int i = 0; i < cfg.attr_change.Length; i += 2)
                 {
                     int attrIndex = cfg.attr_change[i];
-                    if ((int)ATTR.HP == attrIndex
-                        || (int)ATTR.DEFENSE == attrIndex)
+                    if ((int)AttrType.HP == attrIndex
+                        || (int)AttrType.MP == attrIndex)
                     {
                         continue;
                     }
@@ -383,7 +383,7 @@ namespace Scene
             {
                 return;
             }
-            int maxIndex = (int)ATTR.INDEX_MAX;
+            int maxIndex = (int)AttrType.WITH_RATIO_COUNT;
             for (int i = 0; i < maxIndex; ++i)
             {
                 int attrValue = attrs[i];
@@ -401,7 +401,7 @@ namespace Scene
         public int equipSkillCount;
         public int skill;
         //内置属性数组
-        public int[] attrs = new int[(int)ATTR.INDEX_MAX];
+        public int[] attrs = new int[(int)AttrType.WITH_RATIO_COUNT];
         //装备词条属性数组
         public int[] arrEquipSkill = new int[5];
         public int[] arrEquipSkillDamage = new int[5];
@@ -424,7 +424,7 @@ namespace Scene
 
         public void AddAttsTo(int[] finalAttrs)
         {
-            for (int i = 0; i < (int)ATTR.INDEX_MAX; ++i)
+            for (int i = 0; i < (int)AttrType.WITH_RATIO_COUNT; ++i)
             {
                 finalAttrs[i] += attrs[i];
             }

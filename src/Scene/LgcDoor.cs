@@ -1,9 +1,5 @@
 using System;
 using Google.Protobuf;
-using NortaNix.Lgc;
-using Logic;
-using Logic.SacredThings;
-using Map_Element;
 
 
 namespace Scene
@@ -170,14 +166,14 @@ namespace Scene
         {
             // Opening from a switch always uses state 3, whatever side the player is on.
             state = 3;
-            SetChangeFlag(DIRTY_FLAG.IMPORTANT);
+            SetChangeFlag(ElementChangeFlag.StateChange);
         }
 
         public void Close()
         {
             // State 11 still blocks in IsCollideMe when arr_param[0] is nonzero.
             state = 11;
-            SetChangeFlag(DIRTY_FLAG.IMPORTANT);
+            SetChangeFlag(ElementChangeFlag.StateChange);
         }
 
         internal override bool ApplySkill(BaseLgcElement src, Cfgskill cfgskill, Cfgtalent_skill cfgtalent_Skill, int sacredAndTalentPercent, int chargePower, int equipSid)

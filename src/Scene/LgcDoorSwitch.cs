@@ -1,7 +1,4 @@
 using Google.Protobuf;
-using NortaNix.Lgc;
-using Logic;
-using Map_Element;
 
 
 namespace Scene
@@ -88,7 +85,7 @@ namespace Scene
                             InitControl();
                         }
                         state = 1;
-                        SetChangeFlag(DIRTY_FLAG.IMPORTANT);
+                        SetChangeFlag(ElementChangeFlag.StateChange);
                         LgcDoor door = Singleton<LogicScene>.Instance.GetElement(linkDoor) as LgcDoor;
                         if (door != null)
                         {
@@ -112,7 +109,7 @@ namespace Scene
                                 InitControl();
                             }
                             state = 0;
-                            SetChangeFlag(DIRTY_FLAG.IMPORTANT);
+                            SetChangeFlag(ElementChangeFlag.StateChange);
                             LgcDoor door = Singleton<LogicScene>.Instance.GetElement(linkDoor) as LgcDoor;
                             if (door != null)
                             {

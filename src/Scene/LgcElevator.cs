@@ -1,5 +1,4 @@
 using Google.Protobuf;
-using Map_Element;
 
 namespace Scene
 {
@@ -35,7 +34,7 @@ namespace Scene
                     return;
                 }
                 _state = value;
-                SetChangeFlag(DIRTY_FLAG.IMPORTANT);
+                SetChangeFlag(ElementChangeFlag.StateChange);
             }
         }
 
@@ -178,7 +177,7 @@ namespace Scene
                 }
             }
             state = up ? 3 : 2;
-            SetChangeFlag(DIRTY_FLAG.IMPORTANT);
+            SetChangeFlag(ElementChangeFlag.StateChange);
         }
 
         public override BaseBehavior GetDefaultBehavior()

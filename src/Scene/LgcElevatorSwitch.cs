@@ -1,6 +1,4 @@
 using Google.Protobuf;
-using Logic.SacredThings;
-using Map_Element;
 
 namespace Scene
 {
@@ -76,7 +74,7 @@ namespace Scene
                     {
                         // The dirty flag is raised on every interaction, even when the elevator
                         // ignores the request.
-                        SetChangeFlag(DIRTY_FLAG.IMPORTANT);
+                        SetChangeFlag(ElementChangeFlag.StateChange);
                         LgcElevator elevator = Singleton<LogicScene>.Instance.GetElement(linkElevator) as LgcElevator;
                         elevator.GoEndPoint(controlUp);
                     }

@@ -1,6 +1,4 @@
 using Google.Protobuf;
-using Logic;
-using Map_Element;
 
 namespace Scene
 {
@@ -265,7 +263,7 @@ namespace Scene
                 return;
             }
             hide = !hide;
-            SetChangeFlag(DIRTY_FLAG.IMPORTANT);
+            SetChangeFlag(ElementChangeFlag.StateChange);
         }
 
         public void ApplyItem()

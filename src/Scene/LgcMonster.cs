@@ -130,13 +130,13 @@ namespace Scene
 
         protected override void AmendPosition(VInt2 oldRect)
         {
-            // Flyers skip ground correction, and POSITION is flagged only when the correction
+            // Flyers skip ground correction, and PosChange is flagged only when the correction
             // moved the monster.
             if (isFlyActor) return;
             VInt2 v1 = pos;
             base.AmendPosition(oldRect);
             if (v1 != pos)
-                SetChangeFlag(ATTR_FLAG.POSITION);
+                SetChangeFlag(ElementChangeFlag.PosChange);
         }
 
         public override byte[] SerializeProto()
@@ -189,8 +189,8 @@ namespace Scene
 
         public override BaseBehavior GetDefaultBehavior()
         {
-            // This returns BhvFrozen when a SLOW buff is present and there is no FROZEN buff.
-            if (GetBuffByType((int)STATE_BUFF_TYPE.FROZEN) == null && GetBuffByType((int)STATE_BUFF_TYPE.SLOW) != null)
+            // This returns BhvFrozen when a FROZEN buff is present and there is no INVINCIBLE buff.
+            if (GetBuffByType((int)STATE_BUFF_TYPE.INVINCIBLE) == null && GetBuffByType((int)STATE_BUFF_TYPE.FROZEN) != null)
                 return BaseBehavior.Create<BhvFrozen>(this);
 
             if (state == 1 || cfg.behavior == 1)
@@ -231,14 +231,14 @@ namespace Scene
             // overshoots.
             playerHitMeDelta -= playerHitMeDelta > 0 ? delta : 0;
 
-            if (GetAttr((int)COUNTER.HP) <= 0) return;
+            if (GetAttr((int)AttrType.HP) <= 0) return;
 
             // A negative time marks an owned summon, which goes away as soon as its owner is gone
             // or dead.
             if (autoDisappearTime < 0)
             {
                 BaseLgcActor lgcActor = Singleton<LogicScene>.Instance.GetElement(ownerId) as BaseLgcActor;
-                if (lgcActor == null || lgcActor.GetAttr((int)COUNTER.HP) <= 0)
+                if (lgcActor == null || lgcActor.GetAttr((int)AttrType.HP) <= 0)
                 {
                     AutoDisapear();
                     return;
@@ -271,7 +271,7 @@ namespace Scene
 
             //1.NPC不显示血条
             //2.睡眠状态的boss 不显示血条
-            if (this.state == 1 || this.cfg.type != (int) SCENE_ROLE_TYPE.BOSS || this.sleep) return;
+            if (this.state == 1 || this.cfg.type != RoleType.BOSS || this.sleep) return;
 
             // The distance check runs once every 20 ticks instead of every frame.
             this.checkShowBossHudDelta--;
@@ -296,7 +296,7 @@ namespace Scene
         {
             // HP is forced to 0 so the death paths treat the monster as gone; no OnDead rewards
             // are paid here.
-            ReplaceAttr((int)COUNTER.HP, 0);
+            ReplaceAttr((int)AttrType.HP, 0);
             UI.UIManager.Instance.FindOrOpenScene<HudUI>().RequestHUD(this, 0, 0);
             Singleton<Brain>.Instance.RemoveThinker(id);
 
@@ -315,11 +315,11 @@ namespace Scene
             if (cfg.dead_to_npc == 1)
             {
                 state = 1;
-                int hp = GetFinalAttr((int) COUNTER.HP_MAX);
+                int hp = GetFinalAttr((int) AttrType.MAX_HP);
                 // An NPC brought back from death gets at least 1 HP, so it never comes back
                 // already dead.
                 hp = hp < 1 ? 1 : hp;
-                ReplaceAttr((int) COUNTER.HP, hp);
+                ReplaceAttr((int) AttrType.HP, hp);
                 BhvIdle bhv = BaseBehavior.Create<BhvIdle>(this);
                 SetCurrBehavior(bhv);
             }
@@ -370,30 +370,30 @@ namespace Scene
             }
 
             int exp = 0;
-            if (Singleton<MapManager>.Instance.cfgmap.type != (int) MAP_TYPE.PADO_TOWER)
+            if (Singleton<MapManager>.Instance.cfgmap.type != MapType.ENDLESS)
             {
-                // EXP_GET is in thousandths: a base of 200 with EXP_GET 250 gives 200*1250/1000 =
-                // 250. The Pado tower gives no exp.
-                exp = this.exp * (1000 + self.GetFinalAttr((int) COUNTER.EXP_GET)) / 1000;
+                // EXP_UP is in thousandths: a base of 200 with EXP_UP 250 gives 200*1250/1000 =
+                // 250. Endless maps give no exp.
+                exp = this.exp * (1000 + self.GetFinalAttr((int) AttrType.EXP_UP)) / 1000;
                 self.AddExp(exp);
 
                 player.AddPetExp(exp);
             }
 
-            // GOLD_GET is a percentage of the base: gold 30 with 150 gives 45. At 0 no gold is
+            // GOLD_UP is a percentage of the base: gold 30 with 150 gives 45. At 0 no gold is
             // paid.
-            int gold = cfg.gold * self.GetFinalAttr((int)COUNTER.GOLD_GET) / 100;
+            int gold = cfg.gold * self.GetFinalAttr((int)AttrType.GOLD_UP) / 100;
             player.gold += gold;
             Singleton<AccountAnalysis>.Instance.onGetCoin(gold);
 
-            int soul = cfg.soul * self.GetFinalAttr((int)COUNTER.SOUL_GET) / 100;
+            int soul = cfg.soul * self.GetFinalAttr((int)AttrType.SOUL_UP) / 100;
             player.soul += soul;
             Singleton<AccountAnalysis>.Instance.onGetSoul(soul);
 
             player.ReportMonsterDead(this);
 
             // Indexed by role type relative to NORMAL, so the type must be NORMAL or above.
-            player.arrKillMonsterForStep[this.cfg.type - (int) SCENE_ROLE_TYPE.NORMAL]++;
+            player.arrKillMonsterForStep[this.cfg.type - RoleType.NORMAL]++;
 
             scene.ReportMonsterDead(this);
 
@@ -404,7 +404,7 @@ namespace Scene
             if (exp > 0)
             {
                 Singleton<RenderScene>.Instance.AddFlyVfx(1,
-                    (cfg.type == (int) SCENE_ROLE_TYPE.TASK || cfg.type == (int) SCENE_ROLE_TYPE.EVENT) ? 3 : (cfg.type == (int) SCENE_ROLE_TYPE.STORY) ? 6 : 12,
+                    (cfg.type == RoleType.NORMAL || cfg.type == RoleType.MINION) ? 3 : (cfg.type == RoleType.ELITE) ? 6 : 12,
                     pos3D);
             }
 
@@ -441,7 +441,7 @@ namespace Scene
             bool beHit = base.ApplySkill(src, cfgskill, cfgtalent_Skill, sacredAndTalentPercent, chargePower, equipSid);
             SingletonDataPool<DplPlayer>.Instance.AddComboHit();
 
-            if (this.state == 0 && GetAttr((int)COUNTER.HP) > 0)
+            if (this.state == 0 && GetAttr((int)AttrType.HP) > 0)
             {
                 if (src.EType == ElementType.Player)
                 {
@@ -449,7 +449,7 @@ namespace Scene
                     this.playerHitMeDelta = 5000;
                 }
 
-                UI.UIManager.Instance.FindScene<HudUI>().RequestHUD(this, 5, cfg.type == (int)SCENE_ROLE_TYPE.BOSS ? 50 : 30);
+                UI.UIManager.Instance.FindScene<HudUI>().RequestHUD(this, 5, cfg.type == RoleType.BOSS ? 50 : 30);
             }
 
             return beHit;
@@ -477,8 +477,8 @@ namespace Scene
 
             if (input.type == InputType.REVIVE)
             {
-                ReplaceAttr((int)COUNTER.HP, GetFinalAttr((int)COUNTER.HP_MAX));
-                SetChangeFlag(ATTR_FLAG.DEAD);
+                ReplaceAttr((int)AttrType.HP, GetFinalAttr((int)AttrType.MAX_HP));
+                SetChangeFlag(ElementChangeFlag.AliveChange);
                 Transfer(bornPos);
                 var bhv = BaseBehavior.Create<BhvRevive>(this);
                 SetCurrBehavior(bhv);
@@ -486,7 +486,7 @@ namespace Scene
 
             // Revive is handled before this check, because a dead monster still has to react to
             // it.
-            if (GetAttr((int) COUNTER.HP) <= 0 || dissolve > 0 || currBehavior is BhvFrozen) return;
+            if (GetAttr((int) AttrType.HP) <= 0 || dissolve > 0 || currBehavior is BhvFrozen) return;
 
             switch (input.type)
             {
@@ -562,7 +562,7 @@ namespace Scene
                 case InputType.INTERACTION:
                 {
                     hasInteraction = true;
-                    SetChangeFlag(ATTR_FLAG.ACTION);
+                    SetChangeFlag(ElementChangeFlag.InteractionChange);
                     if (state == 1 && this.currBehavior is BhvIdle)
                     {
                         BhvTalk bhv = BaseBehavior.Create<BhvTalk>(this);

@@ -1,5 +1,4 @@
 using Google.Protobuf;
-using Map_Element;
 
 namespace Scene
 {

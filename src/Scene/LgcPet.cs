@@ -38,11 +38,11 @@ namespace Scene
 
         public void TransferPos(VInt2 p)
         {
-            // Clearing the last frame position, together with the TP flag, makes the move read as
+            // Clearing the last frame position, together with the Teleport flag, makes the move read as
             // a teleport rather than movement.
             lastFramePos = VInt2.zero;
             pos = p;
-            SetChangeFlag(ATTR_FLAG.TP);
+            SetChangeFlag(ElementChangeFlag.Teleport);
         }
 
         public override void DeserializeProto(byte[] data)
@@ -90,8 +90,8 @@ namespace Scene
 
             if (input.type == InputType.REVIVE)
             {
-                ReplaceAttr((int) COUNTER.HP, GetAttr((int) COUNTER.HP_MAX));
-                SetChangeFlag(ATTR_FLAG.DEAD);
+                ReplaceAttr((int) AttrType.HP, GetAttr((int) AttrType.MAX_HP));
+                SetChangeFlag(ElementChangeFlag.AliveChange);
                 dissolve = 0;
                 // Called with bornOffset, which GO_PLAYER_SIDE adds to the player's position as an
                 // offset.
@@ -100,7 +100,7 @@ namespace Scene
                 SetCurrBehavior(bhv);
             }
 
-            if (GetAttr((int) COUNTER.HP) <= 0 || dissolve > 0) return;
+            if (GetAttr((int) AttrType.HP) <= 0 || dissolve > 0) return;
 
             switch (input.type)
             {

@@ -60,7 +60,7 @@ namespace Scene
 		/// <summary>
 		/// 被玩家攻击的属性改变（例如击飞姿态）时的包含事件属性的最终属性
 		/// </summary>
-		public int[] eventAttrs = new int[Logic.EVENT_ATTR_LENGTH];
+		public int[] eventAttrs = new int[AttrType.WITH_RATIO_COUNT];
 		public List<int> listEventEquipSkill = new List<int>();
 
 		public override VInt2 pos
@@ -68,7 +68,7 @@ namespace Scene
 			set
 			{
 				base.pos = value;
-				if(!GetChangeFlag(ChangeFlag.POS))
+				if(!GetChangeFlag(ElementChangeFlag.PosChange))
 					return;
 
 				Singleton<MapMgr>.Instance.savePlayerPos(value);
@@ -87,7 +87,7 @@ namespace Scene
 					return;
 
 				_light = value;
-				SetChangeFlag(ChangeFlag.VIEW);
+				SetChangeFlag(ElementChangeFlag.LightChange);
 			}
 			get { return _light; }
 		}
@@ -100,10 +100,10 @@ namespace Scene
 		public override void AddAttr(int attrId, int value, int mender, int skill, int weapon)
 		{
 			base.AddAttr(attrId, value, mender, skill, weapon);
-			if (attrId == Logic.ACTOR_HP_ID && value < 0)
+			if (attrId == AttrType.HP && value < 0)
 				Singleton<MapMgr>.Instance.isPlayerInjured = true;
 
-			if(attrId != Logic.ACTOR_HP_ID || value >= 0)
+			if(attrId != AttrType.HP || value >= 0)
 				return;
 
 			CheckHitWarning(true);
@@ -111,8 +111,8 @@ namespace Scene
 
 		private void CheckHitWarning(bool flash)
 		{
-			int hp = attrs[Logic.ACTOR_HP_ID];
-			int maxHp = GetFinalAttr(Logic.ACTOR_MAX_HP_ID);
+			int hp = attrs[AttrType.HP];
+			int maxHp = GetFinalAttr(AttrType.MAX_HP);
 			// The warning UI opens at 25% of max HP or less. Example: max HP 1000 opens it at 250
 			// HP.
 			if(hp <= maxHp * 25 / 100)
@@ -128,7 +128,7 @@ namespace Scene
 		protected override void AddUpgradeToFinalAttrs()
 		{
 			DplPlayer dpl = SingletonDataPool<DplPlayer>.Instance;
-			for (int i = 0; i < Logic.ACTOR_ATTR_LENGTH; i++)
+			for (int i = 0; i < AttrType.COUNT; i++)
 			{
 				finalAttrs[i] += dpl.getUpgradeAttrValue(i);
 			}
@@ -145,7 +145,7 @@ namespace Scene
 
 		protected override void AddEventsToFinalAttrs()
 		{
-			int length = Logic.ACTOR_ATTR_FINAL_LENGTH;
+			int length = AttrType.WITH_RATIO_COUNT;
 			for (int i = 0; i < length; i++)
 				finalAttrs[i] += eventAttrs[i];
 		}
@@ -153,7 +153,7 @@ namespace Scene
 
 		public override void Tick(int delta)
 		{
-			if(GetAttr(Logic.ACTOR_HP_ID) > 0)
+			if(GetAttr(AttrType.HP) > 0)
 			{
 				survivalTime += delta;
 
@@ -164,12 +164,12 @@ namespace Scene
 					// max MP.
 					recoverMpDelta = 1000;
 
-					int recoverValue = GetFinalAttr(Logic.ACTOR_REGAIN_MP_ID);
-					int left = attrs[Logic.PLAYER_MP_ID];
-					int toFull = GetFinalAttr(Logic.PLAYER_MAX_MP_ID) - left;
+					int recoverValue = GetFinalAttr(AttrType.MP_RECOVER);
+					int left = attrs[AttrType.MP];
+					int toFull = GetFinalAttr(AttrType.MAX_MP) - left;
 					recoverValue = recoverValue > toFull ? toFull : recoverValue;
 
-					AddAttr(Logic.PLAYER_MP_ID, recoverValue,id, 0,0);
+					AddAttr(AttrType.MP, recoverValue,id, 0,0);
 				}
 			}
 
@@ -204,8 +204,8 @@ namespace Scene
 			farawayCancelTick = false;
 			base.InitFromCfg(cfgId, lv);
 			FlushByDpl(true, false, false);
-			ReplaceAttr(Logic.ACTOR_HP_ID, GetFinalAttr(Logic.ACTOR_MAX_HP_ID), 0, true);
-			ReplaceAttr(Logic.PLAYER_MP_ID, GetFinalAttr(Logic.PLAYER_MAX_MP_ID), 0, true);
+			ReplaceAttr(AttrType.HP, GetFinalAttr(AttrType.MAX_HP), 0, true);
+			ReplaceAttr(AttrType.MP, GetFinalAttr(AttrType.MAX_MP), 0, true);
 			UpdateTalent();
 		}
 
@@ -269,8 +269,8 @@ namespace Scene
 			//已经升到满级
 			if (cfgLevel == null)
 				cfgLevel = Cfgplayer_level.GetByTypeAndLevel(1, level);
-			ReplaceAttr(Logic.PLAYER_XP_MAX22, cfgLevel.exp, 0, true);
-			ReplaceAttr(Logic.PLAYER_XP_ID, 0, 0, true);
+			ReplaceAttr(AttrType.MAX_EXP, cfgLevel.exp, 0, true);
+			ReplaceAttr(AttrType.EXP, 0, 0, true);
 		}
 
 		public bool isExpectFace
@@ -364,7 +364,7 @@ namespace Scene
 		{
 			_weaponActionId = id;
 			weaponActionLoop = loop;
-			SetChangeFlag(ChangeFlag.WEAPON_ACTION);
+			SetChangeFlag(ElementChangeFlag.WeaponActionChange);
 			if (id == 0)
 			{
 				weaponAction = null;
@@ -576,7 +576,7 @@ namespace Scene
 			{
 				// check_monster_dead 1 requires the monster to be dead after the hit, 2 requires
 				// it to be alive.
-				if (cfgequip_skill.check_monster_dead != (monster.GetAttr(Logic.ACTOR_HP_ID) > 0 ? 2 : 1))
+				if (cfgequip_skill.check_monster_dead != (monster.GetAttr(AttrType.HP) > 0 ? 2 : 1))
 					return damage;
 			}
 			
@@ -852,10 +852,10 @@ namespace Scene
 
 		public override BaseBehavior GetDefaultBehavior()
 		{
-			if (GetAttr(Logic.ACTOR_HP_ID) <= 0)
+			if (GetAttr(AttrType.HP) <= 0)
 				return BaseBehavior.Create<BhvDead>(this);
 
-			if (GetBuffByType(Logic.BUFF_TYPE_SEALED) == null && GetBuffByType(Logic.BUFF_TYPE_FOZEN) != null)
+			if (GetBuffByType((int)STATE_BUFF_TYPE.INVINCIBLE) == null && GetBuffByType((int)STATE_BUFF_TYPE.FROZEN) != null)
 				return BaseBehavior.Create<BhvFrozen>(this);
 
 			bool isLanding = IsLanding();
@@ -901,13 +901,13 @@ namespace Scene
 			if(cfg.can_level_up == 0)
 				return;
 			
-			int left = GetAttr(Logic.PLAYER_XP_ID);
-			int max = GetAttr(Logic.PLAYER_XP_MAX22);
+			int left = GetAttr(AttrType.EXP);
+			int max = GetAttr(AttrType.MAX_EXP);
 			int deltaMax = max - left;
 			// Exp that does not fill the bar is simply added, with no level check.
 			if (exp < deltaMax)
 			{
-				AddAttr(Logic.PLAYER_XP_ID, exp, 0, 0, 0);
+				AddAttr(AttrType.EXP, exp, 0, 0, 0);
 				return;
 			}
 			
@@ -929,14 +929,14 @@ namespace Scene
 				// than the new cap, the method recurses for the next level. Example: cap 100 at 90
 				// XP, gain 250, carry 240; with a new cap of 200 the recursion adds 240 more.
 				deltaMax = exp - deltaMax;
-				max = GetAttr(Logic.PLAYER_XP_MAX22);
+				max = GetAttr(AttrType.MAX_EXP);
 				if (deltaMax > max)
 				{
-					ReplaceAttr(Logic.PLAYER_XP_ID, 0, 0, true);
+					ReplaceAttr(AttrType.EXP, 0, 0, true);
 					AddExp(deltaMax);
 				}
 				else
-					ReplaceAttr(Logic.PLAYER_XP_ID, deltaMax, 0, true);
+					ReplaceAttr(AttrType.EXP, deltaMax, 0, true);
 				
 				// The level-up effect and slow motion play only once per logic frame, even when
 				// several levels are gained in one recursive call.
@@ -965,7 +965,7 @@ namespace Scene
 			else
 			{
 				// With no template for the next level, XP is pinned at the cap.
-				ReplaceAttr(Logic.PLAYER_XP_ID, max, 0, true);
+				ReplaceAttr(AttrType.EXP, max, 0, true);
 			}
 		}
 
@@ -980,7 +980,7 @@ namespace Scene
 				return false;
 			
 			//主角对敌人增减益buff和出色效果
-			if(cfg.type == Logic.BUFF_TYPE_NEGATIVE && invincible)
+			if(cfg.type == (int)STATE_BUFF_TYPE.NEGATIVE && invincible)
 				return false;
 			
 			if (SingletonDataPool<DplPlayer>.Instance.listImmuneBuff.Contains(cfg.sacred))
@@ -1088,20 +1088,20 @@ namespace Scene
 			if(currBehavior is BhvFrozen)
 				return;
 
-			bool dead = GetAttr(Logic.ACTOR_HP_ID) <= 0;
+			bool dead = GetAttr(AttrType.HP) <= 0;
 			switch (input.type)
 			{
 				case InputType.REVIVE:
 					// HP is set to 1 before the refresh so the actor is alive while buffs and
 					// equipment reapply, then it is filled to the new maximum.
-					ReplaceAttr(Logic.ACTOR_HP_ID, 1, 0, true);
+					ReplaceAttr(AttrType.HP, 1, 0, true);
 					dissolve = 0;
 					wantShield = shieldCD = 0;
 					FlushSoulBuff();
 					//这里不知道死亡时是否装备了，死亡逻辑与装备影响hp，是两个息息相关的过程
 					FlushByDpl(true, true, true);
-					ReplaceAttr(Logic.ACTOR_HP_ID, GetFinalAttr(Logic.ACTOR_MAX_HP_ID), 0, true);
-					ReplaceAttr(Logic.PLAYER_MP_ID, GetFinalAttr(Logic.PLAYER_MAX_MP_ID), 0, true);
+					ReplaceAttr(AttrType.HP, GetFinalAttr(AttrType.MAX_HP), 0, true);
+					ReplaceAttr(AttrType.MP, GetFinalAttr(AttrType.MAX_MP), 0, true);
 					if (SingletonDataPool<DplPlayer>.Instance.lastKillMeType != ElementType.Player)
 					{
 						BhvSleep sleep = BaseBehavior.Create<BhvSleep>(this);
@@ -1176,7 +1176,7 @@ namespace Scene
 						((BhvUseSkill)currBehavior).EndCharge();
 					// Releasing the shield key cancels a pending shield; only slots 0 and 1 are
 					// checked.
-					if (input.param <= 1 && input.param >= 0 && arrEquip[input.param] != null && arrEquip[input.param].cfg.sub_type == Logic.SUB_TYPE_WEAPON_SHIELD)
+					if (input.param <= 1 && input.param >= 0 && arrEquip[input.param] != null && arrEquip[input.param].cfg.sub_type == WeaponType.Shield)
 					{
 					    wantShield = 0;
 					}
@@ -1193,7 +1193,7 @@ namespace Scene
 						if (input.param <= 1 && arrEquip[input.param] != null)
 						{
 							LgcEquip equip = arrEquip[input.param];
-							if (equip.cfg.sub_type == Logic.SUB_TYPE_WEAPON_SHIELD)
+							if (equip.cfg.sub_type == WeaponType.Shield)
 							{
 								//设置下一个防御
 								HandleShieldStart(equip.skill);
@@ -1291,7 +1291,7 @@ namespace Scene
 					UpdateTalent();
 					break;
 				case InputType.SUICIDE:
-					ReplaceAttr(Logic.ACTOR_HP_ID, 0, 0, true);
+					ReplaceAttr(AttrType.HP, 0, 0, true);
 					break;
 			}
 		}
@@ -1342,7 +1342,7 @@ namespace Scene
 				return;
 			
 			wantShield = shieldSkill;
-			if(GetAttr(Logic.ACTOR_HP_ID) <= 0 || shieldCD > 0 || currBehavior is BhvFrozen)
+			if(GetAttr(AttrType.HP) <= 0 || shieldCD > 0 || currBehavior is BhvFrozen)
 				return;
 			// Only grounded, controllable states switch into the shield right away; other states
 			// pick it up once they end and fall back to the default behavior.
@@ -1400,14 +1400,14 @@ namespace Scene
 			realDamage = FightMath.CalculateDarkDecDamage(this, realDamage);
 			
 			realDamage = realDamage < leastDamage ? leastDamage : realDamage;
-			AddAttr(Logic.ACTOR_HP_ID, -realDamage, owner == null ? 0 : owner.id, cfgskill.id, equipSid);
+			AddAttr(AttrType.HP, -realDamage, owner == null ? 0 : owner.id, cfgskill.id, equipSid);
 			
 			int bloodSuckResult = 0;
-			bool isLive = GetAttr(Logic.ACTOR_HP_ID) > 0;
+			bool isLive = GetAttr(AttrType.HP) > 0;
 			if (owner != null && isLive)
 			{
 				bloodSuckResult = FightMath.CalculateBloodSucking(owner);
-				owner.AddAttr(Logic.ACTOR_HP_ID, bloodSuckResult, owner.id, 0, 0);
+				owner.AddAttr(AttrType.HP, bloodSuckResult, owner.id, 0, 0);
 			}
 
 			if (realDamage > 0 && cfgskill.hurt_color.Length >= 3)
@@ -1422,7 +1422,7 @@ namespace Scene
 			// priority wins.
 			bool canBeRigor = cfgskill.rigor_param.Length >= 4 && cfgskill.rigor_param[0] != 0 && cfgskill.rigor_param[1] > priority;//定义优先级，数字越大，越不该被打断
 			//免于僵直状态
-			if (!dealPassive && !shieldValid && !ignoreRigor && canBeRigor && isLive && !(currBehavior is BhvFrozen) && GetFinalAttr(Logic.ACTOR_RIGOR_RESIST) <= 0)
+			if (!dealPassive && !shieldValid && !ignoreRigor && canBeRigor && isLive && !(currBehavior is BhvFrozen) && GetFinalAttr(AttrType.IMMUNE_RIGOR) <= 0)
 				rigor += cfgskill.rigor[0];
 			// Stagger builds up across hits; crossing the threshold resets it and starts the hurt
 			// state.
@@ -1445,9 +1445,9 @@ namespace Scene
 				if (bloodHudOffset > 1)
 					bloodHudOffset = -1;
 				
-				bloodUI.RequestBlood(realDamage.ToString(), pos.vec3, bloodHudOffset, isCrit, isCrit ? Logic.DAMAGE_IMPL_FORMAT_CRIICIAL : Logic.DAMAGE_IMPL_FORMAT_NORMAL);
+				bloodUI.RequestBlood(realDamage.ToString(), pos.vec3, bloodHudOffset, isCrit, isCrit ? BloodFontType.player_hurt_big : BloodFontType.player_hurt);
 				if(bloodSuckResult > 0 && owner != null)
-					bloodUI.RequestBlood(bloodSuckResult.ToString(), owner.pos.vec3, bloodHudOffset, false, Logic.DAMAGE_IMPL_FORMAT_BLOOD_SUCK);
+					bloodUI.RequestBlood(bloodSuckResult.ToString(), owner.pos.vec3, bloodHudOffset, false, BloodFontType.add_hp);
 			}
 
 			//角色受击特效和音效
@@ -1498,7 +1498,7 @@ namespace Scene
 			base.OnDead(killer, killSkill, killWeapon);
 
 			ClearItemCD();
-			Singleton<LogicScene>.Instance.ClearSkillCDExclude(Logic.PLAYER_ID);
+			Singleton<LogicScene>.Instance.ClearSkillCDExclude(id);
 			hasAttrChange = true;
 		}
 		
@@ -1692,8 +1692,8 @@ namespace Scene
 			int cost = cfgTalentSkill == null ? cfg.cost : cfgTalentSkill.re_cost;
 			// Cost reduction is a percent capped at 100, so the cost never goes below zero.
 			// Example: cost 50 with 30% reduction gives 35.
-			cost = cost * (100 - Mathf.Min(100, GetFinalAttr(Logic.SKILL_COST_REDUCE_ID))) / 100;
-			if (GetFinalAttr(Logic.PLAYER_MP_ID) < cost)
+			cost = cost * (100 - Mathf.Min(100, GetFinalAttr(AttrType.SKILL_MP_COST_PARAM))) / 100;
+			if (GetFinalAttr(AttrType.MP) < cost)
 			{
 				SysInfoUI.OpenWith(T.t("lack_of_mp"));
 				return;
@@ -1835,11 +1835,11 @@ namespace Scene
 			speed.x = 0;
 			speed.y = 0;
 			jumpEnergy = fullJumpEnergy;
-			AddBuff(Logic.FALLOUT_BUFF_ID, 0);
+			AddBuff(20005, 0);
 			// Repositioning waits 0.2 s and is skipped if the player died in between.
 			TimerUtil.SetTimeOut(0.2f, () =>
 			{
-				if (GetAttr(Logic.ACTOR_HP_ID) <= 0)
+				if (GetAttr(AttrType.HP) <= 0)
 					return;
 				resetPosAfterFall();
 			});
@@ -1877,17 +1877,17 @@ namespace Scene
 			{
 				Cfgevent cfg = Cfgevent.Get(servList[i]);
 
-				eventAttrs[Logic.ACTOR_MAX_HP_ID] += cfg.att_max_hp;
-				eventAttrs[Logic.PLAYER_MAX_MP_ID] += cfg.att_max_mp;
-				eventAttrs[Logic.ACTOR_ATTR_ATK] += cfg.att_atk;
-				eventAttrs[Logic.ACTOR_ATTR_DEF] += cfg.att_def;
-				eventAttrs[Logic.ACTOR_ATTR_MATK] += cfg.att_matk;
-				eventAttrs[Logic.ACTOR_ATTR_MDEF] += cfg.att_mdef;
+				eventAttrs[AttrType.MAX_HP] += cfg.att_max_hp;
+				eventAttrs[AttrType.MAX_MP] += cfg.att_max_mp;
+				eventAttrs[AttrType.ATK] += cfg.att_atk;
+				eventAttrs[AttrType.DEF] += cfg.att_def;
+				eventAttrs[AttrType.MATK] += cfg.att_matk;
+				eventAttrs[AttrType.MDEF] += cfg.att_mdef;
 
-				eventAttrs[Logic.ACTOR_ATTR_CRIT_DAMAGE_ID] += cfg.att_crit_damage;
-				eventAttrs[Logic.ACTOR_ATTR_CRIT_ID] += cfg.att_crit;
-				eventAttrs[Logic.ACTOR_ATTR_NIMBLE_ID] += cfg.att_nimble;
-				eventAttrs[Logic.ACTOR_ATTR_LUCKY_ID] += cfg.att_lucky;
+				eventAttrs[AttrType.CRIT_DAMAGE] += cfg.att_crit_damage;
+				eventAttrs[AttrType.CRIT] += cfg.att_crit;
+				eventAttrs[AttrType.NIMBLE] += cfg.att_nimble;
+				eventAttrs[AttrType.LUCKY] += cfg.att_lucky;
 			}
 
 			listEventEquipSkill.Clear();
@@ -1979,7 +1979,7 @@ namespace Scene
 			foreach (int talent in dictTalent.Keys) {
 			    if (dictTalent[talent] != 0) {
 			        Cfgtalent cfgTalent = Cfgtalent.Get(talent);
-			        if (cfgTalent.type == Logic.TALENT_TYPE_BUFF) {
+			        if (cfgTalent.type == (int)Talent.BUFF) {
                         // Buff arrays are indexed by talent level minus 1, so a level-1 talent
                         // uses entry 0.
                         int talentBuf = (talentDark.Contains(talent) ? cfgTalent.buff_dark : cfgTalent.buff)[dictTalent[talent] - 1];
@@ -1987,7 +1987,7 @@ namespace Scene
                         hasAttrChange |= AddBuff(talentBuf, id);
 						listTalentBuff.Add(talentBuf);
 			        }
-			        else if (cfgTalent.type == Logic.TALENT_TYPE_EQUIP) {
+			        else if (cfgTalent.type == (int)Talent.EQUIP) {
 			            Cfgtalent_equip cfgTe = Cfgtalent_equip.GetByGroupAndLevel(talentDark.Contains(talent) ? cfgTalent.param_dark : cfgTalent.param, dictTalent[talent]);
 						// Equipment talent bonuses add up per equipment sub-type; the array has 8
 						// entries.

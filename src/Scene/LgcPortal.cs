@@ -65,13 +65,13 @@ namespace Scene
                     {
                         // Entering the portal sets state 2 (in use).
                         state = 2;
-                        this.SetChangeFlag(DIRTY_FLAG.IMPORTANT);
+                        this.SetChangeFlag(ElementChangeFlag.StateChange);
                     }
                     break;
                 case InputType.AWAKE:
                     // Awaking sets state 3 (just arrived).
                     state = 3;
-                    SetChangeFlag(DIRTY_FLAG.IMPORTANT);
+                    SetChangeFlag(ElementChangeFlag.StateChange);
                     break;
                 default:
                     break;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Logic2D;
 using Google.Protobuf;
 
 namespace Scene

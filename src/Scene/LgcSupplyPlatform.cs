@@ -1,6 +1,4 @@
 using Google.Protobuf;
-using Logic.SacredThings;
-using Map_Element;
 
 namespace Scene
 {
@@ -85,7 +83,7 @@ namespace Scene
                 return;
             }
             state = 2;
-            SetChangeFlag(DIRTY_FLAG.IMPORTANT);
+            SetChangeFlag(ElementChangeFlag.StateChange);
             if (cfg.param == 1)
             {
                 LgcPlayer lgcPlayer = Singleton<LogicScene>.Instance.self;

@@ -1,5 +1,4 @@
 using Google.Protobuf;
-using Map_Element;
 
 namespace Scene
 {
@@ -50,7 +49,7 @@ namespace Scene
                     {
                         // Interaction goes straight to state 2 and skips state 1.
                         state = 2;
-                        this.SetChangeFlag(DIRTY_FLAG.IMPORTANT);
+                        this.SetChangeFlag(ElementChangeFlag.StateChange);
                     }
                     break;
                 default:

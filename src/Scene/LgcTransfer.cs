@@ -1,4 +1,3 @@
-using Map_Element;
 
 namespace Scene
 {
@@ -29,7 +28,7 @@ namespace Scene
         {
             // The state reset is flagged before the base recycle runs.
             state = 0;
-            SetChangeFlag(DIRTY_FLAG.IMPORTANT);
+            SetChangeFlag(ElementChangeFlag.StateChange);
             base.Recycle();
         }
     }

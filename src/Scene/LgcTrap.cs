@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Google.Protobuf;
-using Logic2D;
 
 namespace Scene
 {

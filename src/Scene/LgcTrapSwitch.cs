@@ -1,5 +1,4 @@
 using Google.Protobuf;
-using Map_Element;
 
 namespace Scene
 {
@@ -73,7 +72,7 @@ namespace Scene
         private void SetState(int v)
         {
             state = v; // 开关只管左右 其实不用管上下 上下也不会动
-            SetChangeFlag(DIRTY_FLAG.IMPORTANT);
+            SetChangeFlag(ElementChangeFlag.StateChange);
             // arr_param needs two trap ids. The trap in arr_param[0] idles at 0 only in state 2,
             // and the trap in arr_param[1] only in state 1, so the two traps always idle opposite
             // each other.

@@ -173,10 +173,10 @@ namespace Scene
 			for (int i = 0; i < listMonster.Count; i++)
 			{
 				var mon = listMonster[i];
-				if (!mon.taskShow || mon.needRemove || mon.dissolve > 0 || mon.state == (int)MonsterState.WAIT_BIRTH
+				if (!mon.taskShow || mon.needRemove || mon.dissolve > 0 || mon.state == (int)MonsterState.NPC
 					|| mon.cfg.type == 7)
 					continue;
-				if (mon.GetAttr(ATTR.CUR_HP) > 0)
+				if (mon.GetAttr(AttrType.HP) > 0)
 					return true;
 			}
 			return false;
@@ -191,10 +191,10 @@ namespace Scene
 			for (int i = 0; i < listMonster.Count; i++)
 			{
 				var mon = listMonster[i];
-				if (!mon.taskShow || mon.needRemove || mon.dissolve > 0 || mon.state == (int)MonsterState.WAIT_BIRTH
+				if (!mon.taskShow || mon.needRemove || mon.dissolve > 0 || mon.state == (int)MonsterState.NPC
 					|| mon.cfg.type == 7)
 					continue;
-				if (mon.GetAttr(ATTR.CUR_HP) > 0)
+				if (mon.GetAttr(AttrType.HP) > 0)
 					num++;
 			}
 			return num;
@@ -209,9 +209,9 @@ namespace Scene
 			{
 				var mon = listMonster[i];
 				if (mon.mapElementId != mapElementId || !mon.taskShow || mon.needRemove || mon.dissolve > 0
-					|| mon.state == (int)MonsterState.WAIT_BIRTH)
+					|| mon.state == (int)MonsterState.NPC)
 					continue;
-				if (mon.GetAttr(ATTR.CUR_HP) > 0)
+				if (mon.GetAttr(AttrType.HP) > 0)
 					return mon;
 			}
 			return null;
@@ -229,11 +229,11 @@ namespace Scene
 			for (int i = 0; i < listMonster.Count; i++)
 			{
 				var mon = listMonster[i];
-				if (!mon.taskShow || mon.needRemove || mon.dissolve > 0 || mon.state == (int)MonsterState.WAIT_BIRTH)
+				if (!mon.taskShow || mon.needRemove || mon.dissolve > 0 || mon.state == (int)MonsterState.NPC)
 					continue;
 				if (listExclude != null && listExclude.Contains(mon.id))
 					continue;
-				if (!containDead && mon.GetAttr(ATTR.CUR_HP) <= 0)
+				if (!containDead && mon.GetAttr(AttrType.HP) <= 0)
 					continue;
 				if (!IntMath.IsRectIntersect(src.pos, rect, mon.pos, mon.collideRect))
 					continue;
@@ -278,9 +278,9 @@ namespace Scene
 			{
 				var mon = listMonster[i];
 				if (mon == src || !mon.taskShow || mon.needRemove || mon.dissolve > 0
-					|| mon.state == (int)MonsterState.WAIT_BIRTH)
+					|| mon.state == (int)MonsterState.NPC)
 					continue;
-				if (!containDead && mon.GetAttr(ATTR.CUR_HP) <= 0)
+				if (!containDead && mon.GetAttr(AttrType.HP) <= 0)
 					continue;
 				if (wantDirX == 1 && srcX > mon.pos.x)
 					continue;
@@ -314,7 +314,7 @@ namespace Scene
 				var ele = listElement[i];
 				if (ele.EType != type || ele.needRemove || ele.dissolve > 0)
 					continue;
-				if (type == ElementType.Monster && (ele as LgcMonster).state == (int)MonsterState.WAIT_BIRTH)
+				if (type == ElementType.Monster && (ele as LgcMonster).state == (int)MonsterState.NPC)
 					continue;
 				var offset = ele.pos - pos;
 				if (VInt2.Dot(dir, offset) <= 0)
@@ -364,11 +364,11 @@ namespace Scene
 				if (type == ElementType.Monster)
 				{
 					var mon = ele as LgcMonster;
-					if (!mon.taskShow || mon.state == (int)MonsterState.WAIT_BIRTH)
+					if (!mon.taskShow || mon.state == (int)MonsterState.NPC)
 						continue;
 				}
 				var actor = ele as BaseLgcActor;
-				if (!containDead && actor.GetAttr(ATTR.CUR_HP) <= 0)
+				if (!containDead && actor.GetAttr(AttrType.HP) <= 0)
 					continue;
 				if (!IntMath.IsRectIntersect(checkPos, rectSize, ele.pos, ele.collideRect))
 					continue;
@@ -392,7 +392,7 @@ namespace Scene
 			// Targets on the player side only ever resolve to self; pets are never hit here.
 			if (type == ElementType.Player)
 			{
-				if (self.GetAttr(ATTR.CUR_HP) <= 0)
+				if (self.GetAttr(AttrType.HP) <= 0)
 					return ret;
 				if (listExclude != null && listExclude.Contains(self.id))
 					return ret;
@@ -413,9 +413,9 @@ namespace Scene
 				LgcMonster mantaMon = ele as LgcMonster;
 				if (isFlyIgnore && mantaMon.cfg.type == 7)
 					continue;
-				if (!mantaMon.taskShow || mantaMon.state == (int)MonsterState.WAIT_BIRTH)
+				if (!mantaMon.taskShow || mantaMon.state == (int)MonsterState.NPC)
 					continue;
-				if (mantaMon.GetAttr(ATTR.CUR_HP) <= 0)
+				if (mantaMon.GetAttr(AttrType.HP) <= 0)
 					continue;
 				if (!IntMath.IsRectIntersect(offsetPos, rect, ele.pos, ele.collideRect))
 					continue;
@@ -443,9 +443,9 @@ namespace Scene
 			// With radius 0 the test is overlap of collide rects; with a positive radius it is a
 			// simple distance test. A source that is itself a monster always includes itself when
 			// the radius is 0.
-			if (listRoleTpyeTest.Contains((int)RoleType.Player))
+			if (listRoleTpyeTest.Contains((int)RoleType.PLAYER))
 			{
-				bool isPlayerAlive = self.GetAttr(ATTR.CUR_HP) > 0;
+				bool isPlayerAlive = self.GetAttr(AttrType.HP) > 0;
 				if (radius == 0 && isPlayerAlive && IntMath.IsRectIntersect(src.pos, src.collideRect, self.pos, self.collideRect))
 					listAuraTargetRet.Add(self);
 				else if (radius > 0 && isPlayerAlive && VInt2.DistanceSimple(src.pos, self.pos) < radius)
@@ -459,7 +459,7 @@ namespace Scene
 			for (int i = 0; i < listMonster.Count; i++)
 			{
 				var mon = listMonster[i];
-				if (mon.needRemove || mon.dissolve > 0 || mon.state == (int)MonsterState.WAIT_BIRTH || mon.GetAttr(ATTR.CUR_HP) <= 0 
+				if (mon.needRemove || mon.dissolve > 0 || mon.state == (int)MonsterState.NPC || mon.GetAttr(AttrType.HP) <= 0 
 					|| !listRoleTpyeTest.Contains(mon.cfg.type))
 					continue;
 				if (radius == 0 && (mon == src || IntMath.IsRectIntersect(src.pos, src.collideRect, mon.pos, mon.collideRect)))
@@ -1038,7 +1038,7 @@ namespace Scene
 					stayLevelTime -= lOGIC_FRAME_DELTA;
 				// Group play time counts only while the player is alive and the group is not yet
 				// passed.
-				if (self.GetAttr(ATTR.CUR_HP) > 0 && !hasPassGroup) //当前组关是生命状态且不是已通关情况下才计算游玩时间
+				if (self.GetAttr(AttrType.HP) > 0 && !hasPassGroup) //当前组关是生命状态且不是已通关情况下才计算游玩时间
 					dpl.mapGroupUseTime += lOGIC_FRAME_DELTA;
 				dpl.endlessRemainTime -= lOGIC_FRAME_DELTA;
 				dpl.endlessRemainTime = dpl.endlessRemainTime < 0 ? 0 : dpl.endlessRemainTime;
@@ -1611,7 +1611,7 @@ namespace Scene
 					LgcItem item = ele as LgcItem;
 					if (item.isDroping || item.hide)
 						continue;
-					var deel = item.cfgitem.type == (int)ITEM_TYPE.EQUIP
+					var deel = item.cfgitem.type == (int)ItemType.EQUIP
 						? SingletonDataPool<DplPlayer>.Instance.getDeelWayByEquipQuality(item.cfgitem.quality) : DEEL_EQUIP.SHOW_TIPS;
 					if (item.cfgitem.pick == 0 && deel == DEEL_EQUIP.SHOW_TIPS)
 						continue;
@@ -1630,7 +1630,7 @@ namespace Scene
 						interactionInput.type = InputType.INTERACTION;
 						newFrame.AddInput(interactionInput);
 						// A PERSON item ends the whole scan after its interaction input.
-						if (item.cfgitem.type == (int)ITEM_TYPE.PERSON)
+						if (item.cfgitem.type == (int)ItemType.PERSON)
 						{
 							return;
 						}
@@ -1902,8 +1902,8 @@ namespace Scene
 				if (ele is LgcBullet)
 					continue;
 				var mon = ele as LgcMonster;
-				if (mon != null && mon.state == (int)DefMonsterState.NORMAL
-					&& mon.GetAttr(ATTR.CUR_HP) == 0 && checkReviveTime[mon.cfg.type - (int)RoleType.SummonServant] <= 0)
+				if (mon != null && mon.state == (int)MonsterState.NORMAL
+					&& mon.GetAttr(AttrType.HP) == 0 && checkReviveTime[mon.cfg.type - (int)RoleType.NORMAL] <= 0)
 					continue;
 				actualNum += 1;
 				savedElement element = new savedElement();
@@ -2271,7 +2271,7 @@ namespace Scene
 			var actor = GetElement(roleId) as BaseLgcActor;
 			if (actor == null)
 				return;
-			int addCd = (cd * actor.GetFinalAttr(ATTR.AUGMENT_CD)) / UNIT_LOGIC_PER_RENDER;  //最大冷却缩减后＋100%
+			int addCd = (cd * actor.GetFinalAttr(AttrType.CD_SCALE)) / UNIT_LOGIC_PER_RENDER;  //最大冷却缩减后＋100%
 			int totalCd = cd + addCd;//负数时缩短冷却，判断冷却削减对于逻辑角色已经到了最大
 			if (totalCd <= 0)
 				return;

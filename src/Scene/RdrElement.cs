@@ -244,7 +244,7 @@ namespace Scene
                 return;
             }
             LgcMonster lgcMonster = Singleton<LogicScene>.Instance.GetElement(id) as LgcMonster;
-            if (lgcMonster.GetChangeFlag((int)LgcChangeFlag.INTERACTION_FLAG))
+            if (lgcMonster.GetChangeFlag((int)ElementChangeFlag.InteractionChange))
             {
                 goMountVfx?.SetActive(!lgcMonster.hasInteraction);
             }

@@ -1,4 +1,3 @@
-using Pb_hot;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -74,13 +74,13 @@ namespace Scene {
                 finished = true;
                 return;
             }
-            // Dead, hidden or not-ticking monsters keep their state but do nothing; this check
+            // NPCs, hidden or not-ticking monsters keep their state but do nothing; this check
             // runs after the pause handling so the pause flag still tracks the global switch.
-            if (!self.tickThisFrame || self.state == (int)(AiState.Die) || !self.taskShow) {
+            if (!self.tickThisFrame || self.state == (int)(MonsterState.NPC) || !self.taskShow) {
                 return;
             }
 
-            var hp = self.GetAttr((int)ActorAttr.HP);
+            var hp = self.GetAttr((int)AttrType.HP);
             // Any live HP clears the revive state, including the -1 "never revive" marker, so a
             // monster revived by other means resumes thinking.
             if (hp > 0) {
@@ -151,7 +151,7 @@ namespace Scene {
                         target = null;
                     }
                 }
-                if (target == null || ((BaseLgcActor)target).GetAttr((int)ActorAttr.HP) <= 0) {
+                if (target == null || ((BaseLgcActor)target).GetAttr((int)AttrType.HP) <= 0) {
                     // The chained ifs try skill groups in fixed order: buff-driven, high priority,
                     // weighted, low priority. Each later group runs only if every earlier one used
                     // no skill, and chasing is the fallback when default_behavior is 1.
@@ -265,7 +265,7 @@ namespace Scene {
                 return;
             }
             var player = Singleton<LogicScene>.Instance.self;
-            var hp = player.GetAttr((int)ActorAttr.HP);
+            var hp = player.GetAttr((int)AttrType.HP);
             if (hp <= 0) {
                 return;
             }

@@ -105,7 +105,7 @@ namespace Scene {
             }
             if (!isRunToTarget) {
                 if (targetElementId != 0 && self.currBehavior is BhvIdle) {
-                    if (target == null || ((BaseLgcActor)target).GetAttr((int)ActorAttr.HP) <= 0) {
+                    if (target == null || ((BaseLgcActor)target).GetAttr((int)AttrType.HP) <= 0) {
                         targetElementId = 0;
                     } else if (DoBuffChooseSkill(cfg.buff_priority_skill, cfg.buff, self, target, !self.isFlyActor)) {
                         // Each skill use clears the target, so the pet re-perceives before its
@@ -218,7 +218,7 @@ namespace Scene {
                 return;
             }
             var target = logicScene.GetElement(logicScene.self.lastSkillTarget) as LgcMonster;
-            if (target != null && (target.currBehavior is not BhvSleep_M) && target.GetAttr((int)ActorAttr.HP) > 0) {
+            if (target != null && (target.currBehavior is not BhvSleep_M) && target.GetAttr((int)AttrType.HP) > 0) {
                 var diffPos = target.pos - src.pos;
                 if (diffPos.magnitude <= cfg.perceive_dis) {
                     targetElementId = target.id;
@@ -226,7 +226,7 @@ namespace Scene {
                 }
             }
             target = logicScene.GetElement(logicScene.self.lastAtkMeActor) as LgcMonster;
-            if (target != null && (target.currBehavior is not BhvSleep_M) && target.GetAttr((int)ActorAttr.HP) > 0) {
+            if (target != null && (target.currBehavior is not BhvSleep_M) && target.GetAttr((int)AttrType.HP) > 0) {
                 var diffPos = target.pos - src.pos;
                 if (diffPos.magnitude <= cfg.perceive_dis) {
                     targetElementId = target.id;

@@ -1,12 +1,8 @@
 using System;
 using Scene;
-using Game.Utils;
 using UnityEngine;
-using Config.Client;
 using UnityEngine.UI;
-using Config.Client.ex;
 using UnityEngine.InputSystem;
-using YukiFrameWork;
 using Spine.Unity;
 
 namespace UI
@@ -864,7 +860,7 @@ namespace UI
             var topLeftUI = UIManager.Instance.FindOrOpenScene<TopLeftUI>();
             
             // 只有试玩限制地图才显示等级
-            var isShowRecommendEquip = SingletonDataPool < DplPlayer > .Instance.IsThemeMap(csproto.E_EquipThemeModel.EquipThemeModel_TryHeroLevelLimit);
+            var isShowRecommendEquip = SingletonDataPool < DplPlayer > .Instance.IsThemeMap(MapTheme.RANDOM);
             // Map type 6 switches the level display to the endless layer view.
             var isEndless = Singleton<MapManager>.Instance.cfgmap.type == 6;
             
