@@ -87,13 +87,15 @@ public struct VInt2
     }
 
     /// <summary>
-    /// Overflows past about 46340 on either axis; use sqrMagnitudeLong for distances in a room.
+    /// Stops at int.MaxValue rather than wrapping negative once the length passes about 46340,
+    /// so "farther than" tests stay true for far points; sqrMagnitudeLong has the exact value.
     /// </summary>
     public int sqrMagnitude
     {
         get
         {
-            return x * x + y * y;
+            long sqr = sqrMagnitudeLong;
+            return sqr > int.MaxValue ? int.MaxValue : (int)sqr;
         }
     }
 
@@ -279,6 +281,14 @@ public struct VInt2
     public static VInt2 operator /(VInt2 a, int d)
     {
         return new VInt2(a.x / d, a.y / d);
+    }
+
+    /// <summary>
+    /// The raw values as floats, not scaled: callers multiply by 0.001f themselves.
+    /// </summary>
+    public static explicit operator Vector2(VInt2 v)
+    {
+        return new Vector2(v.x, v.y);
     }
 
     public static bool operator ==(VInt2 a, VInt2 b)

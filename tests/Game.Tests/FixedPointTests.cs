@@ -38,6 +38,10 @@ public class FixedPointTests
         VInt2 step = new VInt2(6000, 8000).NormalizeTo(1000) * 5000 * 16 / 1000 / 1000;
         Assert.Equal(80, step.magnitude);
         Assert.Equal(5000, VInt2.Distance(new VInt2(1000, 1000), new VInt2(4000, 5000)));
+        // Far apart (60 render units) the int square saturates instead of wrapping negative.
+        VInt2 far = new VInt2(60000, 0);
+        Assert.Equal(int.MaxValue, far.sqrMagnitude);
+        Assert.Equal(3600000000L, far.sqrMagnitudeLong);
         Assert.Equal(9, IntMath.Sqrt(99));
         Assert.Equal(10, IntMath.Sqrt(100));
         // Large squares (LgcBullet's 2·g·h in millionths) stay exact where a double would not.
