@@ -514,7 +514,7 @@ class CinemaUI : UIScene
                 {
                     hasResetCamera = true;
                         var re = Singleton<RenderScene>.Instance.GetElement(element.id);
-                    Singleton<CameraMgr>.Instance.play(re.root, cfgcinema.camera);
+                    Singleton<CameraMgr>.Instance.play(re.root, cfgcinema.camera, null);
                 }
                 break;
             case (int)CinemaType.ELEMENT_MOVE:

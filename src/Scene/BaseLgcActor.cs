@@ -310,7 +310,7 @@ namespace Scene
             }
         }
 
-        public virtual void ReplaceAttr(int attrId, int value, int mender, bool checkBuffTrigger = true)
+        public virtual void ReplaceAttr(int attrId, int value, int mender = 0, bool checkBuffTrigger = true)
         {
             if (attrId == 1)
             {

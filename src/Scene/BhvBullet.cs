@@ -287,7 +287,7 @@ namespace Scene {
 
             if (finished) {
                 if (lgcBullet.showSelf && !string.IsNullOrEmpty(cfgbullet.end_vfx)) {
-                    Singleton<VfxUtil>.Instance.ShowVfx(cfgbullet.end_vfx, null,lgcBullet.pos.vec3, lgcBullet.faceRight ? Vector3.one : BaseRdrElement.faceLeftScale);
+                    Singleton<VfxUtil>.Instance.ShowVfx(cfgbullet.end_vfx, null,lgcBullet.pos.vec3, lgcBullet.faceRight ? Vector3.one : BaseRdrElement.faceLeftScale, Vector3.zero, 5);
                 }
                 {
                     if (cfgbullet.end_skill != 0) {

@@ -76,7 +76,7 @@ namespace Scene
                 if (SingletonDataPool<DplPlayer>.Instance.mapId == Cfgglobal.INIT_MAP_ID)
                 {
                     UIManager.Instance.CloseScene<EyeUI>();
-                    MovieUI.OpenWith("/OriginalFile/Video/Limbo_1.mp4", () => { SingletonDataPool<DplPlayer>.Instance.EnterHome(false); });
+                    MovieUI.OpenWith("/OriginalFile/Video/Limbo_1.mp4", () => { SingletonDataPool<DplPlayer>.Instance.EnterHome(false); }, 100);
                 }
                 else if (SingletonDataPool<DplPlayer>.Instance.isHomeMap)
                 {

@@ -4,6 +4,7 @@ using LdtkMap;
 using ThinkingAnalytics;
 using UI;
 using UnityEngine;
+using Grid = LdtkMap.Grid;
 
 namespace Scene
 {

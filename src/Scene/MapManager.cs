@@ -1,5 +1,6 @@
 using LdtkMap;
 using UnityEngine;
+using Grid = LdtkMap.Grid;
 using System.Collections.Generic;
 
 namespace Scene {
