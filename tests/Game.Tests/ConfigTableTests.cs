@@ -1,4 +1,5 @@
 using System;
+using UnityEngine;
 using Xunit;
 
 // Config tables are static; these tests share one collection so they never run side by side.
@@ -86,5 +87,45 @@ public class ConfigTableTests : IDisposable
         Assert.Equal(-1, Cfgglobal.GetInt("SOME_RATIO"));
         Assert.Equal(-1, Cfgglobal.GetInt("NO_SUCH_KEY"));
         Assert.Null(Cfgglobal.Get("NO_SUCH_KEY"));
+    }
+
+    [Fact]
+    public void OtherValueKindsKeepTheirStoredForm()
+    {
+        // The kinds no table column uses yet but the game's data stores: floats as truncated
+        // thousandths, longs split by 2147483647, text ids, vectors, nested blocks.
+        ByteArray ba = new ByteArray(256);
+        ba.Write(1.2345f);
+        ba.Write(-0.5f);
+        ba.Write(5000000000L);
+        ba.Write(-123456789);
+        ba.Write(42);
+        ba.Write(-1);
+        ba.WriteAsVector3("[1.5,-2,0.25]");
+        ba.WriteAsVector3("1,2");
+        ba.Write(new VInt2(-1500, 70000));
+        ba.Write("文字");
+        ByteArray inner = new ByteArray(8);
+        inner.Write(300);
+        ba.Write(inner);
+        ba.Write(-5);
+
+        ByteArray read = new ByteArray(ba.length);
+        read.Write(ba.bt, 0, ba.length);
+        read.position = 0;
+        Assert.Equal(1.234, read.Read_float(), 5);
+        Assert.Equal(-0.5f, read.Read_float());
+        Assert.Equal(5000000000L, read.Read_long());
+        Assert.Equal(-123456789, read.Read_int());
+        Assert.Equal("42", read.Read_localize());
+        Assert.Equal("", read.Read_localize());
+        Vector3 v = read.Read_vector3();
+        Assert.Equal(new[] { 1.5, -2.0, 0.25 }, new[] { Math.Round(v.x, 5), Math.Round(v.y, 5), Math.Round(v.z, 5) });
+        Assert.Equal(Vector3.zero, read.Read_vector3());
+        Assert.Equal(new VInt2(-1500, 70000), read.Read_vint2());
+        Assert.Equal("文字", read.Read_string());
+        Assert.Equal(300, read.ReadByteArray().Read_int());
+        // A block whose stated size runs past the end is refused, not read.
+        Assert.Null(read.ReadByteArray());
     }
 }
