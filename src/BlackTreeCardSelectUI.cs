@@ -82,10 +82,10 @@ public class BlackTreeCardSelectUI : UIScene
 
     private void InitController()
     {
-        bottom_btn.listGameObject[2].SetActive(SingletonDataPool<QuarizaPlayer>.Instance.isHomeMap);
+        bottom_btn.listGameObject[2].SetActive(SingletonDataPool<DplPlayer>.Instance.isHomeMap);
         // The custom-card button needs the home map, a non-demo build and open_custom_card. The K
         // key checks the same three conditions.
-        bottom_btn.listGameObject[3].SetActive(SingletonDataPool<QuarizaPlayer>.Instance.isHomeMap && !Global.IS_DEMO && open_custom_card);
+        bottom_btn.listGameObject[3].SetActive(SingletonDataPool<DplPlayer>.Instance.isHomeMap && !Global.IS_DEMO && open_custom_card);
         bottom_btn.listGameObject[5].SetActive(false);
         ControllerIconManager.Instance.RegisButton(rootGameObject.name, "Enter", bottom_btn.listImage[0], "space", new [] { "gp_buttonSouth" });
         ControllerIconManager.Instance.RegisButton(rootGameObject.name, "Select", bottom_btn.listImage[1], "l_r", new[] { "gp_dpad_left" , "gp_dpad_right" });
@@ -103,8 +103,8 @@ public class BlackTreeCardSelectUI : UIScene
         {
             return;
         }
-        var mapData = Cfgmap.Get(SingletonDataPool<QuarizaPlayer>.Instance.mapId);
-        if (!SingletonDataPool<QuarizaPlayer>.Instance.HaveAllEvent(mapData.events))
+        var mapData = Cfgmap.Get(SingletonDataPool<DplPlayer>.Instance.mapId);
+        if (!SingletonDataPool<DplPlayer>.Instance.HaveAllEvent(mapData.events))
         {
             SysInfoUI.OpenWith(T.t("need_more_event"));
             return;
@@ -174,20 +174,20 @@ public class BlackTreeCardSelectUI : UIScene
 
         var card3ui = card3.GetComponent<UICache>();
         BT_CardControl.CustomCard(card3ui);
-        var newCount = SingletonDataPool<QuarizaPlayer>.Instance.GetInGameCards().Count;
+        var newCount = SingletonDataPool<DplPlayer>.Instance.GetInGameCards().Count;
         isNewCard = newCount > 0;
         if (isNewCard)
         {
             BT_CardControl.NewGet(card3ui, newCount);
         }
         // Card3 is shown on the home map, or below difficulty 7 elsewhere.
-        card3.gameObject.SetActive(SingletonDataPool<QuarizaPlayer>.Instance.isHomeMap || selectLevel < 7);
+        card3.gameObject.SetActive(SingletonDataPool<DplPlayer>.Instance.isHomeMap || selectLevel < 7);
     }
 
     private void InitCardData()
     {
         // Only the first cards.Length (2) theme cards are kept.
-        Array.Copy(SingletonDataPool<QuarizaPlayer>.Instance.RandomThemeCard(), cards, cards.Length);
+        Array.Copy(SingletonDataPool<DplPlayer>.Instance.RandomThemeCard(), cards, cards.Length);
     }
 
     protected override void OnReappear()
@@ -222,7 +222,7 @@ public class BlackTreeCardSelectUI : UIScene
                     card1.gameObject.SetActive(true);
                     card2.gameObject.SetActive(false);
                     card3.gameObject.SetActive(isShowSelctLevel);
-                    if (SingletonDataPool<QuarizaPlayer>.Instance.isHomeMap)
+                    if (SingletonDataPool<DplPlayer>.Instance.isHomeMap)
                     {
                         if (isShowSelctLevel)
                         {
@@ -243,7 +243,7 @@ public class BlackTreeCardSelectUI : UIScene
                 {
                     card1.gameObject.SetActive(true);
                     card2.gameObject.SetActive(true);
-                    if (SingletonDataPool<QuarizaPlayer>.Instance.isHomeMap)
+                    if (SingletonDataPool<DplPlayer>.Instance.isHomeMap)
                     {
                         card3.gameObject.SetActive(isShowSelctLevel);
                         card1.anchoredPosition = new Vector2(-500, 1000);
@@ -405,7 +405,7 @@ public class BlackTreeCardSelectUI : UIScene
 
         // Cards that need more story exploration show a locked tip, and Space does nothing on
         // them.
-        if (SingletonDataPool<QuarizaPlayer>.Instance.GetStoryExploreCount() < Cfgblack_tree_card.Get(cards[cardIndex]).explore)
+        if (SingletonDataPool<DplPlayer>.Instance.GetStoryExploreCount() < Cfgblack_tree_card.Get(cards[cardIndex]).explore)
         { 
             uiCache.listText[1].text = T.t("black_tree_select_card_tips_6");
             return;
@@ -421,7 +421,7 @@ public class BlackTreeCardSelectUI : UIScene
 
     private void GoHome()
     {
-        SingletonDataPool<QuarizaPlayer>.Instance.EnterHome(true);
+        SingletonDataPool<DplPlayer>.Instance.EnterHome(true);
         Close();
     }
 
@@ -459,7 +459,7 @@ public class BlackTreeCardSelectUI : UIScene
                 break;
             case KeyCode.Space:
                 AudioUtil.PlayClick();
-                var _data = SingletonDataPool<QuarizaPlayer>.Instance;
+                var _data = SingletonDataPool<DplPlayer>.Instance;
                 // The custom slot opens the theme picker. A stored last theme of 0 counts as none
                 // and falls back to theme 1.
                 if (cardIndex == cards.Length)
@@ -469,13 +469,13 @@ public class BlackTreeCardSelectUI : UIScene
                 }
                 var cardID = cards[cardIndex];
                 // An end card sends the player home instead of opening the details.
-                if (SingletonDataPool<QuarizaPlayer>.Instance.IsEndCard(cardID))
+                if (SingletonDataPool<DplPlayer>.Instance.IsEndCard(cardID))
                 {
                     GoHome();
                     return;
                 }
 
-                if (SingletonDataPool<QuarizaPlayer>.Instance.GetStoryExploreCount() < Cfgblack_tree_card.Get(cardID).explore)
+                if (SingletonDataPool<DplPlayer>.Instance.GetStoryExploreCount() < Cfgblack_tree_card.Get(cardID).explore)
                 {
                     return;
                 }
@@ -508,7 +508,7 @@ public class BlackTreeCardSelectUI : UIScene
                 {
                     return;
                 }
-                if (!SingletonDataPool<QuarizaPlayer>.Instance.isHomeMap)
+                if (!SingletonDataPool<DplPlayer>.Instance.isHomeMap)
                 {
                     return;
                 }
@@ -529,7 +529,7 @@ public class BlackTreeCardSelectUI : UIScene
         }
     }
 
-    private bool CheckThemeCardEmpty(int theme) => SingletonDataPool<QuarizaPlayer>.Instance.GetBTCardsByTheme(theme).Count <= 0;
+    private bool CheckThemeCardEmpty(int theme) => SingletonDataPool<DplPlayer>.Instance.GetBTCardsByTheme(theme).Count <= 0;
 
     void ChangeOnCraft(bool flag)
     {
@@ -639,7 +639,7 @@ public class BlackTreeCardSelectUI : UIScene
             index = 0;
         }
 
-        if (SingletonDataPool<QuarizaPlayer>.Instance.isHomeMap)
+        if (SingletonDataPool<DplPlayer>.Instance.isHomeMap)
         {
             // On the home map, stepping past the last real card jumps to the custom slot, the last
             // entry of listTransform at index cards.Length. Stepping left from there returns to
@@ -699,7 +699,7 @@ public class BlackTreeCardSelectUI : UIScene
             SetLevel(i);
         }
 
-        var data = SingletonDataPool<QuarizaPlayer>.Instance;
+        var data = SingletonDataPool<DplPlayer>.Instance;
         // The default level is the highest unlocked one, capped at 6, so the top difficulty (7) is
         // never chosen automatically. A stored bt_select_level of 0 counts as "none saved", so
         // level 0 cannot be restored explicitly.
@@ -716,7 +716,7 @@ public class BlackTreeCardSelectUI : UIScene
 
     private void SetLevelsState()
     {
-        uiCache.listGameObject[1].SetActive(SingletonDataPool<QuarizaPlayer>.Instance.isHomeMap);
+        uiCache.listGameObject[1].SetActive(SingletonDataPool<DplPlayer>.Instance.isHomeMap);
     }
 
     private void SetLevelProgress()
@@ -727,13 +727,13 @@ public class BlackTreeCardSelectUI : UIScene
         }
         // The progress bar grows with fadeDelta toward the x of the highest unlocked level marker.
         // It is skipped when that level has no marker.
-        if (SingletonDataPool<QuarizaPlayer>.Instance.BT_GetLevel() - 1 >= levels.Length)
+        if (SingletonDataPool<DplPlayer>.Instance.BT_GetLevel() - 1 >= levels.Length)
         {
             return;
         }
         var ui = uiCache.listGameObject[1].GetComponent<UICache>();
         var y = ((RectTransform) ui.listTransform[1]).sizeDelta.y;
-        var x = ((RectTransform) levels[SingletonDataPool<QuarizaPlayer>.Instance.BT_GetLevel() - 1].transform).anchoredPosition.x;
+        var x = ((RectTransform) levels[SingletonDataPool<DplPlayer>.Instance.BT_GetLevel() - 1].transform).anchoredPosition.x;
         ((RectTransform) ui.listTransform[1]).sizeDelta = new Vector2(x * fadeDelta, y);
     }
 
@@ -763,7 +763,7 @@ public class BlackTreeCardSelectUI : UIScene
         {
             return;
         }
-        if (!SingletonDataPool<QuarizaPlayer>.Instance.isHomeMap)
+        if (!SingletonDataPool<DplPlayer>.Instance.isHomeMap)
         {
             return;
         }
@@ -773,7 +773,7 @@ public class BlackTreeCardSelectUI : UIScene
             return;
         }
         // Only unlocked levels (below BT_GetLevel()) within maxLevel can be chosen.
-        if (i >= SingletonDataPool<QuarizaPlayer>.Instance.BT_GetLevel() || i >= maxLevel)
+        if (i >= SingletonDataPool<DplPlayer>.Instance.BT_GetLevel() || i >= maxLevel)
         {
             SysInfoUI.OpenWith(T.t("black_tree_select_card_difficulty_max"));
             return;
@@ -799,7 +799,7 @@ public class BlackTreeCardSelectUI : UIScene
         }
 
         levels[i].listGameObject[0].SetActive(true);
-        SingletonDataPool<QuarizaPlayer>.Instance.bt_difficulty = selectLevel;
+        SingletonDataPool<DplPlayer>.Instance.bt_difficulty = selectLevel;
         SetPointer();
         FlushTips();
     }
@@ -821,6 +821,6 @@ public class BlackTreeCardSelectUI : UIScene
         {
             return false;
         }
-        return Global.IS_DEMO && QuarizaPlayer.GetThemeByMapID(SingletonDataPool<QuarizaPlayer>.Instance.GetBTCardMap(cards[cardIndex])) > 2;
+        return Global.IS_DEMO && DplPlayer.GetThemeByMapID(SingletonDataPool<DplPlayer>.Instance.GetBTCardMap(cards[cardIndex])) > 2;
     }
 }

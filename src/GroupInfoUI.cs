@@ -73,12 +73,12 @@ internal class GroupInfoUI : UIScene
         var lgcScene = Scene.LogicScene.Instance;
         switch (scene.mapGroupMission)
         {
-            case (int)CFG.map_group_mission.Aim1:
+            case (int)MAP_GROUP_MISSION.KILL_ALL_MONSTER:
                 int num = lgcScene.GetLevelAliveMonsterNum();
                 uiCache.listText[0].text = showTips ? T.t("mission_over_aim1") : string.Format(T.t("map_group_aim1"), num);
                 break;
 
-            case (int)CFG.map_group_mission.Aim2:
+            case (int)MAP_GROUP_MISSION.KILL_TARGET_MONSTER:
                 Scene.LgcMonster monster = lgcScene.GetAliveMonsterByMapElementId(lgcScene.mapGroupMissionParam);
                 if (monster == null)
                 {
@@ -90,13 +90,13 @@ internal class GroupInfoUI : UIScene
                 }
                 break;
 
-            case (int)CFG.map_group_mission.Aim3:
+            case (int)MAP_GROUP_MISSION.SURVIVE_DURATION:
                 // The parameter is in milliseconds and is shown as whole seconds, for example
                 // 90500 shows as 90.
                 uiCache.listText[0].text = showTips ? string.Format(T.t("mission_over_aim3"), scene.mapGroupMissionParam / 1000) : string.Format(T.t("map_group_aim3"), scene.mapGroupMissionParam / 1000, scene.mapGroupMissionParam / 1000);
                 break;
 
-            case (int)CFG.map_group_mission.Aim4:
+            case (int)MAP_GROUP_MISSION.KILL_MONSTER_COUNT:
                 // Shows kills so far against the target, for example 12 of 30.
                 uiCache.listText[0].text = showTips ? string.Format(T.t("mission_over_aim4"), scene.mapGroupMissionParam) : string.Format(T.t("map_group_aim4"), scene.hasKillMonsterNum, scene.mapGroupMissionParam);
                 break;
@@ -129,7 +129,7 @@ internal class GroupInfoUI : UIScene
 		var lgcScene = Scene.LogicScene.Instance;
 		switch (lgcScene.mapGroupMission)
 		{
-			case (int)CFG.map_group_mission.Aim1:
+			case (int)MAP_GROUP_MISSION.KILL_ALL_MONSTER:
 				int num = lgcScene.GetLevelAliveMonsterNum();
 				// showTips latches after the first completion banner, so each goal reports at most
 				// once until OnReappear clears it.
@@ -140,7 +140,7 @@ internal class GroupInfoUI : UIScene
 				}
 				break;
 
-			case (int)CFG.map_group_mission.Aim2:
+			case (int)MAP_GROUP_MISSION.KILL_TARGET_MONSTER:
 				{
 					Scene.LgcMonster monster = lgcScene.GetAliveMonsterByMapElementId(lgcScene.mapGroupMissionParam);
 					// A missing boss means it was defeated. missionOver resets showTips once, so
@@ -174,7 +174,7 @@ internal class GroupInfoUI : UIScene
 				}
 				break;
 
-			case (int)CFG.map_group_mission.Aim3:
+			case (int)MAP_GROUP_MISSION.SURVIVE_DURATION:
 				if (lgcScene.stayLevelTime <= 0 && !showTips)
 				{
 					showTips = true;
@@ -182,7 +182,7 @@ internal class GroupInfoUI : UIScene
 				}
 				break;
 
-			case (int)CFG.map_group_mission.Aim4:
+			case (int)MAP_GROUP_MISSION.KILL_MONSTER_COUNT:
 				if (lgcScene.hasKillMonsterNum >= lgcScene.mapGroupMissionParam && showTips == false)
 				{
 					showTips = true;

@@ -99,9 +99,9 @@ namespace Scene
 			VInt2 dstPos = element.GetInertancePos(delta);
 			// The non-short-circuit | makes all three collision checks run in turn, each refining
 			// dstPos, before the landing test.
-			if ((Scene.Singleton<Scene.LogicScene>.Instance.CheckCollideElevator(srcPos, dstPos, out dstPos)
-				| Scene.Singleton<Scene.LogicScene>.Instance.CheckCollideMovePlatform(srcPos, dstPos, out dstPos)
-				| Scene.Singleton<Scene.LogicScene>.Instance.CheckCollide(srcPos, element.collideRect, dstPos, out dstPos))
+			if ((Singleton<Scene.LogicScene>.Instance.CheckCollideElevator(srcPos, dstPos, out dstPos)
+				| Singleton<Scene.LogicScene>.Instance.CheckCollideMovePlatform(srcPos, dstPos, out dstPos)
+				| Singleton<Scene.LogicScene>.Instance.CheckCollide(srcPos, element.collideRect, dstPos, out dstPos))
 				&& lgcActor.IsLanding())
 			{
 				element.speed.y = 0;
@@ -129,7 +129,7 @@ namespace Scene
 				}
 				// Checks collision again from the current position, since the knockback offset was
 				// added after the first checks.
-				Scene.Singleton<Scene.LogicScene>.Instance.CheckCollide(element.pos, element.collideRect, dstPos, out dstPos);
+				Singleton<Scene.LogicScene>.Instance.CheckCollide(element.pos, element.collideRect, dstPos, out dstPos);
 			}
 
 			element.pos = dstPos;

@@ -114,7 +114,7 @@ namespace Scene
                         var input = Scene.LogicInput.Create();
                         input.elementId = eleId;
                         input.type = Scene.InputType.INTERACTION;
-                        Scene.Singleton<Scene.LogicScene>.Instance.newFrame.AddInput(input, false);
+                        Singleton<Scene.LogicScene>.Instance.newFrame.AddInput(input, false);
                     }
                 }
             }

@@ -29,7 +29,7 @@ namespace Scene
             cache.weaponRenderer.sortingOrder = 1;
             cache.weaponRenderer.enabled = false;
             Shader.SetGlobalVector("_PlayerPos", (Vector4)root.position);
-            MountAudioListener(Singleton<LogicScene>.Instance.self.GetAttr(Attribute.WORLD_MOUNT_ID) > 0);
+            MountAudioListener(Singleton<LogicScene>.Instance.self.GetAttr(AttrType.HP) > 0);
             Cfgmap cfgmap = Singleton<MapManager>.Instance.cfgmap;
             for (int i = 0; i < cfgmap.player_mount.Length; i++)
             {
@@ -190,7 +190,7 @@ namespace Scene
                         UpdateLight(player);
                     }
                     if (player.GetChangeFlag(1))
-                        MountAudioListener(player.GetAttr(Attribute.WORLD_MOUNT_ID) > 0);
+                        MountAudioListener(player.GetAttr(AttrType.HP) > 0);
                 }
             }
         }
