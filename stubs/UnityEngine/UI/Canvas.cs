@@ -15,7 +15,7 @@ namespace UnityEngine
     /// Draws nothing. At each frame start a root screen-space canvas lays out its RectTransform as
     /// the engine drives it: sized to the screen divided by the scale factor (which a CanvasScaler
     /// on it sets), pivot in the middle; an overlay canvas sits in screen pixels, a camera canvas
-    /// planeDistance in front of its orthographic camera, scaled to fill the view.
+    /// planeDistance in front of its camera, scaled to fill the view there.
     /// </summary>
     [RequireComponent(typeof(RectTransform))]
     public class Canvas : Behaviour
@@ -105,7 +105,8 @@ namespace UnityEngine
                 var ct = cam.transform;
                 rt.position = ct.position + ct.rotation * new Vector3(0f, 0f, planeDistance);
                 rt.rotation = ct.rotation;
-                rt.localScale = Vector3.one * (2f * cam.orthographicSize * scaleFactor / Screen.height);
+                float viewHeight = (cam.ViewportToWorldPoint(new Vector3(0.5f, 1f, planeDistance)) - cam.ViewportToWorldPoint(new Vector3(0.5f, 0f, planeDistance))).magnitude;
+                rt.localScale = Vector3.one * (viewHeight * scaleFactor / Screen.height);
             }
             else
             {

@@ -3,8 +3,7 @@ namespace UnityEngine
 {
     /// <summary>
     /// Maps between screen pixels and UI space: without a camera the world is in screen pixels (an
-    /// overlay canvas); with one, through the camera's orthographic view (centred on the camera,
-    /// 2 * orthographicSize high over Screen.height pixels).
+    /// overlay canvas); with one, through the camera's projection.
     /// </summary>
     public static class RectTransformUtility
     {
@@ -12,12 +11,11 @@ namespace UnityEngine
         {
             if (cam == null)
                 return new Vector2(worldPoint.x, worldPoint.y);
-            var ct = cam.transform;
-            var local = Quaternion.Inverse(ct.rotation) * (worldPoint - ct.position);
-            float unitsPerPixel = 2f * cam.orthographicSize / Screen.height;
-            return new Vector2(local.x / unitsPerPixel + Screen.width * 0.5f, local.y / unitsPerPixel + Screen.height * 0.5f);
+            var p = cam.WorldToScreenPoint(worldPoint);
+            return new Vector2(p.x, p.y);
         }
 
+        /// <summary>The point on the rect's plane (at its depth before the camera) under the screen point.</summary>
         public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
         {
             if (cam == null)
@@ -25,12 +23,8 @@ namespace UnityEngine
                 worldPoint = new Vector3(screenPoint.x, screenPoint.y, rect.position.z);
                 return true;
             }
-            var ct = cam.transform;
-            float unitsPerPixel = 2f * cam.orthographicSize / Screen.height;
-            var onCamera = new Vector3((screenPoint.x - Screen.width * 0.5f) * unitsPerPixel, (screenPoint.y - Screen.height * 0.5f) * unitsPerPixel, 0f);
-            var planeDepth = (Quaternion.Inverse(ct.rotation) * (rect.position - ct.position)).z;
-            onCamera.z = planeDepth;
-            worldPoint = ct.position + ct.rotation * onCamera;
+            float depth = cam.WorldToScreenPoint(rect.position).z;
+            worldPoint = cam.ScreenToWorldPoint(new Vector3(screenPoint.x, screenPoint.y, depth));
             return true;
         }
 
