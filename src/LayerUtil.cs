@@ -59,7 +59,7 @@ internal static class LayerUtil
     /// Only particle system renderers and mesh renderers under root are touched, inactive children
     /// excluded; a negative sortingOrder keeps each renderer's existing order.
     /// </summary>
-    public static void SetSortingLayer(Transform root, string layer, int sortingOrder = -1)
+    public static void SetSortingLayer(this Transform root, string layer, int sortingOrder = -1)
     {
         var psrs = root.GetComponentsInChildren<ParticleSystem>();
         foreach (var psr in psrs)

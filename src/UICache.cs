@@ -12,7 +12,7 @@ public class UICache : MonoBehaviour
     public List<Text> listText;
     public List<Image> listImage;
     public List<GameObject> listGameObject;
-    public List<Transform> listTransform;
+    public List<RectTransform> listTransform;
     public List<Button> listButton;
     public List<RawImage> listRawImage;
 }

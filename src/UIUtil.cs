@@ -208,4 +208,12 @@ internal static class UIUtil
         }
         return enhanceSymbol[state];
     }
+
+    /// <summary>
+    /// A UI object's transform as the RectTransform it is.
+    /// </summary>
+    public static RectTransform RectTransform(this Transform t)
+    {
+        return t as RectTransform;
+    }
 }

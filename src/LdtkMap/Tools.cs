@@ -250,7 +250,7 @@ public static class Tools
         return list;
     }
 
-    public static VInt2 floorVector2(Vector2 p)
+    public static VInt2 floorVector2(this Vector2 p)
     {
         return new VInt2(Mathf.FloorToInt(p.x), Mathf.FloorToInt(p.y));
     }
@@ -723,7 +723,7 @@ public static class Tools
 
 
 
-    public static void doSthToMonoRecycle<T>(Transform t, doSthToMono<T> dosth)
+    public static void doSthToMonoRecycle<T>(this Transform t, doSthToMono<T> dosth)
     {
         // Includes t itself, but only active objects.
         T[] insts = t.GetComponentsInChildren<T>();
