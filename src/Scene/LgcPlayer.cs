@@ -1543,7 +1543,7 @@ namespace Scene
 			{
 				VInt2 area = VInt2.one * 500;
 				VInt2 pointDown = pos + VInt2.down * 1800;
-				Grid rope = MapManager.Instance.detectingArea(pointDown, area, GroundType.Rope);
+				Grid rope = MapManager.Instance.detectingArea(pointDown, area, GroundType.Ladder);
 				//水平局限判断
 				if (!rope.isNull())
 				{
@@ -1718,7 +1718,7 @@ namespace Scene
 		public bool NextPosNoRope() {
 		    VInt2 area = new VInt2(collideRect.x, 100);
 		    VInt2 target = pos + VInt2.up * collideRect.y / 2 + VInt2.up * wantDir.y * 700;
-		    return MapManager.Instance.detectingArea(target, area, GroundType.Rope).isNull();
+		    return MapManager.Instance.detectingArea(target, area, GroundType.Ladder).isNull();
 		}
 
 		/// <summary>
@@ -1806,7 +1806,7 @@ namespace Scene
 		    
 		    if (checkRope)
 		    {
-		        Grid rope = MapManager.Instance.detectingArea(pos, collideRect, GroundType.Rope);
+		        Grid rope = MapManager.Instance.detectingArea(pos, collideRect, GroundType.Ladder);
 		        if (!rope.isNull())
 		        {
 		            BhvClimbRope bhv = BaseBehavior.Create<BhvClimbRope>(this);
