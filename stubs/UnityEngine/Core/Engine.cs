@@ -28,7 +28,7 @@ namespace UnityEngine
         private static readonly List<Coroutine> coroutines = new List<Coroutine>();
         private static readonly List<KeyValuePair<Object, double>> pendingDestroys = new List<KeyValuePair<Object, double>>();
         private static readonly List<PendingOperation> operations = new List<PendingOperation>();
-        private static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+        private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         private static double fixedAccumulator;
 
         private const BindingFlags AllInstance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -87,7 +87,7 @@ namespace UnityEngine
 
         internal static MethodInfo FindMethod(Type type, string name)
         {
-            string key = type.FullName + ":" + name;
+            var key = (type, name);
             MethodInfo m;
             if (methods.TryGetValue(key, out m)) return m;
             for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
@@ -486,9 +486,24 @@ namespace UnityEngine
             return AddComponent(go, type, true, 0);
         }
 
+        // The component types whose fields are being filled; a type met again inside itself stays blank.
+        private static readonly HashSet<Type> filling = new HashSet<Type>();
+
         private static void FillFields(Component c, int depth)
         {
-            if (depth >= PlaceholderDepth) return;
+            if (depth >= PlaceholderDepth || !filling.Add(c.GetType())) return;
+            try
+            {
+                FillDeclaredFields(c, depth);
+            }
+            finally
+            {
+                filling.Remove(c.GetType());
+            }
+        }
+
+        private static void FillDeclaredFields(Component c, int depth)
+        {
             for (Type t = c.GetType(); !IsEngineBase(t); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(AllInstance))
@@ -524,7 +539,6 @@ namespace UnityEngine
             if (typeof(Component).IsAssignableFrom(type))
             {
                 GameObject child = NewPlaceholderChild(owner, name);
-                if (owner.activeInHierarchy) { }
                 return AddComponent(child, type, true, depth + 1);
             }
             return NewAsset(type, name);
