@@ -330,7 +330,7 @@ public class BlackTreeCardCraftUI : UIScene
             JumpAnim();
             return;
         }
-        if (fadeState != FadeState.Normal)
+        if (fadeState != FadeState.None)
         {
             return;
         }

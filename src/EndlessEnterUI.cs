@@ -123,7 +123,7 @@ public class EndlessEnterUI : UIScene
 	protected override void Tick(float delta)
 	{
 		// The selection frame only pulses once the fade has finished.
-		if (fadeState != FadeState.Idle) { return; }
+		if (fadeState != FadeState.None) { return; }
 		alphaDelta += delta * 4;
 		// Alpha swings between 0 and 1 around 0.5. With speed 4, one full pulse takes about 1.57
 		// seconds.

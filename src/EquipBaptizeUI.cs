@@ -220,7 +220,7 @@ public class EquipBaptizeUI : UIScene {
     }
 
     private void OnBtnSort() {
-        if (fadeState != FadeState.Null) { return; }
+        if (fadeState != FadeState.None) { return; }
         AudioUtil.PlayClick();
         List<Equipment> listItem = listEquip;
         // With fewer than two items there is nothing to sort, so no sort menu opens.
@@ -259,7 +259,7 @@ public class EquipBaptizeUI : UIScene {
     private float putDownUpDelta;
     private void OnBtnConfirm() {
         if (listEquip.Count == 0) { return; }
-        if (fadeState != FadeState.Null) { return; }
+        if (fadeState != FadeState.None) { return; }
         AudioUtil.PlayClick();
         // haveCost1 and haveCost2 are set by FlushLeftTips for the selected item. The confirm
         // dialog opens only when both costs can be paid.

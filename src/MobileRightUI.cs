@@ -115,7 +115,7 @@ class MobileRightUI : UIScene
 	protected override void Tick(float delta) {
 		// The interaction marker is shown only while there is an element to interact with; the
 		// active check avoids calling SetActive every tick.
-		if (LogicScene.Instance.interactionEle != ElementType.None)
+		if (LogicScene.Instance.interactionEle != 0)
 		{
 			if (!uiCache.listGameObject[7].activeInHierarchy)
 				uiCache.listGameObject[7].SetActive(true);

@@ -517,7 +517,7 @@ internal class PI_Equip : BaseSubUI
 
 	public override void OnPointerUp(PointerEventData eventData)
 	{
-		if (!eventData.dragging && pUI.fadeState == FadeState.Idle)
+		if (!eventData.dragging && pUI.fadeState == FadeState.None)
 		{
 			GameObject gameObject = eventData.pointerEnter;
 			if (gameObject == null)
@@ -596,7 +596,7 @@ internal class PI_Equip : BaseSubUI
 
 	public override void HandleInput(KeyCode code)
 	{
-		if (!isShow || pUI.fadeState != FadeState.Idle)
+		if (!isShow || pUI.fadeState != FadeState.None)
 		{
 			return;
 		}

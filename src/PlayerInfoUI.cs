@@ -404,7 +404,7 @@ public class PlayerInfoUI : UIScene
 	{
 		// Input is ignored while a fade is running, so a key cannot start a second transition in
 		// the middle of one.
-		if (this.fadeState != FadeState.Normal)
+		if (this.fadeState != FadeState.None)
 		{
 			return;
 		}

@@ -91,7 +91,7 @@ internal static class PreloadUtil
                         resCenter.PreloadAsync(tost2.effect[j]);
                     }
                 }
-                else if (tost.type == ActionTostType.Audio)
+                else if (tost.type == ActionTostType.Sound)
                 {
                     var tost2 = tost as GSoundTostData;
                     resCenter.PreloadAsync(tost2.audio);
@@ -243,7 +243,7 @@ internal static class PreloadUtil
                 int bulletID = (tost as GBulletTostData).bulletID;
                 PreloadBulletRes(bulletID);
             }
-            else if (tost.type == ActionTostType.Audio)
+            else if (tost.type == ActionTostType.Sound)
             {
                 var tost2 = tost as GSoundTostData;
                 resCenter.PreloadAsync(tost2.audio);

@@ -847,7 +847,7 @@ public class Room : MonoBehaviour
             ent.worldPos = sub.transform.position;
             ent.localPos = sub.transform.localPosition;
             ent.pointType = sub.GetEnum<PointType>("PointType");
-            if (ent.pointType != PointType.None)
+            if (ent.pointType != PointType.Anchor)
             {
                 ent.logicID = 1;
                 string val = sub.GetValueAsString("LogicID");
@@ -867,7 +867,7 @@ public class Room : MonoBehaviour
             }
             else
             {
-                // Points with PointType None are kept as anchors, not spawned entities.
+                // Points with PointType Anchor are kept as anchors, not spawned entities.
                 Singleton<MapMgr>.Instance.anchorEntities.Add(ent);
             }
         }

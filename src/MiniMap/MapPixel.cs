@@ -74,7 +74,7 @@ namespace MiniMap
             edit = true;
         }
 
-        public LdtkMap.mapPixel SerializeProto()
+        public mapPixel SerializeProto()
         {
             mapPixel temp = new mapPixel();
             temp.Position = Singleton<BaseProtoSave>.Instance.transToProtoVint2(position);
@@ -82,7 +82,7 @@ namespace MiniMap
             return temp;
         }
 
-        public void DeserializeProto(LdtkMap.mapPixel data)
+        public void DeserializeProto(mapPixel data)
         {
             position = new VInt2(data.Position.X, data.Position.Y);
             type = (MapPixelType)data.Type;

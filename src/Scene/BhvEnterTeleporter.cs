@@ -157,7 +157,7 @@ namespace Scene
             base.OnRecycle();
             // lgcTeleporter is used here without a null check, so it must have been set in
             // OnStart.
-            lgcTeleporter.state = (int)LgcTeleporter.State.IDLE;
+            lgcTeleporter.state = 0;
             lgcTeleporter.SetChangeFlag(9);
             lgcTeleporter = null;
             time = 0;

@@ -27,7 +27,7 @@ namespace Scene
 			if (playIndex == 1)
 			{
 				var el = Singleton<LogicScene>.Instance.LandingElevator(player);
-				if (el != null && el.state == LgcElevator.State.Up)
+				if (el != null && el.state == 1)
 					elevatorSpeed = el.speed.y * 1000 / LogicScene.lOGIC_FRAME_DELTA;
 
 				firstJump = true;
