@@ -45,7 +45,15 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual Material defaultMaterial => s_DefaultMaterial ??= new Material((Shader)null);
+        public virtual Material defaultMaterial
+        {
+            get
+            {
+                if (s_DefaultMaterial == null)
+                    s_DefaultMaterial = new Material((Shader)null);
+                return s_DefaultMaterial;
+            }
+        }
 
         public virtual Texture mainTexture => null;
 
