@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using SimpleJSON;
-using Unity.VisualScripting;
-using Unity.VisualScripting.FullSerializer;
 using UnityEngine;
 using Object = System.Object;
 

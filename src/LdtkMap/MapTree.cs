@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SimpleJSON;
-using Unity.VisualScripting;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
