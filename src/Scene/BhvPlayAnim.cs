@@ -32,7 +32,7 @@ namespace Scene
 			currPlayTime = arr[playIndex + 2];
 			// A positive duration loops the animation for that many ms; zero or less plays it once
 			// and waits for its last frame.
-			element.SetAction((Scene.ActionType)arr[playIndex], arr[playIndex + 1], currPlayTime > 0, 100);
+			element.SetAction((ActionType)arr[playIndex], arr[playIndex + 1], currPlayTime > 0, 100);
 		}
 
 		protected override void OnUpdate(int delta)
