@@ -58,6 +58,16 @@ namespace UnityEngine
 
         public static void SetFloat(string key, float value) { Values[key] = value.ToString("R", CultureInfo.InvariantCulture); }
 
+        public static string GetString(string key) { return GetString(key, ""); }
+
+        public static string GetString(string key, string defaultValue)
+        {
+            string v;
+            return Values.TryGetValue(key, out v) ? v : defaultValue;
+        }
+
+        public static void SetString(string key, string value) { Values[key] = value ?? ""; }
+
         public static void Save()
         {
             Dictionary<string, string> v = Values;
