@@ -310,8 +310,8 @@ namespace UnityEngine
                 }
                 c.destroyed = true;
             }
-            go.destroyed = true;
             gameObjects.Remove(go);
+            go.destroyed = true;
         }
 
         internal static void TearDown(Component c)

@@ -26,9 +26,8 @@ namespace UnityEngine
 
         public override bool Equals(object other)
         {
-            Object o = other as Object;
-            if (other != null && o == null) return false;
-            return this == o;
+            if (other != null && !(other is Object)) return false;
+            return this == (Object)other;
         }
 
         public override int GetHashCode() { return instanceId; }
