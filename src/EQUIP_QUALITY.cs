@@ -1,10 +1,10 @@
 /// <summary>
-/// 装备品质(Cfgitem.quality, Equipment.quality), 1 to 6; 0 is the tips position row of the
-/// equipment settings.
+/// 装备品质(Cfgitem.quality, Equipment.quality). Slot 0 of the equipment handling settings is
+/// white and also holds the tips position, so it takes only SHOW_TIPS and QUICKLY_PICK_UP.
 /// </summary>
 static class EQUIP_QUALITY
 {
-    public const int white = 1;
+    public const int white = 0;
     /// <summary>
     /// One past the highest quality.
     /// </summary>

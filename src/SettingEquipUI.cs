@@ -255,8 +255,8 @@ public class SettingEquipUI : BaseSubUI
 
     /// <summary>
     /// Returns false without changing anything when the quality is out of range or the step would
-    /// leave the allowed range. White uses its own range from ALL_WHITE to Draw_WHITE; every other
-    /// quality uses ALL to Auto.
+    /// leave the allowed range. White uses its own range from SHOW_TIPS to QUICKLY_PICK_UP; every
+    /// other quality uses SHOW_TIPS to QUICKLY_DESTROY.
     /// </summary>
     private bool changeDeelByQuality(int equipQua, int val)
     {
@@ -266,12 +266,12 @@ public class SettingEquipUI : BaseSubUI
         DEEL_EQUIP newVal = deelall[equipQua] + val;
         if (equipQua == (int)EQUIP_QUALITY.white)
         {
-            if (newVal < DEEL_EQUIP.ALL_WHITE || newVal > DEEL_EQUIP.Draw_WHITE)
+            if (newVal < DEEL_EQUIP.SHOW_TIPS || newVal > DEEL_EQUIP.QUICKLY_PICK_UP)
                 return false;
         }
         else
         {
-            if (newVal < DEEL_EQUIP.ALL || newVal > DEEL_EQUIP.Auto)
+            if (newVal < DEEL_EQUIP.SHOW_TIPS || newVal > DEEL_EQUIP.QUICKLY_DESTROY)
                 return false;
         }
 
@@ -341,12 +341,13 @@ public class SettingEquipUI : BaseSubUI
 
             if (isactive)
             {
-                // At row 0 the min end is Draw instead of Auto; the max end is ALL for every row.
-                bool isMax = deelVal == (int)DEEL_EQUIP.ALL;
-                bool isMin = deelVal == (int)DEEL_EQUIP.Auto;
+                // At row 0 the min end is QUICKLY_PICK_UP instead of QUICKLY_DESTROY; the max end is
+                // SHOW_TIPS for every row.
+                bool isMax = deelVal == (int)DEEL_EQUIP.SHOW_TIPS;
+                bool isMin = deelVal == (int)DEEL_EQUIP.QUICKLY_DESTROY;
                 if (i == 0)
                 {
-                    isMin = deelVal == (int)DEEL_EQUIP.Draw;
+                    isMin = deelVal == (int)DEEL_EQUIP.QUICKLY_PICK_UP;
                 }
 
                 uicItem.listImage[0].color = isMin ? pointColorLock : pointColorLive;
