@@ -36,31 +36,29 @@ namespace UnityEngine.InputSystem
 
         Keyboard() : base("Keyboard")
         {
-            foreach (Key k in Enum.GetValues(typeof(Key)))
+            var aliases = new HashSet<string> { "LeftWindows", "RightWindows", "LeftApple", "RightApple", "LeftCommand", "RightCommand", "AltGr" };
+            foreach (string keyName in Enum.GetNames(typeof(Key)))
             {
-                if (k == Key.None)
+                var k = (Key)Enum.Parse(typeof(Key), keyName);
+                // Enum names, aliases included: "Digit1", "LeftWindows", "Escape" ...
+                byName[keyName] = k;
+                if (k == Key.None || aliases.Contains(keyName))
                     continue;
-                if (keys[(int)k] == null)
-                {
-                    keys[(int)k] = new KeyControl(ControlName(k), k, this);
-                    byName[ControlName(k)] = k;
-                }
-                // Enum names, aliases included: "Digit1", "LeftWindows", "escape" ...
-                byName[k.ToString()] = k;
+                keys[(int)k] = new KeyControl(ControlName(keyName), k, this);
+                byName[ControlName(keyName)] = k;
+                if (keyName.StartsWith("Digit"))
+                    byName["digit" + ControlName(keyName)] = k;
             }
-            for (Key k = Key.Digit1; k <= Key.Digit0; k++)
-                byName["digit" + ControlName(k)] = k;
             byName["esc"] = Key.Escape;
             any = new ButtonControl("anyKey", null, this);
         }
 
         /// <summary>"space", "a", "1" for Digit1, "leftShift", "escape" ...</summary>
-        static string ControlName(Key k)
+        static string ControlName(string keyName)
         {
-            var s = k.ToString();
-            if (k >= Key.Digit1 && k <= Key.Digit0)
-                return s.Substring(5);
-            return char.ToLowerInvariant(s[0]) + s.Substring(1);
+            if (keyName.StartsWith("Digit"))
+                return keyName.Substring(5);
+            return char.ToLowerInvariant(keyName[0]) + keyName.Substring(1);
         }
 
         public KeyControl this[Key key] => keys[(int)key];
