@@ -4,7 +4,6 @@ using Google.Protobuf;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using static Unity.VisualScripting.Member;
 
 
 /// <summary>

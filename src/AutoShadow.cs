@@ -4,12 +4,10 @@ using System.Linq;
 using System.Reflection;
 using LDtkUnity;
 using Spine;
-using Unity.VisualScripting;
 using UnityEngine;
 using UnityEngine.Rendering.Universal;
 using UnityEngine.Tilemaps;
 using Debug = UnityEngine.Debug;
-using Vector2 = FixMath.NET.Vector2;
 using Vector3 = UnityEngine.Vector3;
 
 /// <summary>

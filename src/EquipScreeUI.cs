@@ -66,10 +66,10 @@ public class EquipScreeUI : UIScene
 
         // A hit on a row counts whether it lands on the row itself or on one of its two option
         // transforms.
-        var find = Array.FindIndex(itemCaches, x => x.gameObject == obj  || x.listTransform.Contains(obj.transform));
+        var find = Array.FindIndex(itemCaches, x => x.gameObject == obj  || x.listTransform.Contains(obj.transform as RectTransform));
         if (find != -1)
         {
-            var index = itemCaches[find].listTransform.IndexOf(obj.transform);
+            var index = itemCaches[find].listTransform.IndexOf(obj.transform as RectTransform);
             // An option click only switches state when its row is already selected; otherwise the
             // first click just selects the row.
             if (index != -1 && find == selectIndex)

@@ -104,10 +104,10 @@ public class EquipSortUI : UIScene
         }
         // A hit on a row's own object or on one of its option transforms counts as a hit on that
         // row.
-        int itemIdx = Array.FindIndex(itemCaches,x=>x.gameObject == enter_obj || x.listTransform.Contains(enter_obj.transform));
+        int itemIdx = Array.FindIndex(itemCaches,x=>x.gameObject == enter_obj || x.listTransform.Contains(enter_obj.transform as RectTransform));
         if(itemIdx != -1)
         {
-            int tf_idx = itemCaches[itemIdx].listTransform.IndexOf(enter_obj.transform);
+            int tf_idx = itemCaches[itemIdx].listTransform.IndexOf(enter_obj.transform as RectTransform);
             // An option click only switches state on the row that is already selected. On any
             // other row it just moves the selection.
             if(tf_idx != -1 && itemIdx == selectIndex)

@@ -247,7 +247,7 @@ public class SettingHelpUI : BaseSubUI
     private void addThemeItem(int helpId)
     {
         var cfg = Cfghelp.Get(helpId);
-        GameObject copy = items.Count == 0 ? uiCache.listGameObject[1] : Instantiate(uiCache.listGameObject[1], uiCache.listTransform[0]);
+        GameObject copy = items.Count == 0 ? uiCache.listGameObject[1] : GameObject.Instantiate(uiCache.listGameObject[1], uiCache.listTransform[0]);
         var cache = copy.GetComponent<UICache>();
         cache.listText[0].text = T.t(cfg.name);
         cache.listText[1].text = T.t(cfg.name);

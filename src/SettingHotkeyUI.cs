@@ -405,7 +405,7 @@ public class SettingHotkeyUI : BaseSubUI
     }
     public void addTypeItem(int typeIdx)
     {
-        GameObject copy = typeIdx == 0 ? uiCache.listGameObject[0] : Instantiate(uiCache.listGameObject[0], uiCache.listTransform[0]);
+        GameObject copy = typeIdx == 0 ? uiCache.listGameObject[0] : GameObject.Instantiate(uiCache.listGameObject[0], uiCache.listTransform[0]);
         var cache = copy.GetComponent<UICache>();
         cache.listText[0].text = T.t("hot_key_type_" + typeIdx.ToString());
         typeCache[typeIdx] = cache; // 判断加载改键页面的那一类按键
@@ -431,7 +431,7 @@ public class SettingHotkeyUI : BaseSubUI
         }
 
         // 加载每一个按键
-        GameObject copy = keyidx == 0 ? uiCache.listGameObject[1] : Instantiate(uiCache.listGameObject[1], uiCache.listTransform[0]);
+        GameObject copy = keyidx == 0 ? uiCache.listGameObject[1] : GameObject.Instantiate(uiCache.listGameObject[1], uiCache.listTransform[0]);
         var cache = copy.GetComponent<UICache>();
         cache.listTransform[0].gameObject.SetActive(showKeyboard);
         cache.listTransform[1].gameObject.SetActive(!showKeyboard);

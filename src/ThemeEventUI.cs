@@ -318,7 +318,7 @@ public class ThemeEventUI : UI.UIScene
         // list is empty.
         if (listSubNodeRecycle.Count == 0)
         {
-            subNode = Instantiate(uiCache.listGameObject[0], uiCache.listTransform[0]).GetComponent<UICache>();
+            subNode = GameObject.Instantiate(uiCache.listGameObject[0], uiCache.listTransform[0]).GetComponent<UICache>();
         }
         else
         {

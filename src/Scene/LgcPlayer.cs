@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Google.Protobuf;
 using LdtkMap;
 using ThinkingAnalytics;
 using UI;

@@ -179,6 +179,11 @@ namespace UnityEngine
 
         public void Rotate(Vector3 eulers) { localRot = localRot * Quaternion.Euler(eulers); }
 
+        public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle)); }
+
+        // Turns the transform by angle degrees about its own axis.
+        public void Rotate(Vector3 axis, float angle) { localRot = localRot * Quaternion.AngleAxis(angle, axis); }
+
         // Turns the transform by angle degrees about axis through the world point.
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
