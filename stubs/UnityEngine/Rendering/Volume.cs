@@ -44,7 +44,6 @@ namespace UnityEngine.Rendering
     /// <summary>A post-processing effect's settings; the game's effects derive from it.</summary>
     public abstract class VolumeComponent : Object
     {
-        public bool active { get; set; } = true;
     }
 
     /// <summary>Holds one instance of each effect type, made when first asked for.</summary>

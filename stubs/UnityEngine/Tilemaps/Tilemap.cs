@@ -20,8 +20,6 @@ namespace UnityEngine.Tilemaps
                 tiles[position] = tile;
         }
 
-        public TileBase GetTile(Vector3Int position) => tiles.TryGetValue(position, out var t) ? t : null;
-
         public void RefreshAllTiles()
         {
         }

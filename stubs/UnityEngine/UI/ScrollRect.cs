@@ -5,10 +5,10 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.UI
 {
     /// <summary>
-    /// Keeps its scroll position (0..1, 1 = top or left edge shown) and invokes onValueChanged when
-    /// it changes. Setting a position moves content within the viewport, taking the content's
-    /// pivot at its top-left: anchoredPosition.y = (1 - v) * hidden height,
-    /// anchoredPosition.x = -h * hidden width.
+    /// Keeps its scroll position, clamped to 0..1 (vertical 1 = top shown, the start; horizontal
+    /// 0 = left edge shown, the start), and invokes onValueChanged when it changes. A change moves
+    /// content by the change times the part the viewport (the scroll rect itself when none) hides:
+    /// up as the vertical position falls, left as the horizontal one grows.
     /// </summary>
     public class ScrollRect : UIBehaviour
     {
@@ -21,12 +21,6 @@ namespace UnityEngine.UI
         public RectTransform content { get; set; }
 
         public RectTransform viewport { get; set; }
-
-        public bool horizontal { get; set; } = true;
-
-        public bool vertical { get; set; } = true;
-
-        public Vector2 velocity { get; set; }
 
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
 
@@ -48,11 +42,6 @@ namespace UnityEngine.UI
             set => SetPosition(new Vector2(m_Position.x, value));
         }
 
-        public void StopMovement()
-        {
-            velocity = Vector2.zero;
-        }
-
         RectTransform viewRect => viewport != null ? viewport : transform as RectTransform;
 
         void SetPosition(Vector2 value)
@@ -60,17 +49,17 @@ namespace UnityEngine.UI
             value = new Vector2(Mathf.Clamp01(value.x), Mathf.Clamp01(value.y));
             if (value == m_Position)
                 return;
-            m_Position = value;
             if (content != null && viewRect != null)
             {
                 var hidden = content.rect.size - viewRect.rect.size;
                 var pos = content.anchoredPosition;
                 if (hidden.x > 0)
-                    pos.x = -value.x * hidden.x;
+                    pos.x -= (value.x - m_Position.x) * hidden.x;
                 if (hidden.y > 0)
-                    pos.y = (1f - value.y) * hidden.y;
+                    pos.y -= (value.y - m_Position.y) * hidden.y;
                 content.anchoredPosition = pos;
             }
+            m_Position = value;
             onValueChanged.Invoke(value);
         }
     }
