@@ -18,6 +18,14 @@ public static class Scenes
                 logo.AddComponent<VideoPlayer>();
                 logo.AddComponent<LogoScene>().ri = VideoImage();
                 break;
+            case "Launcher":
+                MainCamera();
+                new GameObject("AudioListener").AddComponent<AudioListener>();
+                GameObject launcher = new GameObject("Launcher");
+                launcher.AddComponent<VideoPlayer>();
+                // TA (the analytics object) is left empty, as in the scene.
+                launcher.AddComponent<Launcher>().ri = VideoImage();
+                break;
         }
     }
 
