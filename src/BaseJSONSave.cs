@@ -7,7 +7,7 @@ using UnityEngine;
 public class BaseJSONSave
 {
 	private JSONObject saveData;
-	private string fileName;
+	public string fileName;
 
 	public void init()
 	{
