@@ -198,39 +198,7 @@ namespace SimpleJSON
 
         #region binary
 
-        /// <summary>Writes this value as a tag byte followed by its content (the form DeserializeBinary reads).</summary>
-        public void SerializeBinary(BinaryWriter writer)
-        {
-            writer.Write((byte)Tag);
-            switch (Tag)
-            {
-                case JSONNodeType.Array:
-                    writer.Write(Count);
-                    foreach (var item in this)
-                    {
-                        item.Value.SerializeBinary(writer);
-                    }
-                    break;
-                case JSONNodeType.Object:
-                    writer.Write(Count);
-                    foreach (var item in this)
-                    {
-                        writer.Write(item.Key);
-                        item.Value.SerializeBinary(writer);
-                    }
-                    break;
-                case JSONNodeType.String:
-                    writer.Write(Value);
-                    break;
-                case JSONNodeType.Number:
-                    writer.Write(AsDouble);
-                    break;
-                case JSONNodeType.Boolean:
-                    writer.Write(AsBool);
-                    break;
-            }
-        }
-
+        /// <summary>Reads a value written as a tag byte followed by its content.</summary>
         public static JSONNode DeserializeBinary(BinaryReader reader)
         {
             JSONNodeType tag = (JSONNodeType)reader.ReadByte();
