@@ -230,7 +230,8 @@ public class MapDetector : Singleton<MapDetector>
     /// <summary>
     /// Keeps the rect out of walls: when newRect at oldPos overlaps none, oldPos comes back.
     /// Otherwise the smallest push to the right, to the left or upward that frees it is used, and
-    /// oldPos comes back when none does.
+    /// oldPos comes back when none does. The upward push only lifts the rect out of the wall rows
+    /// its bottom is sunk in, never through a ceiling above it.
     /// </summary>
     public VInt2 amendPosition(VInt2 oldPos, VInt2 oldRect, VInt2 newRect)
     {
@@ -240,7 +241,8 @@ public class MapDetector : Singleton<MapDetector>
         int left = Left(oldPos, newRect);
         CellRange(left, newRect.x, out x0, out x1);
         CellRange(oldPos.y, newRect.y, out y0, out y1);
-        int minWallX = int.MaxValue, maxWallX = int.MinValue, maxWallY = int.MinValue;
+        // sunkTop: the highest of the wall rows that run unbroken up from the rect's bottom row
+        int minWallX = int.MaxValue, maxWallX = int.MinValue, sunkTop = y0 - 1;
         for (int cy = y0; cy <= y1; cy++)
         {
             for (int cx = x0; cx <= x1; cx++)
@@ -250,23 +252,30 @@ public class MapDetector : Singleton<MapDetector>
                 {
                     if (cx < minWallX) minWallX = cx;
                     if (cx > maxWallX) maxWallX = cx;
-                    if (cy > maxWallY) maxWallY = cy;
+                    if (cy == sunkTop + 1) sunkTop = cy;
                 }
             }
         }
         int right = newRect.x > 0 ? left + newRect.x : left + 1;
-        int pushRight = (maxWallX + 1) * CELL - left;
-        int pushLeft = right - minWallX * CELL;
-        int pushUp = (maxWallY + 1) * CELL - oldPos.y;
-        VInt2 first = pushRight <= pushLeft ? oldPos + VInt2.right * pushRight : oldPos + VInt2.left * pushLeft;
-        VInt2 second = pushRight <= pushLeft ? oldPos + VInt2.left * pushLeft : oldPos + VInt2.right * pushRight;
-        VInt2 up = oldPos + VInt2.up * pushUp;
-        if (!Overlaps(first, newRect, false))
-            return first;
-        if (!Overlaps(second, newRect, false))
-            return second;
-        if (!Overlaps(up, newRect, false))
-            return up;
+        int[] push = { (maxWallX + 1) * CELL - left, right - minWallX * CELL,
+            sunkTop >= y0 ? (sunkTop + 1) * CELL - oldPos.y : int.MaxValue };
+        VInt2[] dirs = { VInt2.right, VInt2.left, VInt2.up };
+        // the pushes from the smallest up; the first that frees the rect wins
+        for (int n = 0; n < push.Length; n++)
+        {
+            int best = 0;
+            for (int i = 1; i < push.Length; i++)
+            {
+                if (push[i] < push[best])
+                    best = i;
+            }
+            if (push[best] == int.MaxValue)
+                break;
+            VInt2 p = oldPos + dirs[best] * push[best];
+            if (!Overlaps(p, newRect, false))
+                return p;
+            push[best] = int.MaxValue;
+        }
         return oldPos;
     }
 
