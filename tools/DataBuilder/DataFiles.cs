@@ -278,6 +278,47 @@ public static class DataFiles
     }
 
     /// <summary>
+    /// The bundles' asset paths as ResCenter keys them ("Assets/Resources/" and the listed path),
+    /// one a line; blank lines and lines starting with # are skipped.
+    /// </summary>
+    public static string[] BundlePaths(IEnumerable<string> lines)
+    {
+        List<string> paths = new List<string>();
+        foreach (string raw in lines)
+        {
+            string line = raw.Trim();
+            if (line.Length > 0 && !line.StartsWith("#"))
+            {
+                paths.Add("Assets/Resources/" + line);
+            }
+        }
+        return paths.ToArray();
+    }
+
+    /// <summary>
+    /// _bundle_info.bt (ResCenter): the count, then per bundle its asset path, its reference count
+    /// (1: the bundle itself, no dependencies) and its index.
+    /// </summary>
+    public static byte[] BuildBundleInfo(string[] paths)
+    {
+        int capacity = 64;
+        foreach (string path in paths)
+        {
+            capacity += Encoding.UTF8.GetByteCount(path) + 16;
+        }
+        ByteArray ba = new ByteArray(capacity);
+        ba.Write(paths.Length);
+        for (int i = 0; i < paths.Length; i++)
+        {
+            ba.Write(paths[i]);
+            ba.Write(1);
+            ba.Write(i);
+        }
+        ba.Resize();
+        return ba.bt;
+    }
+
+    /// <summary>
     /// Tab-separated rows; blank lines and lines starting with # are skipped.
     /// </summary>
     static List<string[]> ReadRows(string text)

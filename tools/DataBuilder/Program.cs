@@ -4,8 +4,9 @@ using System.IO;
 /// <summary>
 /// DataBuilder DATA_DIR STREAMING_ASSETS_DIR: writes OriginalFile/config.bt from
 /// DATA_DIR/config/*.tsv, OriginalFile/forbiddenword.bt from DATA_DIR/forbiddenword.txt and
-/// OriginalFile/language/LANG.bt from each DATA_DIR/language/LANG.tsv. A file whose bytes would not
-/// change is left alone.
+/// OriginalFile/language/LANG.bt from each DATA_DIR/language/LANG.tsv, and OriginalFile/_bundle_info.bt
+/// with an empty placeholder HASH.ab per bundle from DATA_DIR/bundles.txt. A file whose bytes would
+/// not change is left alone.
 /// </summary>
 public static class Program
 {
@@ -26,6 +27,12 @@ public static class Program
             {
                 string lang = Path.GetFileNameWithoutExtension(file);
                 Save(Path.Combine(outDir, "language", lang + ".bt"), DataFiles.BuildLanguage(File.ReadAllText(file), file));
+            }
+            string[] bundles = DataFiles.BundlePaths(File.ReadAllLines(Path.Combine(dataDir, "bundles.txt")));
+            Save(Path.Combine(outDir, "_bundle_info.bt"), DataFiles.BuildBundleInfo(bundles));
+            foreach (string bundle in bundles)
+            {
+                Save(Path.Combine(outDir, UnityEngine.Hash128.Compute(bundle) + ".ab"), new byte[0]);
             }
         }
         catch (InvalidDataException e)

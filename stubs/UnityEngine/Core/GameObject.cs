@@ -164,13 +164,17 @@ namespace UnityEngine
         {
             results.Clear();
             CollectInChildren(this, includeInactive, results);
+            // A placeholder view that has none gets one, as GetComponentInChildren gives it.
+            if (results.Count == 0 && placeholder && Engine.AddPlaceholderComponent(this, typeof(T)) is T added) results.Add(added);
         }
 
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
         {
             List<Component> list = new List<Component>();
             CollectInChildren(this, includeInactive, list);
-            return list.FindAll(c => type.IsInstanceOfType(c)).ToArray();
+            list = list.FindAll(c => type.IsInstanceOfType(c));
+            if (list.Count == 0 && placeholder && Engine.AddPlaceholderComponent(this, type) is Component added) list.Add(added);
+            return list.ToArray();
         }
 
         private static void CollectInChildren<T>(GameObject go, bool includeInactive, List<T> results)

@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+// The start as the Player runs it: logo scene, Launcher, GameMain, the Login state.
+[Collection("Engine")]
+public class GameStartTests : IDisposable
+{
+    readonly string previousPersistent = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+    readonly string previousLanguage = Environment.GetEnvironmentVariable("GAME_LANGUAGE");
+    readonly string persistent = Path.Combine(Path.GetTempPath(), "game-start-" + Guid.NewGuid().ToString("N"));
+
+    public GameStartTests()
+    {
+        // A first launch (nothing saved) on an English store account, outside the user's folders.
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", persistent);
+        Environment.SetEnvironmentVariable("GAME_LANGUAGE", "en");
+        EngineHost.Reset();
+    }
+
+    public void Dispose()
+    {
+        EngineHost.Reset();
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", previousPersistent);
+        Environment.SetEnvironmentVariable("GAME_LANGUAGE", previousLanguage);
+        if (Directory.Exists(persistent))
+        {
+            Directory.Delete(persistent, true);
+        }
+    }
+
+    [Fact]
+    public void TheStartReachesTheTitleScreenShowingTheMenuTextsOfTheDataFiles()
+    {
+        EngineHost.SceneBuilder = Scenes.Build;
+        SceneManager.LoadScene(Scenes.First);
+        EngineHost.RunSeconds(5);
+
+        Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("Error") || line.StartsWith("Exception"));
+        Assert.Equal(StateType.Login, Singleton<StateManager>.Instance.currStateType);
+
+        // The texts shown under the UI root, in hierarchy order: the menu (data/language/en.tsv),
+        // the last slot being exit while the final event is not finished, then the version.
+        GameObject root = GameObject.Find("[UIRoot]");
+        Transform title = root.transform.Find("[Groups]/MAIN/login_ui.prefab(Clone)");
+        Assert.True(title.gameObject.activeInHierarchy);
+        List<string> texts = new List<string>();
+        CollectTexts(root.transform, texts);
+        Assert.Equal(new[] { "Start Game", "Load Game", "Settings", "Exit Game", "Exit Game", "v1.2.0" }, texts.GetRange(0, 6));
+    }
+
+    static void CollectTexts(Transform node, List<string> texts)
+    {
+        if (!node.gameObject.activeInHierarchy)
+        {
+            return;
+        }
+        if (node.TryGetComponent(out Text text) && text.enabled && !string.IsNullOrEmpty(text.text))
+        {
+            texts.Add(text.text);
+        }
+        for (int i = 0; i < node.childCount; i++)
+        {
+            CollectTexts(node.GetChild(i), texts);
+        }
+    }
+}
