@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -20,6 +21,9 @@ public class GameStartTests : IDisposable
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", persistent);
         Environment.SetEnvironmentVariable("GAME_LANGUAGE", "en");
         EngineHost.Reset();
+        // ResCenter reads the bundle list once, when first used; another test may have used it
+        // without bundles. A started player builds it anew.
+        typeof(ResCenter).GetField("hasInit", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
     }
 
     public void Dispose()
