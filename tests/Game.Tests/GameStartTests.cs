@@ -5,6 +5,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using UnityEngine.Video;
 using Xunit;
 
 // The start as the Player runs it: logo scene, Launcher, GameMain, the Login state.
@@ -55,6 +56,17 @@ public class GameStartTests : IDisposable
         List<string> texts = new List<string>();
         CollectTexts(root.transform, texts);
         Assert.Equal(new[] { "Start Game", "Load Game", "Settings", "Exit Game", "Exit Game", "v1.2.0" }, texts.GetRange(0, 6));
+    }
+
+    [Fact]
+    public void AssetsComeFromTheirBundlesUnlistedOnesAreMissingAndDefaultOnesComeFromResources()
+    {
+        // data/bundles.txt lists the flags; each is a bundle of its own.
+        Sprite flag = ResCenter.Instance.Load<Sprite>("ui/atlas/login/flag/icon_de.png");
+        Assert.NotNull(flag);
+        Assert.Same(flag, ResCenter.Instance.Load<Sprite>("ui/atlas/login/flag/icon_de.png"));
+        Assert.Null(ResCenter.Instance.Load<Sprite>("ui/atlas/login/flag/icon_xx.png"));
+        Assert.NotNull(ResCenter.Instance.Load<VideoClip>("Default/Logo/lilogo"));
     }
 
     static void CollectTexts(Transform node, List<string> texts)
