@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using UnityEngine;
-using Steamworks;
 using Google.Protobuf;
 
 /// <summary>
@@ -15,20 +14,8 @@ public class AccountAchievement : Singleton<AccountAchievement>
 
     public string getPath()
     {
-        // 获取当前SteamID
-        CSteamID steamID = SteamUser.GetSteamID();
-        string userId = steamID.ToString();
-        if (userId == null)
-        {
-            userId = "defaultUser";
-        }
-
-        string userFolderPath = FileUtils.WritablePath + userId;
-        if (!Directory.Exists(userFolderPath))
-        {
-            Directory.CreateDirectory(userFolderPath);
-        }
-        return $"{userFolderPath}/{fileName}";
+        // The store user's folder that AccountAnalysis keeps its file in.
+        return Path.Combine(Path.GetDirectoryName(Singleton<AccountAnalysis>.Instance.getPath()), fileName);
     }
 
     /// <summary>
