@@ -84,6 +84,22 @@ public class JsonSaveTests
     }
 
     [Fact]
+    public void ABinarySaveIsReadBackByANewSave()
+    {
+        string name = NewName(".sg");
+        BaseBinarySave save = new BaseBinarySave();
+        save.init(name);
+        save.setSavedObj("options", new byte[] { 1, 2, 3 }, true);
+
+        BaseBinarySave back = new BaseBinarySave();
+        back.init(name);
+
+        Assert.True(back.getSavedObj("options", out byte[] bytes));
+        Assert.Equal(new byte[] { 1, 2, 3 }, bytes);
+        File.Delete(BaseSave.getBasePath() + name);
+    }
+
+    [Fact]
     public void ABrokenBinarySaveIsDeletedAndReported()
     {
         string name = NewName(".sg");
