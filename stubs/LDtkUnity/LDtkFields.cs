@@ -7,7 +7,8 @@ namespace LDtkUnity
 {
     public class LDtkFields : MonoBehaviour
     {
-        private readonly Dictionary<string, object> fields = new Dictionary<string, object>();
+        // Kept by Instantiate, as the importer's serialized fields are.
+        private Dictionary<string, object> fields = new Dictionary<string, object>();
 
         /// <summary>The importer's side: gives a field its value.</summary>
         public void SetValue(string identifier, object value)

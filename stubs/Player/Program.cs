@@ -1,8 +1,12 @@
 // Stand-in for the Unity player: starts the first scene and runs frames, played by commands on standard input.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
+using Scene;
+using Spine.Unity;
 using UnityEngine;
 using UnityEngine.InputSystem;
+using UnityEngine.InputSystem.UI;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -10,7 +14,6 @@ public static class Program
 {
     public static int Main()
     {
-        EngineHost.EchoErrors = false;
         EngineHost.SceneBuilder = Scenes.Build;
         SceneManager.LoadScene(Scenes.First);
         EngineHost.Step();
@@ -21,7 +24,7 @@ public static class Program
             string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0)
                 continue;
-            string argument = words.Length > 1 ? words[1] : "";
+            string argument = words.Length > 1 ? line.Trim().Substring(words[0].Length).Trim() : "";
             switch (words[0])
             {
                 case "press":
@@ -43,20 +46,32 @@ public static class Program
                 case "screen":
                     PrintScreen();
                     break;
+                case "click":
+                    Click(argument);
+                    break;
+                case "world":
+                    PrintWorld();
+                    break;
                 case "quit":
+                    Application.Quit();
                     return 0;
                 default:
                     Console.WriteLine("unknown command: " + words[0]);
                     break;
             }
         }
+        // The end of input quits the way a player does.
+        Application.Quit();
         return 0;
     }
 
-    // KEY is an Input System key name, else a gamepad button name (the pad is plugged in on first use).
+    // KEY is an Input System key name, a mouse button (leftButton, rightButton), else a gamepad
+    // button name (the pad is plugged in on first use).
     static bool Feed(string key, bool down)
     {
         if (Keyboard.current.SetPressed(key, down))
+            return true;
+        if (key.EndsWith("Button") && Mouse.current.SetPressed(key, down))
             return true;
         if (Gamepad.current == null)
             Gamepad.Connect();
@@ -90,7 +105,110 @@ public static class Program
         for (int i = 0; i < node.childCount; i++)
         {
             Transform child = node.GetChild(i);
-            Print(child, path + "/" + child.name);
+            Print(child, path + "/" + Segment(child));
+        }
+    }
+
+    // A child's name, with [k] (its place among them) where siblings share it.
+    static string Segment(Transform child)
+    {
+        Transform parent = child.parent;
+        int place = 0, count = 0;
+        for (int i = 0; i < parent.childCount; i++)
+        {
+            Transform sibling = parent.GetChild(i);
+            if (sibling.name != child.name)
+                continue;
+            if (sibling == child)
+                place = count;
+            count++;
+        }
+        return count > 1 ? child.name + "[" + place + "]" : child.name;
+    }
+
+    // The object at a path as screen prints it.
+    static Transform Resolve(string path)
+    {
+        string[] parts = path.Split('/');
+        GameObject root = GameObject.Find(parts[0]);
+        Transform node = root == null ? null : root.transform;
+        for (int p = 1; p < parts.Length && node != null; p++)
+        {
+            string name = parts[p];
+            int place = 0;
+            int bracket = name.LastIndexOf('[');
+            if (bracket > 0 && name.EndsWith("]") && int.TryParse(name.Substring(bracket + 1, name.Length - bracket - 2), out place))
+                name = name.Substring(0, bracket);
+            Transform next = null;
+            for (int i = 0; i < node.childCount && next == null; i++)
+            {
+                Transform child = node.GetChild(i);
+                if (child.name == name && place-- == 0)
+                    next = child;
+            }
+            node = next;
+        }
+        return node;
+    }
+
+    // A left click on the object: the pointer over it, pressed on one frame and released on the next,
+    // so the event system gives it pointer down, up and click.
+    static void Click(string path)
+    {
+        Transform target = Resolve(path);
+        if (target == null || !target.gameObject.activeInHierarchy)
+        {
+            Console.WriteLine("nothing to click at " + path);
+            return;
+        }
+        InputSystemUIInputModule.PointerTarget = target.gameObject;
+        Mouse.current.SetPosition(RectTransformUtility.WorldToScreenPoint(null, target.position));
+        Mouse.current.SetPressed("leftButton", true);
+        EngineHost.Step();
+        Mouse.current.SetPressed("leftButton", false);
+        EngineHost.Step();
+        InputSystemUIInputModule.PointerTarget = null;
+    }
+
+    // Each active object of the game world that shows a sprite or a skeleton, with its position;
+    // then the player and the monsters with their behaviour and hit points.
+    static void PrintWorld()
+    {
+        foreach (GameObject root in EngineHost.RootObjects())
+            if (root.name != "[UIRoot]")
+                PrintWorld(root.transform, root.name);
+        if (Singleton<StateManager>.Instance.currStateType != StateType.World)
+            return;
+        foreach (BaseLgcElement element in Singleton<LogicScene>.Instance.listElement)
+        {
+            if (!(element is LgcPlayer) && !(element is LgcMonster))
+                continue;
+            BaseLgcActor actor = (BaseLgcActor)element;
+            Console.WriteLine((actor is LgcPlayer ? "player" : "monster") + " " + actor.cfg.id + " #" + actor.id
+                + " at " + actor.pos + ": " + (actor.currBehavior == null ? "-" : actor.currBehavior.GetType().Name)
+                + " hp " + actor.GetAttr(AttrType.HP) + "/" + actor.GetFinalAttr(AttrType.MAX_HP));
+        }
+    }
+
+    static void PrintWorld(Transform node, string path)
+    {
+        if (!node.gameObject.activeInHierarchy)
+            return;
+        string shown = null;
+        if (node.TryGetComponent(out SpriteRenderer sprite) && sprite.enabled && sprite.sprite != null)
+            shown = "[" + sprite.sprite.name + "]";
+        else if (node.TryGetComponent(out SkeletonAnimation skeleton) && skeleton.enabled)
+            shown = "skeleton";
+        if (shown != null)
+        {
+            Vector3 p = node.position;
+            Console.WriteLine(path + " (" + p.x.ToString("0.##", CultureInfo.InvariantCulture) + ", "
+                + p.y.ToString("0.##", CultureInfo.InvariantCulture) + "): " + shown);
+        }
+        for (int i = 0; i < node.childCount; i++)
+        {
+            Transform child = node.GetChild(i);
+            PrintWorld(child, path + "/" + Segment(child));
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.Video;
@@ -43,19 +44,30 @@ public class GameStartTests : IDisposable
     {
         EngineHost.SceneBuilder = Scenes.Build;
         SceneManager.LoadScene(Scenes.First);
-        EngineHost.RunSeconds(5);
+        EngineHost.RunSeconds(6);
 
         Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("Error") || line.StartsWith("Exception"));
         Assert.Equal(StateType.Login, Singleton<StateManager>.Instance.currStateType);
 
-        // The texts shown under the UI root, in hierarchy order: the menu (data/language/en.tsv),
-        // the last slot being exit while the final event is not finished, then the version.
+        // A first launch: once the buttons settle, the language panel opens over the menu.
         GameObject root = GameObject.Find("[UIRoot]");
         Transform title = root.transform.Find("[Groups]/MAIN/login_ui.prefab(Clone)");
         Assert.True(title.gameObject.activeInHierarchy);
+        Assert.True(title.GetComponent<UICache>().listGameObject[4].activeSelf);
         List<string> texts = new List<string>();
         CollectTexts(root.transform, texts);
-        Assert.Equal(new[] { "Start Game", "Load Game", "Settings", "Exit Game", "Exit Game", "v1.2.0" }, texts.GetRange(0, 6));
+        Assert.Equal(new[] { "v1.2.0" }, texts);
+
+        // Escape closes it. The texts shown under the UI root, in hierarchy order: the menu
+        // (data/language/en.tsv), the fourth entry being exit while the final event is not finished
+        // (the fifth is hidden then), the version, then the language button's key.
+        Keyboard.current.SetPressed(Key.Escape, true);
+        EngineHost.Step();
+        Keyboard.current.SetPressed(Key.Escape, false);
+        EngineHost.Step();
+        texts.Clear();
+        CollectTexts(root.transform, texts);
+        Assert.Equal(new[] { "Start Game", "Load Game", "Settings", "Exit Game", "v1.2.0", "R" }, texts);
     }
 
     [Fact]

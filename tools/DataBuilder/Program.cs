@@ -5,7 +5,8 @@ using System.IO;
 /// DataBuilder DATA_DIR STREAMING_ASSETS_DIR: writes OriginalFile/config.bt from
 /// DATA_DIR/config/*.tsv, OriginalFile/forbiddenword.bt from DATA_DIR/forbiddenword.txt and
 /// OriginalFile/language/LANG.bt from each DATA_DIR/language/LANG.tsv, and OriginalFile/_bundle_info.bt
-/// with an empty placeholder HASH.ab per bundle from DATA_DIR/bundles.txt. A file whose bytes would
+/// with a HASH.ab per bundle from DATA_DIR/bundles.txt, holding the asset's description from
+/// DATA_DIR/assets/PATH.txt or nothing (a blank placeholder). A file whose bytes would
 /// not change is left alone.
 /// </summary>
 public static class Program
@@ -32,7 +33,9 @@ public static class Program
             Save(Path.Combine(outDir, "_bundle_info.bt"), DataFiles.BuildBundleInfo(bundles));
             foreach (string bundle in bundles)
             {
-                Save(Path.Combine(outDir, UnityEngine.Hash128.Compute(bundle) + ".ab"), new byte[0]);
+                // A bundle holds its asset's description (DATA_DIR/assets/PATH.txt) where there is one.
+                string description = Path.Combine(dataDir, "assets", bundle.Substring("Assets/Resources/".Length) + ".txt");
+                Save(Path.Combine(outDir, UnityEngine.Hash128.Compute(bundle) + ".ab"), File.Exists(description) ? File.ReadAllBytes(description) : new byte[0]);
             }
         }
         catch (InvalidDataException e)

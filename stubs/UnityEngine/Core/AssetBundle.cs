@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AssetBundle (Unity engine): bundles hold nothing; each asset is a blank placeholder.
+// Stand-in for UnityEngine.AssetBundle (Unity engine): a bundle holds a readable description of its assets (AssetDescription), or nothing: then each asset is a blank placeholder.
 using System;
 using System.Collections.Generic;
 
@@ -8,12 +8,15 @@ namespace UnityEngine
     {
         private static readonly List<AssetBundle> loaded = new List<AssetBundle>();
 
+        private AssetDescription description;
+
         internal AssetBundle() { }
 
         public static AssetBundle LoadFromMemory(byte[] binary)
         {
             AssetBundle b = new AssetBundle();
             b.name = "bundle";
+            b.description = AssetDescription.Parse(binary);
             loaded.Add(b);
             return b;
         }
@@ -26,12 +29,20 @@ namespace UnityEngine
             return req;
         }
 
-        public Object LoadAsset(string name) { return Resources.Placeholder(name, typeof(Object)); }
+        public Object LoadAsset(string name) { return LoadAsset<Object>(name); }
 
-        public T LoadAsset<T>(string name) where T : Object { return (T)Resources.Placeholder(name, typeof(T)); }
+        public T LoadAsset<T>(string name) where T : Object
+        {
+            if (description != null) return (T)description.Load(name, typeof(T));
+            return (T)Resources.Placeholder(name, typeof(T));
+        }
 
-        // The bundle's assets: one placeholder, named after the bundle.
-        public T[] LoadAllAssets<T>() where T : Object { return new T[] { (T)Resources.Placeholder(name, typeof(T)) }; }
+        // The bundle's assets as described, else one placeholder named after the bundle.
+        public T[] LoadAllAssets<T>() where T : Object
+        {
+            if (description != null) return Array.ConvertAll(description.LoadAll(typeof(T)), o => (T)o);
+            return new T[] { (T)Resources.Placeholder(name, typeof(T)) };
+        }
 
         public static void UnloadAllAssetBundles(bool unloadAllObjects)
         {

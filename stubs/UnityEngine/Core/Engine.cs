@@ -453,6 +453,13 @@ namespace UnityEngine
                     list.Add(e is Object eo && map.TryGetValue(eo, out Object m) ? m : e);
                 return list;
             }
+            if (engineType && v is IDictionary dict)
+            {
+                IDictionary copy = (IDictionary)Activator.CreateInstance(vt);
+                foreach (DictionaryEntry e in dict)
+                    copy[e.Key] = e.Value is Object eo && map.TryGetValue(eo, out Object m) ? m : e.Value;
+                return copy;
+            }
             if (fresh != null) return fresh;
             if (!engineType && vt.IsDefined(typeof(SerializableAttribute), false))
                 return typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);
@@ -489,12 +496,12 @@ namespace UnityEngine
         // The component types whose fields are being filled; a type met again inside itself stays blank.
         private static readonly HashSet<Type> filling = new HashSet<Type>();
 
-        private static void FillFields(Component c, int depth)
+        private static void FillFields(Component c, int depth, bool described = false)
         {
             if (depth >= PlaceholderDepth || !filling.Add(c.GetType())) return;
             try
             {
-                FillDeclaredFields(c, depth);
+                FillDeclaredFields(c, depth, described);
             }
             finally
             {
@@ -502,29 +509,45 @@ namespace UnityEngine
             }
         }
 
-        private static void FillDeclaredFields(Component c, int depth)
+        // A described component of a view: what its description left empty is filled as on a placeholder.
+        internal static void FillBlankFields(Component c)
+        {
+            FillFields(c, 0, true);
+        }
+
+        // Empty fields get blank placeholders; so do the empty elements of a described component's
+        // lists and arrays, which are made 64 long.
+        private static void FillDeclaredFields(Component c, int depth, bool described)
         {
             for (Type t = c.GetType(); !IsEngineBase(t); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(AllInstance))
                 {
-                    if (!IsSerialized(f) || f.GetValue(c) != null) continue;
+                    if (!IsSerialized(f)) continue;
+                    object old = f.GetValue(c);
+                    if (old != null && !described) continue;
                     Type ft = f.FieldType;
                     object value = null;
                     if (typeof(Object).IsAssignableFrom(ft))
-                        value = MakePlaceholder(ft, f.Name, c.go, depth);
+                    {
+                        if (old == null) value = MakePlaceholder(ft, f.Name, c.go, depth);
+                    }
                     else if (ft.IsArray && ft.GetArrayRank() == 1 && typeof(Object).IsAssignableFrom(ft.GetElementType()))
                     {
                         Type et = ft.GetElementType();
-                        Array a = Array.CreateInstance(et, PlaceholderCount);
-                        for (int i = 0; i < PlaceholderCount; i++) a.SetValue(MakePlaceholder(et, f.Name, c.go, depth), i);
+                        Array a = Array.CreateInstance(et, Math.Max(PlaceholderCount, old == null ? 0 : ((Array)old).Length));
+                        if (old != null) Array.Copy((Array)old, a, ((Array)old).Length);
+                        for (int i = 0; i < a.Length; i++)
+                            if (a.GetValue(i) == null) a.SetValue(MakePlaceholder(et, f.Name, c.go, depth), i);
                         value = a;
                     }
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && typeof(Object).IsAssignableFrom(ft.GetGenericArguments()[0]))
                     {
                         Type et = ft.GetGenericArguments()[0];
-                        IList list = (IList)Activator.CreateInstance(ft);
-                        for (int i = 0; i < PlaceholderCount; i++) list.Add(MakePlaceholder(et, f.Name, c.go, depth));
+                        IList list = (IList)old ?? (IList)Activator.CreateInstance(ft);
+                        while (list.Count < PlaceholderCount) list.Add(null);
+                        for (int i = 0; i < list.Count; i++)
+                            if (list[i] == null) list[i] = MakePlaceholder(et, f.Name, c.go, depth);
                         value = list;
                     }
                     if (value != null) f.SetValue(c, value);

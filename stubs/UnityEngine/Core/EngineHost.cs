@@ -32,6 +32,12 @@ namespace UnityEngine
             for (int i = 0; i < frames; i++) Step();
         }
 
+        // The live objects that have no parent, in creation order.
+        public static List<GameObject> RootObjects()
+        {
+            return Engine.AllGameObjects().FindAll(g => g.trans.parentTrans == null);
+        }
+
         // Tests: destroys everything silently, restarts the clock, clears the log and pending loads.
         public static void Reset()
         {

@@ -116,8 +116,10 @@ namespace UnityEngine
 
         private static float Div(float a, float b) { return b == 0f ? a : a / b; }
 
+        // A placeholder gives blank children up to the index asked for, as Find gives one by name.
         public Transform GetChild(int index)
         {
+            while (go.placeholder && index >= children.Count) Engine.NewPlaceholderChild(go, "Child" + children.Count);
             if (index < 0 || index >= children.Count) throw new UnityException("Transform child out of bounds");
             return children[index];
         }

@@ -16,6 +16,9 @@ namespace UnityEngine.InputSystem.UI
     {
         const float DragThreshold = 10f;
 
+        /// <summary>The host's side: while set, the pointer is over this object, whatever lies under its position.</summary>
+        public static GameObject PointerTarget;
+
         readonly List<RaycastResult> hits = new List<RaycastResult>();
         PointerEventData pointer;
         Vector2 lastPosition;
@@ -35,6 +38,8 @@ namespace UnityEngine.InputSystem.UI
 
             system.RaycastAll(pointer, hits);
             var raycast = hits.Count > 0 ? hits[0] : new RaycastResult();
+            if (PointerTarget != null)
+                raycast = new RaycastResult { gameObject = PointerTarget, module = raycast.module, screenPosition = position };
             pointer.pointerCurrentRaycast = raycast;
             var current = raycast.gameObject;
             if (pointer.pointerEnter != current)

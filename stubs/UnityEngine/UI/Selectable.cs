@@ -4,11 +4,16 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Selectable : UIBehaviour
+    /// <summary>Takes the pointer's press and release itself, as the engine's does, so a click under it goes to it.</summary>
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         public bool interactable { get; set; } = true;
 
         public override bool IsActive() => base.IsActive() && interactable;
+
+        public virtual void OnPointerDown(PointerEventData eventData) { }
+
+        public virtual void OnPointerUp(PointerEventData eventData) { }
     }
 
     /// <summary>A click (the input module's, or OnPointerClick) on an active, interactable button invokes onClick.</summary>
