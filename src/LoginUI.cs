@@ -150,6 +150,8 @@ class LoginUI : UI.UIScene
         {
             UI.UIManager.Instance.ResetLanguage();
         }
+        // Saved as a pick on the panel is, so that the game started next keeps it.
+        Singleton<SystemSettingMgr>.Instance.saveSystemSetting();
     }
 
     public void InitController()
