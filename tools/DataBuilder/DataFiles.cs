@@ -3,12 +3,13 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Text;
+using SimpleJSON;
 
 /// <summary>
 /// Builds the game's binary data files from readable text with the game's own ByteArray writers.
 /// Each layout is the one the game's readers take apart: ConfigManager.LoadCfgBinary and each
-/// table's FillBinary/ReadRow for config.bt, ForbiddenWordUtil.Init for forbiddenword.bt and
-/// T.SetLanguage for language/*.bt.
+/// table's FillBinary/ReadRow for config.bt, ForbiddenWordUtil.Init for forbiddenword.bt,
+/// T.SetLanguage for language/*.bt and LevelFactory.readLevelJson for MapDsc/*.gd.
 /// </summary>
 public static class DataFiles
 {
@@ -275,6 +276,70 @@ public static class DataFiles
         ba.Write(values.bt, 0, values.length);
         ba.Resize();
         return ba.bt;
+    }
+
+    /// <summary>
+    /// MapDsc/STYLE-IDX.gd (LevelFactory.readLevelJson): a room's level file, the JSON of
+    /// maps/STYLE-IDX.json in the binary form JSONNode.DeserializeBinary reads: per value its
+    /// JSONNodeType as a byte, then an array's count and items, an object's count and each key
+    /// and value, a string, a double or a bool. "_groundInfo" is written as one number per cell,
+    /// as LevelFactory.createSingleLevel takes it apart (Tools.setGroundInfo: ground type in the
+    /// high nibble, ladder flag in the low one); the source gives it as rows of characters from
+    /// the top: '.' empty, '#' wall, '=' one-way platform, 'H' ladder.
+    /// </summary>
+    public static byte[] BuildLevel(string json, string source = "level")
+    {
+        JSONNode level = JSON.Parse(json);
+        JSONArray cells = new JSONArray();
+        foreach (KeyValuePair<string, JSONNode> row in level["_groundInfo"])
+        {
+            foreach (char c in row.Value.Value)
+            {
+                bool ladder = c == 'H';
+                int ground = ladder ? 0 : ".#=".IndexOf(c);
+                if (ground < 0)
+                {
+                    throw new InvalidDataException(source + ": '" + c + "' is no ground cell (. # = H)");
+                }
+                cells.Add(new JSONNumber(LdtkMap.Tools.setGroundInfo((byte)ground, (byte)(ladder ? 1 : 0))));
+            }
+        }
+        level["_groundInfo"] = cells;
+        MemoryStream stream = new MemoryStream();
+        using (BinaryWriter writer = new BinaryWriter(stream))
+        {
+            WriteJson(writer, level);
+        }
+        return stream.ToArray();
+    }
+
+    static void WriteJson(BinaryWriter writer, JSONNode node)
+    {
+        writer.Write((byte)node.Tag);
+        switch (node.Tag)
+        {
+            case JSONNodeType.Array:
+            case JSONNodeType.Object:
+                writer.Write(node.Count);
+                foreach (KeyValuePair<string, JSONNode> item in node)
+                {
+                    if (node.Tag == JSONNodeType.Object)
+                    {
+                        writer.Write(item.Key);
+                    }
+                    WriteJson(writer, item.Value);
+                }
+                break;
+            case JSONNodeType.String:
+                writer.Write(node.Value);
+                break;
+            case JSONNodeType.Number:
+                writer.Write(node.AsDouble);
+                break;
+            case JSONNodeType.Boolean:
+                writer.Write(node.AsBool);
+                break;
+        }
     }
 
     /// <summary>

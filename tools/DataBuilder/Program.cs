@@ -3,8 +3,9 @@ using System.IO;
 
 /// <summary>
 /// DataBuilder DATA_DIR STREAMING_ASSETS_DIR: writes OriginalFile/config.bt from
-/// DATA_DIR/config/*.tsv, OriginalFile/forbiddenword.bt from DATA_DIR/forbiddenword.txt and
-/// OriginalFile/language/LANG.bt from each DATA_DIR/language/LANG.tsv, and OriginalFile/_bundle_info.bt
+/// DATA_DIR/config/*.tsv, OriginalFile/forbiddenword.bt from DATA_DIR/forbiddenword.txt,
+/// OriginalFile/language/LANG.bt from each DATA_DIR/language/LANG.tsv, OriginalFile/MapDsc/NAME.gd
+/// from each room's level file DATA_DIR/maps/NAME.json, and OriginalFile/_bundle_info.bt
 /// with a HASH.ab per bundle from DATA_DIR/bundles.txt, holding the asset's description from
 /// DATA_DIR/assets/PATH.txt or nothing (a blank placeholder). A file whose bytes would
 /// not change is left alone.
@@ -28,6 +29,10 @@ public static class Program
             {
                 string lang = Path.GetFileNameWithoutExtension(file);
                 Save(Path.Combine(outDir, "language", lang + ".bt"), DataFiles.BuildLanguage(File.ReadAllText(file), file));
+            }
+            foreach (string file in Directory.GetFiles(Path.Combine(dataDir, "maps"), "*.json"))
+            {
+                Save(Path.Combine(outDir, "MapDsc", Path.GetFileNameWithoutExtension(file) + ".gd"), DataFiles.BuildLevel(File.ReadAllText(file), file));
             }
             string[] bundles = DataFiles.BundlePaths(File.ReadAllLines(Path.Combine(dataDir, "bundles.txt")));
             Save(Path.Combine(outDir, "_bundle_info.bt"), DataFiles.BuildBundleInfo(bundles));
