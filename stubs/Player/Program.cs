@@ -81,7 +81,8 @@ public static class Program
         return false;
     }
 
-    // Every active object under the UI root that shows something: its path, a Text's text, an Image's sprite.
+    // Every active object under the UI root that shows something (not scaled to nothing nor faded
+    // out): its path, a Text's text, an Image's sprite.
     static void PrintScreen()
     {
         GameObject root = GameObject.Find("[UIRoot]");
@@ -95,7 +96,10 @@ public static class Program
 
     static void Print(Transform node, string path)
     {
-        if (!node.gameObject.activeInHierarchy)
+        // A closed screen that is kept for reuse is scaled to nothing, a faded one has a clear
+        // canvas group: they show nothing.
+        if (!node.gameObject.activeInHierarchy || node.localScale.x == 0f || node.localScale.y == 0f
+            || node.TryGetComponent(out CanvasGroup group) && group.enabled && group.alpha <= 0f)
             return;
         // TryGetComponent, so that looking adds nothing to a placeholder view.
         if (node.TryGetComponent(out Text text) && text.enabled && !string.IsNullOrEmpty(text.text))
@@ -171,7 +175,7 @@ public static class Program
     }
 
     // Each active object of the game world that shows a sprite or a skeleton, with its position;
-    // then the player and the monsters with their behaviour and hit points.
+    // then the camera's position, and the player and the monsters with their behaviour and hit points.
     static void PrintWorld()
     {
         foreach (GameObject root in EngineHost.RootObjects())
@@ -179,6 +183,8 @@ public static class Program
                 PrintWorld(root.transform, root.name);
         if (Singleton<StateManager>.Instance.currStateType != StateType.World)
             return;
+        Vector3 view = Camera.main.transform.position;
+        Console.WriteLine("camera (" + view.x.ToString("0.##", CultureInfo.InvariantCulture) + ", " + view.y.ToString("0.##", CultureInfo.InvariantCulture) + ")");
         foreach (BaseLgcElement element in Singleton<LogicScene>.Instance.listElement)
         {
             if (!(element is LgcPlayer) && !(element is LgcMonster))

@@ -22,15 +22,11 @@ public class GameStartTests : IDisposable
         // A first launch (nothing saved) on an English store account, outside the user's folders.
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", persistent);
         Environment.SetEnvironmentVariable("GAME_LANGUAGE", "en");
-        EngineHost.Reset();
-        // ResCenter reads the bundle list once, when first used; another test may have used it
-        // without bundles. A started player builds it anew.
-        typeof(ResCenter).GetField("hasInit", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
     }
 
     public void Dispose()
     {
-        EngineHost.Reset();
+        TestGame.Reset();
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", previousPersistent);
         Environment.SetEnvironmentVariable("GAME_LANGUAGE", previousLanguage);
         if (Directory.Exists(persistent))
@@ -42,8 +38,7 @@ public class GameStartTests : IDisposable
     [Fact]
     public void TheStartReachesTheTitleScreenShowingTheMenuTextsOfTheDataFiles()
     {
-        EngineHost.SceneBuilder = Scenes.Build;
-        SceneManager.LoadScene(Scenes.First);
+        TestGame.Launch();
         EngineHost.RunSeconds(6);
 
         Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("Error") || line.StartsWith("Exception"));
@@ -61,10 +56,7 @@ public class GameStartTests : IDisposable
         // Escape closes it. The texts shown under the UI root, in hierarchy order: the menu
         // (data/language/en.tsv), the fourth entry being exit while the final event is not finished
         // (the fifth is hidden then), the version, then the language button's key.
-        Keyboard.current.SetPressed(Key.Escape, true);
-        EngineHost.Step();
-        Keyboard.current.SetPressed(Key.Escape, false);
-        EngineHost.Step();
+        TestGame.Press(Key.Escape);
         texts.Clear();
         CollectTexts(root.transform, texts);
         Assert.Equal(new[] { "Start Game", "Load Game", "Settings", "Exit Game", "v1.2.0", "R" }, texts);
@@ -73,6 +65,8 @@ public class GameStartTests : IDisposable
     [Fact]
     public void AssetsComeFromTheirBundlesUnlistedOnesAreMissingAndDefaultOnesComeFromResources()
     {
+        // A started player reads the bundle list anew.
+        TestGame.Launch();
         // data/bundles.txt lists the flags; each is a bundle of its own.
         Sprite flag = ResCenter.Instance.Load<Sprite>("ui/atlas/login/flag/icon_de.png");
         Assert.NotNull(flag);

@@ -50,7 +50,7 @@ public class StartMapTests
         Assert.Equal(1, rooms[0].getGroundValueByPos(new VInt2(4500, 500)));
         Assert.Equal(0, rooms[0].getGroundValueByPos(new VInt2(39500, 4500)));
         Assert.Equal(1, rooms[0].getGroundValueByPos(new VInt2(39500, 5500)));
-        Assert.Equal(2, rooms[0].getGroundValueByPos(new VInt2(12500, 3500)));
+        Assert.Equal(2, rooms[0].getGroundValueByPos(new VInt2(12500, 4500)));
         Assert.Equal(new byte[] { 0, 1 }, rooms[0].getLevelGridValueByPos(new VInt2(30500, 8500)));
         Assert.Equal((byte)GroundType.LeftPlatformCorner, rooms[0].getGroundValueByPos(new VInt2(27500, 9500)));
         // Walking along the floor from the first room into the second meets nothing.

@@ -20,11 +20,16 @@ public class StoreLanguageTests
     {
         SystemSettingMgr settings = Singleton<SystemSettingMgr>.Instance;
         settings.initSettingParams();
+        // The save manager is up before the title screen shows, as GameMain starts it.
+        GameSaveMgr.Instance.getSystemOption();
         try
         {
             Environment.SetEnvironmentVariable("GAME_LANGUAGE", "de");
             settings.needSetLan = true;
             new LoginUI().getUserLanguage();
+            Assert.Equal("de", settings.getLanguage());
+            // Saved, so the game that Start Game begins (GameSaveMgr.init) keeps it.
+            GameSaveMgr.Instance.init();
             Assert.Equal("de", settings.getLanguage());
 
             Environment.SetEnvironmentVariable("GAME_LANGUAGE", null);

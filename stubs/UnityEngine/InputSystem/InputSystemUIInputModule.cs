@@ -29,8 +29,13 @@ namespace UnityEngine.InputSystem.UI
             var mouse = Mouse.current;
             if (system == null || !TryGetComponent(out EventSystem own) || own != system)
                 return;
-            pointer ??= new PointerEventData(system);
+            var button = mouse.leftButton;
             var position = mouse.position.ReadValue();
+            // The pointer is looked for only when it moves or its button changes: a pointer that
+            // stays still keeps what it is over.
+            if (pointer != null && position == lastPosition && !button.wasPressedThisFrame && !button.wasReleasedThisFrame && PointerTarget == null)
+                return;
+            pointer ??= new PointerEventData(system);
             pointer.delta = position - lastPosition;
             lastPosition = position;
             pointer.position = position;
@@ -49,7 +54,6 @@ namespace UnityEngine.InputSystem.UI
                 pointer.pointerEnter = current;
             }
 
-            var button = mouse.leftButton;
             if (button.wasPressedThisFrame)
                 Press(current, raycast);
             if (pointer.pointerDrag != null && button.isPressed && !button.wasPressedThisFrame)

@@ -1,0 +1,102 @@
+using System;
+using System.IO;
+using Scene;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using Xunit;
+
+/// <summary>
+/// A new game started the Player's way: the title's keys, the loading state, the start map, the
+/// world; the player moved by the keyboard through InputManager, and a saved game continued.
+/// </summary>
+[Collection("Engine")]
+public class NewGameTests : IDisposable
+{
+    readonly string previousPersistent = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+    readonly string persistent = Path.Combine(Path.GetTempPath(), "new-game-" + Guid.NewGuid().ToString("N"));
+
+    public NewGameTests()
+    {
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", persistent);
+    }
+
+    public void Dispose()
+    {
+        TestGame.Reset();
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", previousPersistent);
+        if (Directory.Exists(persistent))
+        {
+            Directory.Delete(persistent, true);
+        }
+    }
+
+    // A launch as the Player makes it, up to the title's menu (a first launch's language panel
+    // closed with Escape), then Start Game and the new-player movie skipped with Escape.
+    static void LaunchAndStart(bool firstLaunch)
+    {
+        TestGame.Launch();
+        EngineHost.RunSeconds(8);
+        if (firstLaunch)
+        {
+            TestGame.Press(Key.Escape);
+        }
+        TestGame.Press(Key.Space);
+        EngineHost.RunSeconds(6);
+        if (firstLaunch)
+        {
+            TestGame.Press(Key.Escape);
+        }
+        EngineHost.RunSeconds(2);
+    }
+
+    static void Hold(Key key, float seconds)
+    {
+        Keyboard.current.SetPressed(key, true);
+        EngineHost.RunSeconds(seconds);
+        Keyboard.current.SetPressed(key, false);
+        EngineHost.RunSeconds(0.5f);
+    }
+
+    [Fact]
+    public void ANewGameReachesTheWorldWithThePlayerAtTheStartRoomsAnchor()
+    {
+        LaunchAndStart(true);
+
+        Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("Error") || line.StartsWith("Exception"));
+        Assert.Equal(StateType.World, Singleton<StateManager>.Instance.currStateType);
+        LgcPlayer player = LogicScene.Instance.self;
+        Assert.Equal(new VInt2(4000, 1000), player.pos);
+        Assert.IsType<BhvIdle>(player.currBehavior);
+        Assert.NotNull(UI.UIManager.Instance.FindScene<UI.ShortcutUI>());
+        Assert.NotNull(UI.UIManager.Instance.FindScene<SceneGuideUI>());
+    }
+
+    [Fact]
+    public void AHeldMoveKeyMovesThePlayerUntilAWallStopsIt()
+    {
+        LaunchAndStart(true);
+        LgcPlayer player = LogicScene.Instance.self;
+
+        Hold(Key.D, 0.5f);
+        Assert.True(player.pos.x > 6000);
+        // The start room's west wall is the column x 0..1; the player is 700 wide.
+        Hold(Key.A, 3f);
+        Assert.Equal(new VInt2(1350, 1000), player.pos);
+    }
+
+    [Fact]
+    public void AGameSavedOnQuitContinuesWhereItWasLeft()
+    {
+        LaunchAndStart(true);
+        Hold(Key.D, 6f);
+        VInt2 left = LogicScene.Instance.self.pos;
+        // Into the second room, through the opening in the first one's east wall.
+        Assert.True(left.x > 40000);
+        Application.Quit();
+
+        LaunchAndStart(false);
+
+        Assert.Equal(StateType.World, Singleton<StateManager>.Instance.currStateType);
+        Assert.Equal(left, LogicScene.Instance.self.pos);
+    }
+}

@@ -1,0 +1,62 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Launches the game as the Player does, in this process. A player process starts with no
+/// singleton, no event listener and no screen; so that each launch here starts the same way, the
+/// game's singletons and static events of an earlier launch are dropped first.
+/// </summary>
+static class TestGame
+{
+    public static void Launch()
+    {
+        Reset();
+        EngineHost.SceneBuilder = Scenes.Build;
+        SceneManager.LoadScene(Scenes.First);
+    }
+
+    // As before a player's start, so that a later test starts from nothing too.
+    public static void Reset()
+    {
+        EngineHost.Reset();
+        // The tables are read anew, as at a player's start.
+        ConfigManager.GetInstance().Uninitialize();
+        const BindingFlags statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        foreach (Type type in typeof(GameMain).Assembly.GetTypes())
+        {
+            if (type.ContainsGenericParameters)
+            {
+                continue;
+            }
+            foreach (FieldInfo field in type.GetFields(statics))
+            {
+                if (field.IsLiteral || field.IsInitOnly)
+                {
+                    continue;
+                }
+                if ((field.FieldType == type && !type.IsValueType) || typeof(Delegate).IsAssignableFrom(field.FieldType) || field.Name == "_inst" || field.Name == "_instance" || (type == typeof(ResCenter) && field.Name == "hasInit"))
+                {
+                    field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+                }
+            }
+            foreach (Type pool in new[] { typeof(Singleton<>), typeof(SingletonDataPool<>) })
+            {
+                if (type.BaseType != null && type.BaseType.IsGenericType && type.BaseType.GetGenericTypeDefinition() == pool)
+                {
+                    type.BaseType.GetField("_instance", statics).SetValue(null, null);
+                }
+            }
+        }
+    }
+
+    public static void Press(Key key)
+    {
+        Keyboard.current.SetPressed(key, true);
+        EngineHost.Step();
+        Keyboard.current.SetPressed(key, false);
+        EngineHost.Step();
+    }
+}
