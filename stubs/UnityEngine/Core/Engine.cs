@@ -750,6 +750,7 @@ namespace UnityEngine
         internal static void Step()
         {
             Time.BeginFrame();
+            Screen.ApplyResolution();
             RunPendingDestroys();
             SceneManager.RunPendingLoad();
             EngineHost.RaiseFrameStarting();

@@ -1,10 +1,11 @@
-// Stand-in for UnityEngine.Screen (Unity engine): a fixed-size window that remembers what is set on it.
+// Stand-in for UnityEngine.Screen (Unity engine): a window that remembers what is set on it; as in Unity, a new resolution shows from the next frame on.
 namespace UnityEngine
 {
     public static class Screen
     {
         private static int w = 1920;
         private static int h = 1080;
+        private static int[] pending;
 
         public static int width { get { return w; } }
 
@@ -16,9 +17,17 @@ namespace UnityEngine
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
-            w = width;
-            h = height;
-            fullScreen = fullscreen;
+            pending = new[] { width, height, fullscreen ? 1 : 0 };
+        }
+
+        // At the start of a frame: the resolution set during the last one.
+        internal static void ApplyResolution()
+        {
+            if (pending == null) return;
+            w = pending[0];
+            h = pending[1];
+            fullScreen = pending[2] == 1;
+            pending = null;
         }
     }
 
