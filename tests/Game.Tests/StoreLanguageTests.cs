@@ -18,6 +18,8 @@ public class StoreLanguageTests
     [Fact]
     public void TheFirstLaunchTakesTheStoreLanguageAndLaterLaunchesKeepTheirs()
     {
+        // The started game has read its saves before the title opens.
+        GameSaveMgr.Instance.init();
         SystemSettingMgr settings = Singleton<SystemSettingMgr>.Instance;
         settings.initSettingParams();
         try
