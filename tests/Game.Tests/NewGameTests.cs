@@ -99,4 +99,20 @@ public class NewGameTests : IDisposable
         Assert.Equal(StateType.World, Singleton<StateManager>.Instance.currStateType);
         Assert.Equal(left, LogicScene.Instance.self.pos);
     }
+
+    [Fact]
+    public void AReboundJumpKeyJumpsInTheWorldAndTheOldOneNoLonger()
+    {
+        LaunchAndStart(true);
+        LgcPlayer player = LogicScene.Instance.self;
+        // As the hotkeys page stores a new key for the jump.
+        InputManager.Instance.SetKeyboardInput(InputManager.I_JUMP, Keyboard.current.kKey);
+
+        TestGame.Press(Key.Space);
+        EngineHost.RunSeconds(0.2f);
+        Assert.IsType<BhvIdle>(player.currBehavior);
+        TestGame.Press(Key.K);
+        EngineHost.RunSeconds(0.2f);
+        Assert.IsType<BhvJump>(player.currBehavior);
+    }
 }

@@ -22,8 +22,9 @@ static class TestGame
     public static void Reset()
     {
         EngineHost.Reset();
-        // The tables are read anew, as at a player's start.
+        // The tables and texts are read anew, as at a player's start.
         ConfigManager.GetInstance().Uninitialize();
+        typeof(T).GetProperty("currLanguage").SetValue(null, LanguageType.UN_SET);
         const BindingFlags statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         foreach (Type type in typeof(GameMain).Assembly.GetTypes())
         {

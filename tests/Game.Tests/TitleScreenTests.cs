@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using Google.Protobuf;
 using UnityEngine;
 using UnityEngine.InputSystem;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -24,7 +22,7 @@ public class TitleScreenTests : IDisposable
 
     public void Dispose()
     {
-        Forget();
+        TestGame.Reset();
         Gamepad.Disconnect();
         Screen.SetResolution(1920, 1080, true);
         EngineHost.Step();
@@ -39,28 +37,8 @@ public class TitleScreenTests : IDisposable
     // A new start of the program: of the last one only its files are left, then the title menu.
     static void Launch()
     {
-        Forget();
-        EngineHost.SceneBuilder = Scenes.Build;
-        SceneManager.LoadScene(Scenes.First);
+        TestGame.Launch();
         EngineHost.RunSeconds(6);
-    }
-
-    // What a started game keeps in memory: the engine's objects, the game's singletons.
-    static void Forget()
-    {
-        EngineHost.Reset();
-        const BindingFlags statics = BindingFlags.NonPublic | BindingFlags.Static;
-        typeof(ResCenter).GetField("hasInit", statics).SetValue(null, false);
-        typeof(GameSaveMgr).GetField("_instance", statics).SetValue(null, null);
-        typeof(T).GetProperty("currLanguage").SetValue(null, LanguageType.UN_SET);
-        foreach (Type type in typeof(GameMain).Assembly.GetTypes())
-        {
-            Type single = type.BaseType;
-            if (single != null && single.IsGenericType && (single.GetGenericTypeDefinition() == typeof(Singleton<>) || single.GetGenericTypeDefinition() == typeof(SingletonDataPool<>)))
-            {
-                single.GetField("_instance", statics).SetValue(null, null);
-            }
-        }
     }
 
     // Each key pressed on one frame, released on the next, then a moment for the screen.
