@@ -9,7 +9,7 @@ namespace Scene {
             }
             // If the awake animation cannot be set, the behaviour ends at once instead of waiting
             // for a last frame that never comes.
-            if (!element.SetAction(ActionType.Awake)) {
+            if (!element.SetAction(ActionType.Awake, -1, false, 100)) {
                 finished = true;
             }
         }

@@ -7,7 +7,8 @@ namespace UnityEngine.UI
     /// <summary>
     /// Finds the graphics of its canvas under a screen point: active, raycastTarget on, the point
     /// inside the rect (RectTransformUtility) and the graphic's own Raycast agreeing. Later graphics
-    /// in the hierarchy lie on top (higher depth).
+    /// in the hierarchy lie on top (higher depth). A blank placeholder's place on screen is not
+    /// known, so it takes no hits.
     /// </summary>
     [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : BaseRaycaster
@@ -42,7 +43,7 @@ namespace UnityEngine.UI
             for (int i = 0; i < graphics.Length; i++)
             {
                 var g = graphics[i];
-                if (!g.raycastTarget || !g.isActiveAndEnabled || g.rectTransform == null)
+                if (!g.raycastTarget || !g.isActiveAndEnabled || g.rectTransform == null || g.gameObject.placeholder)
                     continue;
                 if (!RectTransformUtility.RectangleContainsScreenPoint(g.rectTransform, eventData.position, cam))
                     continue;

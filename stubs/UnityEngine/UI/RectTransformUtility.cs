@@ -38,8 +38,12 @@ namespace UnityEngine
             return true;
         }
 
+        /// <summary>A rect scaled to nothing (a closed screen kept for reuse) covers no point.</summary>
         public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
         {
+            Vector3 scale = rect.lossyScale;
+            if (scale.x == 0f || scale.y == 0f)
+                return false;
             return ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out var local) && rect.rect.Contains(local);
         }
     }
