@@ -30,25 +30,6 @@ public class NewGameTests : IDisposable
         }
     }
 
-    // A launch as the Player makes it, up to the title's menu (a first launch's language panel
-    // closed with Escape), then Start Game and the new-player movie skipped with Escape.
-    static void LaunchAndStart(bool firstLaunch)
-    {
-        TestGame.Launch();
-        EngineHost.RunSeconds(8);
-        if (firstLaunch)
-        {
-            TestGame.Press(Key.Escape);
-        }
-        TestGame.Press(Key.Space);
-        EngineHost.RunSeconds(6);
-        if (firstLaunch)
-        {
-            TestGame.Press(Key.Escape);
-        }
-        EngineHost.RunSeconds(2);
-    }
-
     static void Hold(Key key, float seconds)
     {
         Keyboard.current.SetPressed(key, true);
@@ -60,7 +41,7 @@ public class NewGameTests : IDisposable
     [Fact]
     public void ANewGameReachesTheWorldWithThePlayerAtTheStartRoomsAnchor()
     {
-        LaunchAndStart(true);
+        TestGame.LaunchAndStart();
 
         Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("Error") || line.StartsWith("Exception"));
         Assert.Equal(StateType.World, Singleton<StateManager>.Instance.currStateType);
@@ -74,7 +55,7 @@ public class NewGameTests : IDisposable
     [Fact]
     public void AHeldMoveKeyMovesThePlayerUntilAWallStopsIt()
     {
-        LaunchAndStart(true);
+        TestGame.LaunchAndStart();
         LgcPlayer player = LogicScene.Instance.self;
 
         Hold(Key.D, 0.5f);
@@ -87,14 +68,14 @@ public class NewGameTests : IDisposable
     [Fact]
     public void AGameSavedOnQuitContinuesWhereItWasLeft()
     {
-        LaunchAndStart(true);
+        TestGame.LaunchAndStart();
         Hold(Key.D, 6f);
         VInt2 left = LogicScene.Instance.self.pos;
         // Into the second room, through the opening in the first one's east wall.
         Assert.True(left.x > 40000);
         Application.Quit();
 
-        LaunchAndStart(false);
+        TestGame.LaunchAndStart(false);
 
         Assert.Equal(StateType.World, Singleton<StateManager>.Instance.currStateType);
         Assert.Equal(left, LogicScene.Instance.self.pos);
@@ -103,7 +84,7 @@ public class NewGameTests : IDisposable
     [Fact]
     public void AReboundJumpKeyJumpsInTheWorldAndTheOldOneNoLonger()
     {
-        LaunchAndStart(true);
+        TestGame.LaunchAndStart();
         LgcPlayer player = LogicScene.Instance.self;
         // As the hotkeys page stores a new key for the jump.
         InputManager.Instance.SetKeyboardInput(InputManager.I_JUMP, Keyboard.current.kKey);

@@ -53,6 +53,25 @@ static class TestGame
         }
     }
 
+    // A launch as the Player makes it, up to the title's menu (a first launch's language panel
+    // closed with Escape), then Start Game and the new-player movie skipped with Escape.
+    public static void LaunchAndStart(bool firstLaunch = true)
+    {
+        Launch();
+        EngineHost.RunSeconds(8);
+        if (firstLaunch)
+        {
+            Press(Key.Escape);
+        }
+        Press(Key.Space);
+        EngineHost.RunSeconds(6);
+        if (firstLaunch)
+        {
+            Press(Key.Escape);
+        }
+        EngineHost.RunSeconds(2);
+    }
+
     public static void Press(Key key)
     {
         Keyboard.current.SetPressed(key, true);
