@@ -210,7 +210,8 @@ class DplPlayer : SingletonDataPool<DplPlayer>
         }
     }
 
-    private static int _uniqueIdGen = 0;
+    // 1 is the player's (SttLoading gives a new player id 1), so a fresh generator starts past it.
+    private static int _uniqueIdGen = 1;
 
     public void Init()
     {

@@ -285,7 +285,7 @@ public static class DataFiles
     /// and value, a string, a double or a bool. "_groundInfo" is written as one number per cell,
     /// as LevelFactory.createSingleLevel takes it apart (Tools.setGroundInfo: ground type in the
     /// high nibble, ladder flag in the low one); the source gives it as rows of characters from
-    /// the top: '.' empty, '#' wall, '=' one-way platform, 'H' ladder.
+    /// the top: '.' empty, '#' wall, '=' one-way platform, '~' water, 'H' ladder.
     /// </summary>
     public static byte[] BuildLevel(string json, string source = "level")
     {
@@ -296,10 +296,10 @@ public static class DataFiles
             foreach (char c in row.Value.Value)
             {
                 bool ladder = c == 'H';
-                int ground = ladder ? 0 : ".#=".IndexOf(c);
+                int ground = ladder ? 0 : ".#=~".IndexOf(c);
                 if (ground < 0)
                 {
-                    throw new InvalidDataException(source + ": '" + c + "' is no ground cell (. # = H)");
+                    throw new InvalidDataException(source + ": '" + c + "' is no ground cell (. # = ~ H)");
                 }
                 cells.Add(new JSONNumber(LdtkMap.Tools.setGroundInfo((byte)ground, (byte)(ladder ? 1 : 0))));
             }
