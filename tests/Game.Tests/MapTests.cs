@@ -86,6 +86,8 @@ public class MapTests : IDisposable
         // child is the end room, its right child (the branch) the event room; each node's room is
         // the one of its type and index.
         Assert.Equal("Start:1:1|Battle:2:2|Exit:3:4|Event:4:3", MapTree.Instance.getMapTreeStringPreorder());
+        // (A type's count repeats it; its index may be a range, a number above 100 is an index.)
+        Assert.Equal("Battle:2-3|Battle:2-3|Exit:102|---1003", Tools.spreadLevelDescription("Battle:2:2-3|Exit:102|---1003"));
         Room[] rooms = MapManager.Instance.getAllRooms();
         Assert.Equal(new[] { "1", "2", "3", "4", "5" }, Array.ConvertAll(rooms, r => r._roomName));
         // Each room set against its parent's connector, the openings lined up: east, east (two
@@ -224,13 +226,17 @@ public class MapTests : IDisposable
         Assert.Equal(2, splash.y);
         Assert.InRange(splash.x, 104, 110);
 
-        // Quit and continue: the map comes back as it was left, its elements as they were.
+        // Quit and continue: the map comes back as it was left (its rooms, what was seen of it), its
+        // elements as they were.
+        int seen = SingletonDataPool<DplPlayer>.Instance.MiniMapData.maskData.Count;
         Application.Quit();
         TestGame.Launch();
         EngineHost.RunSeconds(8);
         TestGame.Press(Key.Space);
         EngineHost.RunSeconds(2);
         Assert.Equal(1002, LogicScene.Instance.mapId);
+        Assert.Equal(new Vector3(60, 30, 0), MapManager.Instance.getAllRooms()[3].transform.position);
+        Assert.True(SingletonDataPool<DplPlayer>.Instance.MiniMapData.maskData.Count >= seen);
         Assert.Equal(2, Element<LgcBox>(2011).state);
         Assert.Equal(2, Element<LgcTrapSwitch>(2005).state);
         Assert.Equal(2, Element<LgcSupplyPlatform>(2014).state);
