@@ -205,6 +205,16 @@ public class MapTests : IDisposable
         player.Transfer(platform.pos);
         EngineHost.RunSeconds(0.5f);
         Assert.Equal(platform.pos, player.pos);
+        // The lift carries who rides it down too; the plate by its upper stop, stepped on, calls it
+        // back up.
+        LgcElevator lift = Element<LgcElevator>(2008);
+        player.Transfer(lift.pos);
+        EngineHost.RunSeconds(0.5f);
+        Use(4);
+        Assert.Equal(new VInt2(72000, 1000), player.pos);
+        player.Transfer(new VInt2(77000, 31000));
+        EngineHost.RunSeconds(4);
+        Assert.Equal(new VInt2(72000, 31000), lift.pos);
         // The transfer in the branch room takes the player to the one in the end room; the supply
         // platform there heals, once.
         player.Transfer(new VInt2(83000, 31000));
