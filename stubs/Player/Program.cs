@@ -204,7 +204,10 @@ public static class Program
         if (node.TryGetComponent(out SpriteRenderer sprite) && sprite.enabled && sprite.sprite != null)
             shown = "[" + sprite.sprite.name + "]";
         else if (node.TryGetComponent(out SkeletonAnimation skeleton) && skeleton.enabled)
-            shown = "skeleton";
+        {
+            Spine.TrackEntry track = skeleton.AnimationState.GetCurrent(0);
+            shown = "skeleton" + (track == null ? "" : " playing " + track.Animation.Name);
+        }
         if (shown != null)
         {
             Vector3 p = node.position;
