@@ -69,6 +69,12 @@ public class CombatTests : IDisposable
         // Into the second room, near enough to wake it; it walks up and bites.
         Walk(Key.D, 8.5f);
         Assert.True(RunUntil(() => Player.GetAttr(AttrType.HP) < 500, 5));
+        // The sword's trait teaches Spark; set on the first skill key (as the talents screen sets
+        // it), the key throws its bullet, which hits the slime.
+        Assert.True(DplPlayer.Instance.EquipTalent(0, 100));
+        Walk(Key.Digit1, 0.1f);
+        Assert.Equal(1003, Assert.IsType<BhvUseSkill>(Player.currBehavior).cfgskill.id);
+        Assert.True(RunUntil(() => slime.GetAttr(AttrType.HP) < 300, 1));
         for (int i = 0; i < 20 && slime.GetAttr(AttrType.HP) > 0; i++)
         {
             Click("leftButton");
@@ -88,7 +94,7 @@ public class CombatTests : IDisposable
         // Drop 100's fixed 10 to 20 coins, doubled by GOLD_UP; picked up with the interaction key.
         Assert.InRange(coins.item.count, 20, 40);
         int count = coins.item.count;
-        Assert.True(RunUntil(() => LogicScene.Instance.interactionEle == coins.id, 3));
+        Assert.True(RunUntil(() => LogicScene.Instance.interactionEle == coins.id && Player.currBehavior is BhvIdle, 3));
         TestGame.Press(Key.F);
         EngineHost.RunSeconds(1);
         Assert.Equal(20 + count, DplPlayer.Instance.gold);
