@@ -210,8 +210,7 @@ class DplPlayer : SingletonDataPool<DplPlayer>
         }
     }
 
-    // 1 is the player's (SttLoading gives a new player id 1), so a fresh generator starts past it.
-    private static int _uniqueIdGen = 1;
+    private static int _uniqueIdGen = 0;
 
     public void Init()
     {
