@@ -58,4 +58,38 @@ public class DeathTests : IDisposable
         TestGame.Press(Key.Q);
         Assert.Null(UI.UIManager.Instance.FindScene<YesNoUI>());
     }
+
+    [Fact]
+    public void KilledByAMonsterTheAccountNamesItAndThePlayerWakesAtHomeWithTheRunLost()
+    {
+        TestGame.LaunchAndStart();
+        DplPlayer dpl = SingletonDataPool<DplPlayer>.Instance;
+        // Into the slime den (a normal map), as a portal's behaviour enters a map.
+        dpl.EnterMap(1101, 0, 0);
+        StateManager.Instance.Change(StateType.Loading);
+        EngineHost.RunSeconds(6);
+        Assert.Contains(1101, dpl.listMapRoute);
+        // Up to the sleeping slime, then its bites until the player falls.
+        Keyboard.current.SetPressed(Key.D, true);
+        EngineHost.RunSeconds(2.6f);
+        Keyboard.current.SetPressed(Key.D, false);
+        EngineHost.RunSeconds(25);
+
+        Assert.Equal(ElementType.Monster, dpl.lastKillMeType);
+        Assert.Equal(100, dpl.lastKillMeSid);
+        DeathAnalysUI account = UI.UIManager.Instance.FindScene<DeathAnalysUI>();
+        Assert.NotNull(account);
+        // The first Space finishes the typing, the second goes home; the loading screen tells of
+        // the death.
+        TestGame.Press(Key.Space);
+        TestGame.Press(Key.Space);
+        Assert.True(LoadingUI.isForDead);
+        EngineHost.RunSeconds(8);
+
+        Assert.Equal(Cfgglobal.HOME_MAP_ID, dpl.mapId);
+        Assert.Empty(dpl.listMapRoute);
+        LgcPlayer player = LogicScene.Instance.self;
+        Assert.Equal(player.GetFinalAttr(AttrType.MAX_HP), player.GetAttr(AttrType.HP));
+        Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("Error") || line.StartsWith("Exception"));
+    }
 }
