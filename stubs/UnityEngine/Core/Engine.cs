@@ -25,6 +25,9 @@ namespace UnityEngine
 
         private static readonly List<GameObject> gameObjects = new List<GameObject>();
         private static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+        // A copy of behaviours to walk while they change, made anew only after they have changed.
+        private static MonoBehaviour[] behavioursCopy = new MonoBehaviour[0];
+        private static bool behavioursChanged;
         private static readonly List<Coroutine> coroutines = new List<Coroutine>();
         private static readonly List<KeyValuePair<Object, double>> pendingDestroys = new List<KeyValuePair<Object, double>>();
         private static readonly List<PendingOperation> operations = new List<PendingOperation>();
@@ -36,6 +39,16 @@ namespace UnityEngine
         // ---- registry ----
 
         internal static void Register(GameObject go) { gameObjects.Add(go); }
+
+        private static MonoBehaviour[] Behaviours()
+        {
+            if (behavioursChanged)
+            {
+                behavioursCopy = behaviours.ToArray();
+                behavioursChanged = false;
+            }
+            return behavioursCopy;
+        }
 
         internal static void AttachTransform(GameObject go, Transform t)
         {
@@ -131,7 +144,7 @@ namespace UnityEngine
 
         internal static void Broadcast(string message)
         {
-            foreach (MonoBehaviour mb in behaviours.ToArray())
+            foreach (MonoBehaviour mb in Behaviours())
                 if (!mb.destroyed) Call(mb, message);
         }
 
@@ -155,7 +168,7 @@ namespace UnityEngine
             c.go = go;
             go.components.Add(c);
             MonoBehaviour mb = c as MonoBehaviour;
-            if (mb != null) behaviours.Add(mb);
+            if (mb != null) { behaviours.Add(mb); behavioursChanged = true; }
             if (fill) FillFields(c, depth);
             if (mb != null && go.activeInHierarchy) AwakeAndEnable(mb);
             return c;
@@ -306,7 +319,7 @@ namespace UnityEngine
                     StopAll(mb);
                     mb.invocations.Clear();
                     if (mb.awoken && !mb.destroyed) Call(mb, "OnDestroy");
-                    behaviours.Remove(mb);
+                    { behaviours.Remove(mb); behavioursChanged = true; }
                 }
                 c.destroyed = true;
             }
@@ -327,7 +340,7 @@ namespace UnityEngine
                     Call(mb, "OnDisable");
                 }
                 if (mb.awoken) Call(mb, "OnDestroy");
-                behaviours.Remove(mb);
+                { behaviours.Remove(mb); behavioursChanged = true; }
             }
             if (go != null) go.components.Remove(c);
         }
@@ -380,7 +393,7 @@ namespace UnityEngine
                 Component n = (Component)Activator.CreateInstance(c.GetType(), true);
                 n.go = dst;
                 dst.components.Add(n);
-                if (n is MonoBehaviour mb) behaviours.Add(mb);
+                if (n is MonoBehaviour mb) { behaviours.Add(mb); behavioursChanged = true; }
                 if (c is Behaviour b) ((Behaviour)n).enabledFlag = b.enabledFlag;
                 map[c] = n;
             }
@@ -682,7 +695,7 @@ namespace UnityEngine
 
         private static void RunInvokes()
         {
-            foreach (MonoBehaviour mb in behaviours.ToArray())
+            foreach (MonoBehaviour mb in Behaviours())
             {
                 if (mb.destroyed || mb.invocations.Count == 0) continue;
                 foreach (Invocation inv in mb.invocations.ToArray())
@@ -721,11 +734,29 @@ namespace UnityEngine
 
         // ---- the frame ----
 
+        // Which of the frame messages (FixedUpdate, Update, LateUpdate) a behaviour type has, by bit.
+        private static readonly Dictionary<Type, int> frameMessages = new Dictionary<Type, int>();
+        private static readonly string[] frameMessageNames = { "FixedUpdate", "Update", "LateUpdate" };
+
+        private static bool HasFrameMessage(Type type, string message)
+        {
+            int mask;
+            if (!frameMessages.TryGetValue(type, out mask))
+            {
+                for (int i = 0; i < frameMessageNames.Length; i++)
+                    if (FindMethod(type, frameMessageNames[i]) != null) mask |= 1 << i;
+                frameMessages[type] = mask;
+            }
+            return (mask & (1 << Array.IndexOf(frameMessageNames, message))) != 0;
+        }
+
         private static void ForEachLive(string message, bool needStarted)
         {
-            foreach (MonoBehaviour mb in behaviours.ToArray())
+            foreach (MonoBehaviour mb in Behaviours())
             {
-                if (mb.destroyed || !mb.enabledFlag || mb.go == null || !mb.go.activeInHierarchy) continue;
+                // A started behaviour without the message is passed over before its hierarchy is walked.
+                if (mb.destroyed || !mb.enabledFlag || mb.go == null || (mb.started && !HasFrameMessage(mb.GetType(), message))) continue;
+                if (!mb.go.activeInHierarchy) continue;
                 if (!mb.started)
                 {
                     if (!needStarted) continue;
@@ -739,7 +770,7 @@ namespace UnityEngine
 
         private static void RunStarts()
         {
-            foreach (MonoBehaviour mb in behaviours.ToArray())
+            foreach (MonoBehaviour mb in Behaviours())
             {
                 if (mb.started || mb.destroyed || !mb.enabledFlag || mb.go == null || !mb.go.activeInHierarchy) continue;
                 mb.started = true;
@@ -785,6 +816,7 @@ namespace UnityEngine
             }
             gameObjects.Clear();
             behaviours.Clear();
+            behavioursChanged = true;
             coroutines.Clear();
             pendingDestroys.Clear();
             operations.Clear();
