@@ -4,7 +4,8 @@
 static class ITEM_PICKUP
 {
     /// <summary>
-    /// 0 is picked up by interaction, which is also when LgcItem.canInteract holds.
+    /// Picked up on touch: the scene's automatic scan sends the item its interaction input once the
+    /// player is near. Pick 0 (LgcItem.canInteract) waits for the interaction key instead.
     /// </summary>
-    public const int INTERACION = 0;
+    public const int INTERACION = 1;
 }
