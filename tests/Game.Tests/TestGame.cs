@@ -22,6 +22,8 @@ static class TestGame
     public static void Reset()
     {
         EngineHost.Reset();
+        // The engine's random numbers start again from their fixed seed, as in a new process.
+        UnityEngine.Random.InitState(0);
         // The tables and texts are read anew, as at a player's start.
         ConfigManager.GetInstance().Uninitialize();
         typeof(T).GetProperty("currLanguage").SetValue(null, LanguageType.UN_SET);
