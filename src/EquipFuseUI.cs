@@ -503,7 +503,7 @@ public class EquipFuseUI : UIScene
         // two items are left as they are.
         if (stepIndex == 2)
             return;
-        if (fadeState != FadeState.Open)
+        if (fadeState != FadeState.None)
             return;
         AudioUtil.PlayClick();
         List<Equipment> listItem = stepIndex == 1 ? listEquipLeft : listEquipRight;
@@ -576,7 +576,7 @@ public class EquipFuseUI : UIScene
 
     private void OnBtnBack()
     {
-        if (fadeState != FadeState.Open)
+        if (fadeState != FadeState.None)
             return;
         AudioUtil.PlayClick();
         if (stepIndex == 2)
@@ -598,7 +598,7 @@ public class EquipFuseUI : UIScene
 
     private void OnBtnConfirm()
     {
-        if (fadeState != FadeState.Open)
+        if (fadeState != FadeState.None)
             return;
         AudioUtil.PlayClick();
         if (stepIndex == 1)

@@ -18,7 +18,8 @@ namespace UnityEngine
     /// a sheet). A value is text (in "" when it holds spaces), a number, true/false, an enum member,
     /// numbers joined by commas (vectors, Rect x,y,w,h, Color r,g,b,a), or @PATH: the object at that
     /// path under the prefab's root (@ alone is the root), or its component of the member's type.
-    /// member[i]=value sets one element of a list or array. A name the component has no field or
+    /// member[i]=value sets one element of a list or array, and member[i].field=value (or
+    /// member.field=value) a field of that element or value. A name the component has no field or
     /// property for goes to its SetValue(name, value) where it has one (LDtkFields). 'view' marks a
     /// screen whose content is only partly described: it and the objects under it get RectTransforms,
     /// and, like a blank placeholder, fill in what the code asks for and the description lacks.
@@ -206,6 +207,19 @@ namespace UnityEngine
 
         private static void Assign(Component comp, string member, string text, GameObject root)
         {
+            Assign(comp, member, text, root, comp.gameObject);
+        }
+
+        // member may go on into a field of a list element or of a field's value: group[1].spines[0].
+        private static void Assign(object target, string member, string text, GameObject root, GameObject owner)
+        {
+            string rest = null;
+            int dot = member.IndexOf('.');
+            if (dot > 0)
+            {
+                rest = member.Substring(dot + 1);
+                member = member.Substring(0, dot);
+            }
             int index = -1;
             int bracket = member.IndexOf('[');
             if (bracket > 0)
@@ -215,27 +229,27 @@ namespace UnityEngine
             }
             FieldInfo f = null;
             PropertyInfo p = null;
-            for (Type t = comp.GetType(); t != null && f == null && p == null; t = t.BaseType)
+            for (Type t = target.GetType(); t != null && f == null && p == null; t = t.BaseType)
             {
                 f = t.GetField(member, Members | BindingFlags.DeclaredOnly);
                 if (f == null) p = t.GetProperty(member, Members | BindingFlags.DeclaredOnly);
             }
             if (f == null && (p == null || !p.CanWrite))
             {
-                MethodInfo set = comp.GetType().GetMethod("SetValue", new[] { typeof(string), typeof(object) });
-                if (set == null || index >= 0) throw new FormatException(comp.GetType().Name + " has no member " + member);
-                set.Invoke(comp, new object[] { member, text });
+                MethodInfo set = target.GetType().GetMethod("SetValue", new[] { typeof(string), typeof(object) });
+                if (set == null || index >= 0 || rest != null) throw new FormatException(target.GetType().Name + " has no member " + member);
+                set.Invoke(target, new object[] { member, text });
                 return;
             }
             Type type = f != null ? f.FieldType : p.PropertyType;
+            object holder = f != null ? f.GetValue(target) : p.GetValue(target);
             if (index < 0)
             {
-                object value = Convert(text, type, root, comp.gameObject);
-                if (f != null) f.SetValue(comp, value);
-                else p.SetValue(comp, value);
+                object value = rest == null ? Convert(text, type, root, owner) : Into(holder, type, rest, text, root, owner);
+                if (f != null) f.SetValue(target, value);
+                else p.SetValue(target, value);
                 return;
             }
-            object holder = f != null ? f.GetValue(comp) : p.GetValue(comp);
             if (type.IsArray)
             {
                 Array a = (Array)holder ?? Array.CreateInstance(type.GetElementType(), 0);
@@ -245,7 +259,8 @@ namespace UnityEngine
                     Array.Copy(a, longer, a.Length);
                     a = longer;
                 }
-                a.SetValue(Convert(text, type.GetElementType(), root, comp.gameObject), index);
+                Type element = type.GetElementType();
+                a.SetValue(rest == null ? Convert(text, element, root, owner) : Into(a.GetValue(index), element, rest, text, root, owner), index);
                 holder = a;
             }
             else
@@ -253,11 +268,20 @@ namespace UnityEngine
                 IList list = (IList)holder ?? (IList)Activator.CreateInstance(type);
                 Type element = type.GetGenericArguments()[0];
                 while (list.Count <= index) list.Add(element.IsValueType ? Activator.CreateInstance(element) : null);
-                list[index] = Convert(text, element, root, comp.gameObject);
+                list[index] = rest == null ? Convert(text, element, root, owner) : Into(list[index], element, rest, text, root, owner);
                 holder = list;
             }
-            if (f != null) f.SetValue(comp, holder);
-            else p.SetValue(comp, holder);
+            if (f != null) f.SetValue(target, holder);
+            else p.SetValue(target, holder);
+        }
+
+        // The value (a new one where there is none) with the rest of the member path set in it; a
+        // struct comes back as the changed copy.
+        private static object Into(object value, Type type, string rest, string text, GameObject root, GameObject owner)
+        {
+            if (value == null) value = Activator.CreateInstance(type);
+            Assign(value, rest, text, root, owner);
+            return value;
         }
 
         private static object Convert(string text, Type type, GameObject root, GameObject owner)

@@ -445,7 +445,9 @@ namespace UnityEngine
         private static object CopyValue(object v, object fresh, Dictionary<Object, Object> map, bool engineType)
         {
             Type vt = v.GetType();
-            if (vt.IsValueType || v is string) return v;
+            if (vt.IsValueType)
+                return !engineType && vt.IsDefined(typeof(SerializableAttribute), false) ? CopyStruct(v, map) : v;
+            if (v is string) return v;
             if (v is Object o)
             {
                 Object m;
@@ -463,7 +465,7 @@ namespace UnityEngine
                 IList src = (IList)v;
                 IList list = (IList)Activator.CreateInstance(vt);
                 foreach (object e in src)
-                    list.Add(e is Object eo && map.TryGetValue(eo, out Object m) ? m : e);
+                    list.Add(e is Object eo && map.TryGetValue(eo, out Object m) ? m : e != null && e.GetType().IsValueType ? CopyValue(e, null, map, engineType) : e);
                 return list;
             }
             if (engineType && v is IDictionary dict)
@@ -477,6 +479,19 @@ namespace UnityEngine
             if (!engineType && vt.IsDefined(typeof(SerializableAttribute), false))
                 return typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);
             return v;
+        }
+
+        // A serializable struct of the game's (a list element or a field) is copied with its own
+        // serialized fields copied the same way, so the references it holds point into the clone.
+        private static object CopyStruct(object boxed, Dictionary<Object, Object> map)
+        {
+            foreach (FieldInfo f in boxed.GetType().GetFields(AllInstance))
+            {
+                if (!IsSerialized(f) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+                object v = f.GetValue(boxed);
+                if (v != null) f.SetValue(boxed, CopyValue(v, null, map, false));
+            }
+            return boxed;
         }
 
         // ---- placeholders ----
