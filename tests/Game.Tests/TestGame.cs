@@ -6,8 +6,9 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Launches the game as the Player does, in this process. A player process starts with no
-/// singleton, no event listener and no screen; so that each launch here starts the same way, the
-/// game's singletons and static events of an earlier launch are dropped first.
+/// singleton, no event listener, no screen and no save made; so that each launch here starts the
+/// same way, the game's singletons, static events and last save time of an earlier launch are
+/// dropped first.
 /// </summary>
 static class TestGame
 {
@@ -27,6 +28,8 @@ static class TestGame
         // The tables and texts are read anew, as at a player's start.
         ConfigManager.GetInstance().Uninitialize();
         typeof(T).GetProperty("currLanguage").SetValue(null, LanguageType.UN_SET);
+        // A new process has saved nothing yet (GameMain.SaveGame drops a save within 2 s of the last).
+        typeof(GameMain).GetField("lastSaveTime", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, 0f);
         const BindingFlags statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         foreach (Type type in typeof(GameMain).Assembly.GetTypes())
         {
