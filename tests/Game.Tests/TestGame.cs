@@ -22,6 +22,8 @@ static class TestGame
     public static void Reset()
     {
         EngineHost.Reset();
+        // A new process's generator starts from its fixed seed.
+        UnityEngine.Random.InitState(0);
         // The tables and texts are read anew, as at a player's start.
         ConfigManager.GetInstance().Uninitialize();
         typeof(T).GetProperty("currLanguage").SetValue(null, LanguageType.UN_SET);
