@@ -7,7 +7,8 @@ using UnityEngine.SceneManagement;
 /// <summary>
 /// Launches the game as the Player does, in this process. A player process starts with no
 /// singleton, no event listener and no screen; so that each launch here starts the same way, the
-/// game's singletons and static events of an earlier launch are dropped first.
+/// game's singletons, static events and last save time of an earlier launch are dropped first,
+/// and the random generator starts again from its seed.
 /// </summary>
 static class TestGame
 {
@@ -40,7 +41,7 @@ static class TestGame
                 {
                     continue;
                 }
-                if ((field.FieldType == type && !type.IsValueType) || typeof(Delegate).IsAssignableFrom(field.FieldType) || field.Name == "_inst" || field.Name == "_instance" || (type == typeof(ResCenter) && field.Name == "hasInit"))
+                if ((field.FieldType == type && !type.IsValueType) || typeof(Delegate).IsAssignableFrom(field.FieldType) || field.Name == "_inst" || field.Name == "_instance" || (type == typeof(ResCenter) && field.Name == "hasInit") || (type == typeof(GameMain) && field.Name == "lastSaveTime"))
                 {
                     field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
                 }
