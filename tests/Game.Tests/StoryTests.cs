@@ -79,10 +79,14 @@ public class StoryTests : IDisposable
     public void TheKeepersTasksAreTakenFinishedWithTheirRewardAndEndTheStory()
     {
         LaunchToHome();
-        // Up to the keeper; F plays his talk and takes the task, whose full-screen event opens the
-        // story screen.
+        // Up to the keeper; F plays his talk, Escape skips it, and the task is taken; the talk's
+        // full-screen event opens the story screen.
         Hold(Key.D, 3.4f);
-        Interact(6);
+        Interact(1);
+        Assert.Contains("The den beneath us has woken. Put its slime to rest, will you?", Shown("cinema_ui.prefab(Clone)"));
+        TestGame.Press(Key.Escape);
+        EngineHost.RunSeconds(1.5f);
+        Assert.Null(Screen<CinemaUI>());
         Assert.True(Dpl.IsTaskDoing(1));
         Assert.Contains("The keeper of the Lantern Hall asked for the den below to be quieted.", Shown("story_ui.prefab(Clone)"));
         TestGame.Press(Key.Escape);
