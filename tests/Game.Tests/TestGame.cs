@@ -43,7 +43,7 @@ static class TestGame
                 {
                     continue;
                 }
-                if ((field.FieldType == type && !type.IsValueType) || typeof(Delegate).IsAssignableFrom(field.FieldType) || field.Name == "_inst" || field.Name == "_instance" || (type == typeof(ResCenter) && field.Name == "hasInit"))
+                if ((field.FieldType == type && !type.IsValueType) || typeof(Delegate).IsAssignableFrom(field.FieldType) || field.Name == "_inst" || field.Name == "_instance" || (type == typeof(ResCenter) && field.Name == "hasInit") || (type == typeof(GameMain) && field.Name == "lastSaveTime"))
                 {
                     field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
                 }
