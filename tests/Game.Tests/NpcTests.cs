@@ -217,7 +217,13 @@ public class NpcTests : IDisposable
         Give(1501, 3);
         EngineHost.RunSeconds(1);
         TestGame.Press(Key.Escape);
-        TalkTo(3.4f);
+        // The keeper first gives his task: its talk, then the story screen, which Escape closes.
+        Hold(Key.D, 3.4f);
+        EngineHost.RunSeconds(0.5f);
+        Hold(Key.F, 0.1f);
+        EngineHost.RunSeconds(6);
+        TestGame.Press(Key.Escape);
+        TalkTo(0);
 
         // Pet care: refused without ore, then 3 souls and an ore for one roll; then no souls.
         Keys(1, Key.DownArrow, Key.Space);
