@@ -431,9 +431,11 @@ public class SacredUI : UIScene
         Cfgitem cfgitem = Cfgitem.Get(num3);
         Cfgsacred cfgsacred = Cfgsacred.Get(num3);
         uiCache.listText[0].text = T.t(cfgitem.name);
-        this.totalCost += Cfgglobal.SACRED_COST[cfgsacred.cost - 1];
         uiCache.listImage[2].sprite = ResCenter.Instance.Load<Sprite>(cfgsacred.icon);
       }
+      // Every worn relic weighs in, whether or not its slot is redrawn.
+      if (num3 != 0)
+        this.totalCost += Cfgglobal.SACRED_COST[Cfgsacred.Get(num3).cost - 1];
       // Remembers what each slot showed, so the next flush can tell which slots changed.
       this.arrLastEquipedSacred[index] = num3;
     }

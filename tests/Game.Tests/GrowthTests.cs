@@ -63,6 +63,17 @@ public class GrowthTests : IDisposable
         return info != null && info._rootTransform.GetComponentsInChildren<Text>(true).Any(t => t.text.StartsWith(T.t(key).Split('{')[0]));
     }
 
+    static void Click(GameObject target)
+    {
+        UnityEngine.InputSystem.UI.InputSystemUIInputModule.PointerTarget = target;
+        Mouse.current.SetPressed("leftButton", true);
+        EngineHost.Step();
+        Mouse.current.SetPressed("leftButton", false);
+        EngineHost.Step();
+        UnityEngine.InputSystem.UI.InputSystemUIInputModule.PointerTarget = null;
+        EngineHost.RunSeconds(0.3f);
+    }
+
     static void NoErrors()
     {
         Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("Error") || line.StartsWith("Exception"));
@@ -104,6 +115,51 @@ public class GrowthTests : IDisposable
         Assert.Equal(3000, Assert.IsType<BhvUseSkill>(Player.currBehavior).cfgskill.id);
         EngineHost.RunSeconds(0.5f);
         Assert.Equal(def + 30, Player.GetFinalAttr(AttrType.DEF));
+        NoErrors();
+    }
+
+    // Giving up on the start map as the Player does; home is reached after the death movie.
+    static void GoHome()
+    {
+        Keys(Key.Escape, Key.Q, Key.UpArrow, Key.Space);
+        EngineHost.RunSeconds(4);
+        TestGame.Press(Key.Escape);
+        EngineHost.RunSeconds(6);
+        Assert.Equal(Cfgglobal.HOME_MAP_ID, Dpl.mapId);
+    }
+
+    [Fact]
+    public void ARelicPickedUpAtHomeGivesAThirdJumpAndAWornRelicItsWeaponBonus()
+    {
+        GoHome();
+        Assert.Equal(2, Player.fullJumpEnergy);
+        // The feather lying in the hall, picked up with F: its screen, then its effect.
+        Hold(Key.D, 0.5f);
+        EngineHost.RunSeconds(0.5f);
+        Hold(Key.F, 0.1f);
+        EngineHost.RunSeconds(3);
+        Assert.NotNull(UIManager.Instance.FindScene<GetSacredUI>());
+        Assert.True(Dpl.dictSacred.ContainsKey(10));
+        Assert.Equal(3, Player.fullJumpEnergy);
+        Keys(Key.Escape);
+
+        // The sacred tab lists it among the kept relics; a worn relic not owned is refused, an
+        // owned one is worn and adds its bonus to the sword's hits, a third too heavy is refused.
+        Dpl.dictSacred[11] = true;
+        Dpl.dictSacred[13] = true;
+        Keys(Key.Escape, Key.DownArrow, Key.DownArrow, Key.Space);
+        EngineHost.RunSeconds(2);
+        SacredUI sacred = UIManager.Instance.FindScene<SacredUI>();
+        Keys(Key.E);
+        Assert.Equal("Updraft Feather", sacred._rootTransform.Find("Items/Cards/Card").GetComponent<UICache>().listText[0].text);
+        Click(sacred._rootTransform.Find("TabWorn").gameObject);
+        Keys(Key.Space);
+        Assert.Equal(11, Dpl.arrEquipedSacred[0]);
+        Assert.Equal(20, Dpl.arrSacredWeapon[1]);
+        Keys(Key.DownArrow, Key.Space);
+        Assert.True(Said("sacred_cost_out"));
+        Keys(Key.DownArrow, Key.Space);
+        Assert.True(Said("tips_lock"));
         NoErrors();
     }
 }
