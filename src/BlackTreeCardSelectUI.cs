@@ -434,7 +434,7 @@ public class BlackTreeCardSelectUI : UIScene
             JumpAnim();
             return;
         }
-        if (fadeState != FadeState.Open)
+        if (fadeState != FadeState.None)
             return;
         // While the details panel is open it takes the input, and this screen ignores it.
         if (cardDeltails?.isShow == true)
@@ -559,7 +559,7 @@ public class BlackTreeCardSelectUI : UIScene
             JumpAnim();
             return;
         }
-        if (fadeState != FadeState.Open)
+        if (fadeState != FadeState.None)
             return;
 
         base.OnPointerUp(eventData);
@@ -610,7 +610,7 @@ public class BlackTreeCardSelectUI : UIScene
     protected override void Tick(float delta)
     {
         base.Tick(delta);
-        if (fadeState != FadeState.Open)
+        if (fadeState != FadeState.None)
             return;
         if (cardDeltails?.isShow == true)
         {

@@ -16,11 +16,16 @@ namespace Spine.Unity
         /// <summary>While set, the animation does not advance.</summary>
         public bool freeze;
 
+        /// <summary>The animation a new state starts playing on track 0 (none when empty), looping if startingLoop.</summary>
+        public string startingAnimation;
+
+        public bool startingLoop;
+
         public AnimationState AnimationState
         {
             get
             {
-                runtime.Initialize(false);
+                Initialize(false);
                 return runtime.State;
             }
         }
@@ -28,7 +33,12 @@ namespace Spine.Unity
         /// <summary>Makes the skeleton and its animation state; with overwrite, anew (tracks and listeners dropped).</summary>
         public void Initialize(bool overwrite)
         {
+            AnimationState before = runtime.State;
             runtime.Initialize(overwrite);
+            if (runtime.State != before && !string.IsNullOrEmpty(startingAnimation))
+            {
+                runtime.State.SetAnimation(0, startingAnimation, startingLoop);
+            }
         }
 
         private void Update()

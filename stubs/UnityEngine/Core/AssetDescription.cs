@@ -206,6 +206,13 @@ namespace UnityEngine
 
         private static void Assign(Component comp, string member, string text, GameObject root)
         {
+            int dot = member.IndexOf("].", StringComparison.Ordinal);
+            if (dot > 0)
+            {
+                object element = Element(comp, member.Substring(0, dot + 1), out Action<object> store);
+                AssignPath(element, member.Substring(dot + 2), text, root, comp.gameObject, store);
+                return;
+            }
             int index = -1;
             int bracket = member.IndexOf('[');
             if (bracket > 0)
@@ -258,6 +265,66 @@ namespace UnityEngine
             }
             if (f != null) f.SetValue(comp, holder);
             else p.SetValue(comp, holder);
+        }
+
+        // The element at NAME[i] of a list or array field of target (made when missing), and how to
+        // write it back (an element that is a struct is changed on a copy).
+        private static object Element(object target, string head, out Action<object> store)
+        {
+            int bracket = head.IndexOf('[');
+            int index = int.Parse(head.Substring(bracket + 1, head.Length - bracket - 2), CultureInfo.InvariantCulture);
+            FieldInfo f = null;
+            for (Type t = target.GetType(); t != null && f == null; t = t.BaseType)
+                f = t.GetField(head.Substring(0, bracket), Members | BindingFlags.DeclaredOnly);
+            if (f == null) throw new FormatException(target.GetType().Name + " has no member " + head);
+            Type type = f.FieldType;
+            Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+            object holder = f.GetValue(target);
+            if (type.IsArray)
+            {
+                Array a = (Array)holder ?? Array.CreateInstance(element, 0);
+                if (a.Length <= index)
+                {
+                    Array longer = Array.CreateInstance(element, index + 1);
+                    Array.Copy(a, longer, a.Length);
+                    a = longer;
+                }
+                f.SetValue(target, a);
+                if (a.GetValue(index) == null) a.SetValue(Activator.CreateInstance(element), index);
+                store = value => a.SetValue(value, index);
+                return a.GetValue(index);
+            }
+            IList list = (IList)holder ?? (IList)Activator.CreateInstance(type);
+            f.SetValue(target, list);
+            while (list.Count <= index) list.Add(Activator.CreateInstance(element));
+            store = value => list[index] = value;
+            return list[index];
+        }
+
+        // Sets a field of an element (boxed when a struct), NAME or NAME[i], or a deeper path.
+        private static void AssignPath(object target, string path, string text, GameObject root, GameObject owner, Action<object> store)
+        {
+            int dot = path.IndexOf("].", StringComparison.Ordinal);
+            if (dot > 0)
+            {
+                object inner = Element(target, path.Substring(0, dot + 1), out Action<object> innerStore);
+                AssignPath(inner, path.Substring(dot + 2), text, root, owner, innerStore);
+            }
+            else if (path.EndsWith("]"))
+            {
+                Element(target, path, out Action<object> innerStore);
+                int bracket = path.IndexOf('[');
+                FieldInfo lf = target.GetType().GetField(path.Substring(0, bracket), Members);
+                Type lt = lf.FieldType;
+                innerStore(Convert(text, lt.IsArray ? lt.GetElementType() : lt.GetGenericArguments()[0], root, owner));
+            }
+            else
+            {
+                FieldInfo f = target.GetType().GetField(path, Members);
+                if (f == null) throw new FormatException(target.GetType().Name + " has no member " + path);
+                f.SetValue(target, Convert(text, f.FieldType, root, owner));
+            }
+            store(target);
         }
 
         private static object Convert(string text, Type type, GameObject root, GameObject owner)
