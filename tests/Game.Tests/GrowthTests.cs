@@ -162,4 +162,92 @@ public class GrowthTests : IDisposable
         Assert.True(Said("tips_lock"));
         NoErrors();
     }
+
+    [Fact]
+    public void ACardChosenAtTheGateLeadsToItsMapWhereItIsGainedAndWakesTheSoulTree()
+    {
+        GoHome();
+        // The soul tree answers only once the first card is held.
+        Assert.False(LogicScene.Instance.GetElement<LgcSoulTree>()[0].canInteract);
+        // The card gate (a portal of param 0): the help page, the card, its details, through.
+        Hold(Key.D, 4.1f);
+        EngineHost.RunSeconds(0.5f);
+        Hold(Key.F, 0.1f);
+        EngineHost.RunSeconds(2);
+        Assert.NotNull(UIManager.Instance.FindScene<BlackTreeCardSelectUI>());
+        Keys(Key.Escape);
+        EngineHost.RunSeconds(2);
+        Keys(Key.Space);
+        EngineHost.RunSeconds(2);
+        Keys(Key.Space);
+        EngineHost.RunSeconds(8);
+        Assert.Equal(1300, Dpl.mapId);
+        // Its map's entry event gives the card, and its screen.
+        Assert.Contains(1, Dpl.GetBTCards());
+        Assert.NotNull(UIManager.Instance.FindScene<BlackTreeGetCardUI>());
+        Assert.True(Dpl.IsUnlockWorldSelect());
+        // The cards tab lists it; crafting from no cards is refused.
+        Keys(Key.Space, Key.Escape);
+        UIManager.Instance.FindOrOpenScene<BlackTreeCardCraftUI>();
+        EngineHost.RunSeconds(2);
+        Assert.False(Dpl.CanCraft());
+        NoErrors();
+    }
+
+    [Fact]
+    public void TheSoulTreeOpensTheMemoriesWhereATreeAbilityActsOnThePlayer()
+    {
+        GoHome();
+        Dpl.AddBTCard(1);
+        EngineHost.RunSeconds(3.5f);
+        Keys(Key.Space, Key.Escape);
+        // A tree ability as a task's reward gives it (the code's only source); the player wears its
+        // buff and the memories list it with its tips.
+        ArrayUtil.Add(ref Dpl.soulAbility, Cfgbuff.Get(370));
+        EngineHost.RunSeconds(0.5f);
+        Assert.NotNull(Player.GetBuff(370));
+        Hold(Key.D, 1.65f);
+        EngineHost.RunSeconds(0.3f);
+        Hold(Key.F, 0.1f);
+        EngineHost.RunSeconds(1);
+        Assert.NotNull(UIManager.Instance.FindScene<InteractUI>());
+        Keys(Key.Space);
+        EngineHost.RunSeconds(1);
+        Assert.NotNull(UIManager.Instance.FindScene<MemoryAbilityUI>());
+        Keys(Key.DownArrow);
+        Assert.NotNull(UIManager.Instance.FindScene<BuffTipsUI>());
+        NoErrors();
+    }
+
+    [Fact]
+    public void ASupplyPlatformOffersRoguelikeAbilitiesAndTheChosenOneActsOnThePlayer()
+    {
+        Dpl.EnterMap(1300, 0, 0);
+        StateManager.Instance.Change(StateType.Loading);
+        EngineHost.RunSeconds(8);
+        Keys(Key.Space, Key.Escape);
+        Assert.NotNull(UIManager.Instance.FindScene<GroupInfoUI>());
+        // F at the supply platform: three abilities from the map's pool; Space takes the first.
+        Hold(Key.D, 1.35f);
+        EngineHost.RunSeconds(0.3f);
+        Hold(Key.F, 0.1f);
+        EngineHost.RunSeconds(2);
+        Assert.NotNull(UIManager.Instance.FindScene<ChooseRoguelikeUI>());
+        int chosen = Dpl.arrCurrPlayerPool[0];
+        Keys(Key.Space);
+        for (int i = 0; i < 600 && UIManager.Instance.FindScene<ChooseRoguelikeUI>() != null; i++)
+        {
+            EngineHost.Step();
+        }
+        EngineHost.RunSeconds(0.5f);
+        Assert.Equal(chosen, Assert.Single(Dpl.listPlayerAbility));
+        int buff = Cfgroguelike_pool.Get(chosen).ability_param;
+        Assert.Contains(buff, Dpl.dictRogueBuff[RoleType.PLAYER]);
+        Assert.NotNull(Player.GetBuff(buff));
+        // Its attribute counts from the player's next reckoning, as the player-info screen shows.
+        Keys(Key.Escape);
+        Cfgbuff cfg = Cfgbuff.Get(buff);
+        Assert.Equal(cfg.attr_change[1], Player.GetFinalAttr(cfg.attr_change[0]) - Player.GetAttr(cfg.attr_change[0]));
+        NoErrors();
+    }
 }
