@@ -74,6 +74,12 @@ public class GrowthTests : IDisposable
         EngineHost.RunSeconds(0.3f);
     }
 
+    // A part of the save as written to its file and read back.
+    static T Saved<T>(T part) where T : Google.Protobuf.IMessage<T>, new()
+    {
+        return new Google.Protobuf.MessageParser<T>(() => new T()).ParseFrom(Google.Protobuf.MessageExtensions.ToByteArray(part));
+    }
+
     static void NoErrors()
     {
         Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("Error") || line.StartsWith("Exception"));
@@ -115,6 +121,13 @@ public class GrowthTests : IDisposable
         Assert.Equal(3000, Assert.IsType<BhvUseSkill>(Player.currBehavior).cfgskill.id);
         EngineHost.RunSeconds(0.5f);
         Assert.Equal(def + 30, Player.GetFinalAttr(AttrType.DEF));
+        // Kept in the save: the levels and the keys.
+        playerTalent talents = Saved(Dpl.SerializeTalentProto());
+        Dpl.GetEquipedTalent()[0] = 0;
+        Dpl.GetTalentUpgradeLevel()[200] = 0;
+        Dpl.DeserializeTalentProto(talents);
+        Assert.Equal(200, Dpl.GetEquipedTalent()[0]);
+        Assert.Equal(1, Dpl.GetTalentUpgradeLevel()[200]);
         NoErrors();
     }
 
@@ -160,6 +173,16 @@ public class GrowthTests : IDisposable
         Assert.True(Said("sacred_cost_out"));
         Keys(Key.DownArrow, Key.Space);
         Assert.True(Said("tips_lock"));
+        // Kept in the save: the relics held and worn, the third jump, the weapon bonus.
+        playerSacred relics = Saved(Dpl.SerializeSacredProto());
+        Dpl.dictSacred.Clear();
+        Dpl.arrFuncUnlock[SacredFunc.ThreeJump] = false;
+        Dpl.arrEquipedSacred[0] = 0;
+        Dpl.DeserializeSacredProto(relics);
+        Assert.True(Dpl.dictSacred.ContainsKey(10));
+        Assert.Equal(3, Player.fullJumpEnergy);
+        Assert.Equal(11, Dpl.arrEquipedSacred[0]);
+        Assert.Equal(20, Dpl.arrSacredWeapon[1]);
         NoErrors();
     }
 
@@ -191,6 +214,12 @@ public class GrowthTests : IDisposable
         UIManager.Instance.FindOrOpenScene<BlackTreeCardCraftUI>();
         EngineHost.RunSeconds(2);
         Assert.False(Dpl.CanCraft());
+        // Kept in the save, with the soul tree it wakes.
+        blackTree cards = Saved(Dpl.SerializeBlackTreeProto());
+        Dpl.ClearBTCard();
+        Dpl.DeserializeBlackTreeProto(cards);
+        Assert.Contains(1, Dpl.GetBTCards());
+        Assert.True(Dpl.IsUnlockWorldSelect());
         NoErrors();
     }
 
@@ -248,6 +277,12 @@ public class GrowthTests : IDisposable
         Keys(Key.Escape);
         Cfgbuff cfg = Cfgbuff.Get(buff);
         Assert.Equal(cfg.attr_change[1], Player.GetFinalAttr(cfg.attr_change[0]) - Player.GetAttr(cfg.attr_change[0]));
+        // Kept in the save: the ability, whose buff is given again on loading.
+        playerRoguelike run = Saved(Dpl.SerializeRoguelikeProto());
+        Dpl.ClearRoguelike();
+        Dpl.DeserializeRoguelikeProto(run);
+        Assert.Equal(chosen, Assert.Single(Dpl.listPlayerAbility));
+        Assert.Contains(buff, Dpl.dictRogueBuff[RoleType.PLAYER]);
         NoErrors();
     }
 }
