@@ -22,6 +22,9 @@ namespace UnityEngine
     /// property for goes to its SetValue(name, value) where it has one (LDtkFields). 'view' marks a
     /// screen whose content is only partly described: it and the objects under it get RectTransforms,
     /// and, like a blank placeholder, fill in what the code asks for and the description lacks.
+    /// 'whole' under a view marks an object described whole: its components' lists keep the
+    /// described length (its children are views again where they say so). member[i].field=value
+    /// sets a field of a list element (a[i].b[j]=value deeper).
     /// </summary>
     internal sealed class AssetDescription
     {
@@ -68,6 +71,7 @@ namespace UnityEngine
                 for (int i = 1; i < words.Count; i++)
                 {
                     if (words[i] == "view") { node.view = true; continue; }
+                    if (words[i] == "whole") { node.view = false; continue; }
                     string[] kv = KeyValue(words[i], lineNo);
                     node.options[kv[0]] = kv[1];
                 }
