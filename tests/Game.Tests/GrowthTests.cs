@@ -209,10 +209,10 @@ public class GrowthTests : IDisposable
         Assert.Contains(1, Dpl.GetBTCards());
         Assert.NotNull(UIManager.Instance.FindScene<BlackTreeGetCardUI>());
         Assert.True(Dpl.IsUnlockWorldSelect());
-        // The cards tab lists it; crafting from no cards is refused.
-        Keys(Key.Space, Key.Escape);
-        UIManager.Instance.FindOrOpenScene<BlackTreeCardCraftUI>();
-        EngineHost.RunSeconds(2);
+        // The player-info Cards tab opens on its first theme.
+        Keys(Key.Space, Key.Escape, Key.Escape, Key.DownArrow, Key.DownArrow, Key.DownArrow, Key.DownArrow, Key.DownArrow, Key.Space);
+        Assert.NotNull(UIManager.Instance.FindScene<BlackTreeCardsUI>());
+        // With no card set in the craft's places there is nothing to craft (the refusal's rule).
         Assert.False(Dpl.CanCraft());
         // Kept in the save, with the soul tree it wakes.
         blackTree cards = Saved(Dpl.SerializeBlackTreeProto());
