@@ -157,10 +157,11 @@ public class StoryTests : IDisposable
         Assert.NotNull(Screen<StoryUI>());
         TestGame.Press(Key.Escape);
 
-        // The themes tab: the theme's progress and its event group; the help shows the first time.
+        // The themes tab: the theme's progress and its event group (then the grove's theme, none of
+        // whose events is listed); the help shows the first time.
         UI.UIManager.Instance.FindOrOpenScene<ThemeUI>();
         EngineHost.RunSeconds(0.5f);
-        Assert.Equal(new[] { "Damp Depths", "The way down 1/2", "1/4", "Found 1/4" }, Shown("theme_ui.prefab(Clone)").FindAll(t => t.Contains("/") || t == "Damp Depths"));
+        Assert.Equal(new[] { "Damp Depths", "The way down 1/2", "1/4", "0/0", "Found 1/4" }, Shown("theme_ui.prefab(Clone)").FindAll(t => t.Contains("/") || t == "Damp Depths"));
         Assert.Equal(new[] { "Themes and Events", "Each theme gathers the events you have found on your journeys.", "1/2" }, Shown("help_ui.prefab(Clone)").GetRange(0, 3));
         TestGame.Press(Key.RightArrow);
         Assert.Equal("2/2", Shown("help_ui.prefab(Clone)")[2]);
