@@ -3588,13 +3588,33 @@ class DplPlayer : SingletonDataPool<DplPlayer>
     public void InitSoulTreeAbilitys()
     {
     }
+    /// <summary>
+    /// The map takes the first free (0) place of unLockMap, else a new one at the end; the portal
+    /// unlocked with it (UnlockPortal, called first) sits at the same place of unLockPortal, where
+    /// LgcSoulTree.PortalMap reads it.
+    /// </summary>
     public void UnlockMap(int id)
     {
-
+        int index = Array.IndexOf(unLockMap, 0);
+        if (index < 0)
+        {
+            index = unLockMap.Length;
+            Array.Resize(ref unLockMap, index + 1);
+        }
+        unLockMap[index] = id;
     }
     public void UnlockPortal(int id)
     {
-
+        int index = Array.IndexOf(unLockMap, 0);
+        if (index < 0)
+        {
+            index = unLockMap.Length;
+        }
+        if (unLockPortal.Length <= index)
+        {
+            Array.Resize(ref unLockPortal, index + 1);
+        }
+        unLockPortal[index] = id;
     }
     public soulTree SerializeSoulTreeProto()
     {

@@ -205,6 +205,10 @@ public class GrowthTests : IDisposable
         Keys(Key.Space);
         EngineHost.RunSeconds(8);
         Assert.Equal(1300, Dpl.mapId);
+        // The gate's first use unlocks the map it stands in, beside the gate, for the soul tree's
+        // transport.
+        Assert.True(LgcSoulTree.CheckUnLockMap(Cfgglobal.HOME_MAP_ID));
+        Assert.Equal(1301, Dpl.unLockPortal[Array.IndexOf(Dpl.unLockMap, Cfgglobal.HOME_MAP_ID)]);
         // Its map's entry event gives the card, and its screen.
         Assert.Contains(1, Dpl.GetBTCards());
         Assert.NotNull(UIManager.Instance.FindScene<BlackTreeGetCardUI>());
