@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Scene;
 using UnityEngine;
 using UnityEngine.InputSystem;
@@ -11,37 +10,16 @@ using Xunit;
 /// monster's choice between walking up and biting).
 /// </summary>
 [Collection("Engine")]
-public class CombatTests : IDisposable
+public class CombatTests : GameTests
 {
-    readonly string previousPersistent = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-    readonly string persistent = Path.Combine(Path.GetTempPath(), "combat-" + Guid.NewGuid().ToString("N"));
-
     public CombatTests()
     {
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", persistent);
         TestGame.LaunchAndStart();
-    }
-
-    public void Dispose()
-    {
-        TestGame.Reset();
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", previousPersistent);
-        if (Directory.Exists(persistent))
-        {
-            Directory.Delete(persistent, true);
-        }
     }
 
     static LgcPlayer Player => LogicScene.Instance.self;
 
     static LgcMonster Slime => LogicScene.Instance.GetElement<LgcMonster>().Find(m => m.sid == 100);
-
-    static void Walk(Key key, float seconds)
-    {
-        Keyboard.current.SetPressed(key, true);
-        EngineHost.RunSeconds(seconds);
-        Keyboard.current.SetPressed(key, false);
-    }
 
     static void Click(string button)
     {
@@ -67,12 +45,12 @@ public class CombatTests : IDisposable
         Assert.IsType<BhvSleep_M>(slime.currBehavior);
 
         // Into the second room, near enough to wake it; it walks up and bites.
-        Walk(Key.D, 8.5f);
+        TestGame.Hold(Key.D, 8.5f);
         Assert.True(RunUntil(() => Player.GetAttr(AttrType.HP) < 500, 5));
         // The sword's trait teaches Spark; set on the first skill key (as the talents screen sets
         // it), the key throws its bullet, which hits the slime.
         Assert.True(DplPlayer.Instance.EquipTalent(0, 100));
-        Walk(Key.Digit1, 0.1f);
+        TestGame.Hold(Key.Digit1, 0.1f);
         Assert.Equal(1003, Assert.IsType<BhvUseSkill>(Player.currBehavior).cfgskill.id);
         Assert.True(RunUntil(() => slime.GetAttr(AttrType.HP) < 300, 1));
         for (int i = 0; i < 20 && slime.GetAttr(AttrType.HP) > 0; i++)
@@ -105,7 +83,7 @@ public class CombatTests : IDisposable
     public void DamageFollowsAttackAndDefenceAndACritOrARaisedShieldScaleIt()
     {
         // Near enough that the sleeping slime ticks (its last frame's place is its own).
-        Walk(Key.D, 1.5f);
+        TestGame.Hold(Key.D, 1.5f);
         EngineHost.RunSeconds(0.5f);
         LgcMonster slime = Slime;
         // Attack 60 against defence 20: 60 * 60 / 80; a crit at 127% (crit damage 150, nimble 0).
@@ -163,7 +141,7 @@ public class CombatTests : IDisposable
     [Fact]
     public void TheSlimeWalksUpWhileOutOfReachAndBitesWithinIt()
     {
-        Walk(Key.D, 8.5f);
+        TestGame.Hold(Key.D, 8.5f);
         LgcMonster slime = Slime;
         Assert.True(RunUntil(() => slime.currBehavior is BhvMove_M, 5));
         // Out of reach it is walking towards the player.

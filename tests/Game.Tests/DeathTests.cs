@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Scene;
 using UnityEngine;
 using UnityEngine.InputSystem;
@@ -10,26 +9,8 @@ using Xunit;
 /// flow, the way home.
 /// </summary>
 [Collection("Engine")]
-public class DeathTests : IDisposable
+public class DeathTests : GameTests
 {
-    readonly string previousPersistent = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-    readonly string persistent = Path.Combine(Path.GetTempPath(), "death-" + Guid.NewGuid().ToString("N"));
-
-    public DeathTests()
-    {
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", persistent);
-    }
-
-    public void Dispose()
-    {
-        TestGame.Reset();
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", previousPersistent);
-        if (Directory.Exists(persistent))
-        {
-            Directory.Delete(persistent, true);
-        }
-    }
-
     [Fact]
     public void GivingUpOnTheStartMapEndsAliveAtHomeWhereGivingUpIsRefused()
     {
@@ -70,9 +51,7 @@ public class DeathTests : IDisposable
         EngineHost.RunSeconds(6);
         Assert.Contains(1101, dpl.listMapRoute);
         // Up to the sleeping slime, then its bites until the player falls.
-        Keyboard.current.SetPressed(Key.D, true);
-        EngineHost.RunSeconds(2.6f);
-        Keyboard.current.SetPressed(Key.D, false);
+        TestGame.Hold(Key.D, 2.6f);
         EngineHost.RunSeconds(25);
 
         Assert.Equal(ElementType.Monster, dpl.lastKillMeType);

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.InputSystem;
@@ -11,28 +10,19 @@ using Xunit;
 
 // The start as the Player runs it: logo scene, Launcher, GameMain, the Login state.
 [Collection("Engine")]
-public class GameStartTests : IDisposable
+public class GameStartTests : GameTests
 {
-    readonly string previousPersistent = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
     readonly string previousLanguage = Environment.GetEnvironmentVariable("GAME_LANGUAGE");
-    readonly string persistent = Path.Combine(Path.GetTempPath(), "game-start-" + Guid.NewGuid().ToString("N"));
 
     public GameStartTests()
     {
         // A first launch (nothing saved) on an English store account, outside the user's folders.
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", persistent);
         Environment.SetEnvironmentVariable("GAME_LANGUAGE", "en");
     }
 
-    public void Dispose()
+    protected override void AfterGame()
     {
-        TestGame.Reset();
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", previousPersistent);
         Environment.SetEnvironmentVariable("GAME_LANGUAGE", previousLanguage);
-        if (Directory.Exists(persistent))
-        {
-            Directory.Delete(persistent, true);
-        }
     }
 
     [Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Scene;
 using UI;
@@ -15,37 +14,16 @@ using Xunit;
 /// the code has.
 /// </summary>
 [Collection("Engine")]
-public class GrowthTests : IDisposable
+public class GrowthTests : GameTests
 {
-    readonly string previousPersistent = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-    readonly string persistent = Path.Combine(Path.GetTempPath(), "growth-" + Guid.NewGuid().ToString("N"));
-
     public GrowthTests()
     {
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", persistent);
         TestGame.LaunchAndStart();
-    }
-
-    public void Dispose()
-    {
-        TestGame.Reset();
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", previousPersistent);
-        if (Directory.Exists(persistent))
-        {
-            Directory.Delete(persistent, true);
-        }
     }
 
     static LgcPlayer Player => LogicScene.Instance.self;
 
     static DplPlayer Dpl => SingletonDataPool<DplPlayer>.Instance;
-
-    static void Hold(Key key, float seconds)
-    {
-        Keyboard.current.SetPressed(key, true);
-        EngineHost.RunSeconds(seconds);
-        Keyboard.current.SetPressed(key, false);
-    }
 
     static void Keys(params Key[] keys)
     {
@@ -117,7 +95,7 @@ public class GrowthTests : IDisposable
         Assert.Equal(200, Dpl.GetEquipedTalent()[0]);
         Keys(Key.Escape, Key.Escape, Key.Escape);
         int def = Player.GetFinalAttr(AttrType.DEF);
-        Hold(Key.Digit1, 0.1f);
+        TestGame.Hold(Key.Digit1, 0.1f);
         Assert.Equal(3000, Assert.IsType<BhvUseSkill>(Player.currBehavior).cfgskill.id);
         EngineHost.RunSeconds(0.5f);
         Assert.Equal(def + 30, Player.GetFinalAttr(AttrType.DEF));
@@ -147,9 +125,9 @@ public class GrowthTests : IDisposable
         GoHome();
         Assert.Equal(2, Player.fullJumpEnergy);
         // The feather lying in the hall, picked up with F: its screen, then its effect.
-        Hold(Key.D, 0.5f);
+        TestGame.Hold(Key.D, 0.5f);
         EngineHost.RunSeconds(0.5f);
-        Hold(Key.F, 0.1f);
+        TestGame.Hold(Key.F, 0.1f);
         EngineHost.RunSeconds(3);
         Assert.NotNull(UIManager.Instance.FindScene<GetSacredUI>());
         Assert.True(Dpl.dictSacred.ContainsKey(10));
@@ -193,9 +171,9 @@ public class GrowthTests : IDisposable
         // The soul tree answers only once the first card is held.
         Assert.False(LogicScene.Instance.GetElement<LgcSoulTree>()[0].canInteract);
         // The card gate (a portal of param 0): the help page, the card, its details, through.
-        Hold(Key.D, 4.1f);
+        TestGame.Hold(Key.D, 4.1f);
         EngineHost.RunSeconds(0.5f);
-        Hold(Key.F, 0.1f);
+        TestGame.Hold(Key.F, 0.1f);
         EngineHost.RunSeconds(2);
         Assert.NotNull(UIManager.Instance.FindScene<BlackTreeCardSelectUI>());
         Keys(Key.Escape);
@@ -239,9 +217,9 @@ public class GrowthTests : IDisposable
         ArrayUtil.Add(ref Dpl.soulAbility, Cfgbuff.Get(370));
         EngineHost.RunSeconds(0.5f);
         Assert.NotNull(Player.GetBuff(370));
-        Hold(Key.D, 1.65f);
+        TestGame.Hold(Key.D, 1.65f);
         EngineHost.RunSeconds(0.3f);
-        Hold(Key.F, 0.1f);
+        TestGame.Hold(Key.F, 0.1f);
         EngineHost.RunSeconds(1);
         Assert.NotNull(UIManager.Instance.FindScene<InteractUI>());
         Keys(Key.Space);
@@ -261,9 +239,9 @@ public class GrowthTests : IDisposable
         Keys(Key.Space, Key.Escape);
         Assert.NotNull(UIManager.Instance.FindScene<GroupInfoUI>());
         // F at the supply platform: three abilities from the map's pool; Space takes the first.
-        Hold(Key.D, 1.35f);
+        TestGame.Hold(Key.D, 1.35f);
         EngineHost.RunSeconds(0.3f);
-        Hold(Key.F, 0.1f);
+        TestGame.Hold(Key.F, 0.1f);
         EngineHost.RunSeconds(2);
         Assert.NotNull(UIManager.Instance.FindScene<ChooseRoguelikeUI>());
         int chosen = Dpl.arrCurrPlayerPool[0];

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Scene;
 using UI;
 using UnityEngine;
@@ -13,35 +12,14 @@ using Xunit;
 /// job rests on (the bag's order and its sort pop-up, the equipment filter's ways with a drop).
 /// </summary>
 [Collection("Engine")]
-public class ItemsTests : IDisposable
+public class ItemsTests : GameTests
 {
-    readonly string previousPersistent = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-    readonly string persistent = Path.Combine(Path.GetTempPath(), "items-" + Guid.NewGuid().ToString("N"));
-
     public ItemsTests()
     {
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", persistent);
         TestGame.LaunchAndStart();
     }
 
-    public void Dispose()
-    {
-        TestGame.Reset();
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", previousPersistent);
-        if (Directory.Exists(persistent))
-        {
-            Directory.Delete(persistent, true);
-        }
-    }
-
     static LgcPlayer Player => LogicScene.Instance.self;
-
-    static void Hold(Key key, float seconds)
-    {
-        Keyboard.current.SetPressed(key, true);
-        EngineHost.RunSeconds(seconds);
-        Keyboard.current.SetPressed(key, false);
-    }
 
     static bool RunUntil(Func<bool> done, float seconds)
     {
@@ -72,16 +50,16 @@ public class ItemsTests : IDisposable
     public void TheBoxsBladeWornFromThePickUpScreenRaisesAttackAndShowsOnThePlayerInfoScreen()
     {
         int atk = Player.GetFinalAttr(AttrType.ATK);
-        Hold(Key.D, 1.2f);
+        TestGame.Hold(Key.D, 1.2f);
         EngineHost.RunSeconds(0.5f);
-        Hold(Key.F, 0.1f);
+        TestGame.Hold(Key.F, 0.1f);
         Assert.True(RunUntil(() => LogicScene.Instance.GetElement<LgcItem>().Exists(i => i.sid == 1200 && !i.isDroping), 3));
         // F takes the nearest first: the two finds go into the bag with a notice, the blade opens
         // the pick-up screen, which compares it with the worn sword.
         for (int i = 0; i < 5 && UIManager.Instance.FindScene<PickEquipUI>() == null; i++)
         {
             EngineHost.RunSeconds(1);
-            Hold(Key.F, 0.1f);
+            TestGame.Hold(Key.F, 0.1f);
         }
         Assert.NotNull(UIManager.Instance.FindScene<GetItemTipsUI>());
         Assert.Equal(2, DplPlayer.Instance.listProp.Count);

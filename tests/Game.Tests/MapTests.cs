@@ -14,31 +14,11 @@ using Xunit;
 /// opened, its render helpers read back, its elements' states kept by the save.
 /// </summary>
 [Collection("Engine")]
-public class MapTests : IDisposable
+public class MapTests : GameTests
 {
-    readonly string previousPersistent = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-    readonly string persistent = Path.Combine(Path.GetTempPath(), "map-" + Guid.NewGuid().ToString("N"));
-
-    public MapTests()
-    {
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", persistent);
-    }
-
-    public void Dispose()
-    {
-        TestGame.Reset();
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", previousPersistent);
-        if (Directory.Exists(persistent))
-        {
-            Directory.Delete(persistent, true);
-        }
-    }
-
     static void Hold(Key key, float seconds)
     {
-        Keyboard.current.SetPressed(key, true);
-        EngineHost.RunSeconds(seconds);
-        Keyboard.current.SetPressed(key, false);
+        TestGame.Hold(key, seconds);
         EngineHost.RunSeconds(0.3f);
     }
 

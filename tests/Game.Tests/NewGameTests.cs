@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Scene;
 using UnityEngine;
 using UnityEngine.InputSystem;
@@ -10,31 +9,11 @@ using Xunit;
 /// world; the player moved by the keyboard through InputManager, and a saved game continued.
 /// </summary>
 [Collection("Engine")]
-public class NewGameTests : IDisposable
+public class NewGameTests : GameTests
 {
-    readonly string previousPersistent = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-    readonly string persistent = Path.Combine(Path.GetTempPath(), "new-game-" + Guid.NewGuid().ToString("N"));
-
-    public NewGameTests()
-    {
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", persistent);
-    }
-
-    public void Dispose()
-    {
-        TestGame.Reset();
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", previousPersistent);
-        if (Directory.Exists(persistent))
-        {
-            Directory.Delete(persistent, true);
-        }
-    }
-
     static void Hold(Key key, float seconds)
     {
-        Keyboard.current.SetPressed(key, true);
-        EngineHost.RunSeconds(seconds);
-        Keyboard.current.SetPressed(key, false);
+        TestGame.Hold(key, seconds);
         EngineHost.RunSeconds(0.5f);
     }
 

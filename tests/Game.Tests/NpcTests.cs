@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Scene;
 using UI;
@@ -15,45 +14,24 @@ using Xunit;
 /// help page a screen shows the first time, and what the save keeps of it.
 /// </summary>
 [Collection("Engine")]
-public class NpcTests : IDisposable
+public class NpcTests : GameTests
 {
-    readonly string previousPersistent = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-    readonly string persistent = Path.Combine(Path.GetTempPath(), "npc-" + Guid.NewGuid().ToString("N"));
-
     public NpcTests()
     {
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", persistent);
         TestGame.LaunchAndStart();
         // The way the game sends the player home (as its death flow ends).
         Data.EnterHome(true);
         EngineHost.RunSeconds(6);
     }
 
-    public void Dispose()
-    {
-        TestGame.Reset();
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", previousPersistent);
-        if (Directory.Exists(persistent))
-        {
-            Directory.Delete(persistent, true);
-        }
-    }
-
     static DplPlayer Data => DplPlayer.Instance;
-
-    static void Hold(Key key, float seconds)
-    {
-        Keyboard.current.SetPressed(key, true);
-        EngineHost.RunSeconds(seconds);
-        Keyboard.current.SetPressed(key, false);
-    }
 
     // Walks east from the hall's anchor to a villager and opens its menu with F.
     static void TalkTo(float walk)
     {
-        Hold(Key.D, walk);
+        TestGame.Hold(Key.D, walk);
         EngineHost.RunSeconds(0.5f);
-        Hold(Key.F, 0.1f);
+        TestGame.Hold(Key.F, 0.1f);
         EngineHost.RunSeconds(1);
         Assert.NotNull(UIManager.Instance.FindScene<InteractUI>());
     }
@@ -218,9 +196,9 @@ public class NpcTests : IDisposable
         EngineHost.RunSeconds(1);
         TestGame.Press(Key.Escape);
         // The keeper first gives his task: its talk, then the story screen, which Escape closes.
-        Hold(Key.D, 3.4f);
+        TestGame.Hold(Key.D, 3.4f);
         EngineHost.RunSeconds(0.5f);
-        Hold(Key.F, 0.1f);
+        TestGame.Hold(Key.F, 0.1f);
         EngineHost.RunSeconds(6);
         TestGame.Press(Key.Escape);
         TalkTo(0);

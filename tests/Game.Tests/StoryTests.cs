@@ -15,41 +15,16 @@ using Xunit;
 /// tasks, events and achievements keep.
 /// </summary>
 [Collection("Engine")]
-public class StoryTests : IDisposable
+public class StoryTests : GameTests
 {
-    readonly string previousPersistent = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-    readonly string persistent = Path.Combine(Path.GetTempPath(), "story-" + Guid.NewGuid().ToString("N"));
-
-    public StoryTests()
-    {
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", persistent);
-    }
-
-    public void Dispose()
-    {
-        TestGame.Reset();
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", previousPersistent);
-        if (Directory.Exists(persistent))
-        {
-            Directory.Delete(persistent, true);
-        }
-    }
-
     static DplPlayer Dpl => SingletonDataPool<DplPlayer>.Instance;
 
     static T Screen<T>() where T : UI.UIScene => UI.UIManager.Instance.FindScene<T>();
 
-    static void Hold(Key key, float seconds)
-    {
-        Keyboard.current.SetPressed(key, true);
-        EngineHost.RunSeconds(seconds);
-        Keyboard.current.SetPressed(key, false);
-    }
-
     // F held for a logic frame, then the given time.
     static void Interact(float seconds)
     {
-        Hold(Key.F, 0.1f);
+        TestGame.Hold(Key.F, 0.1f);
         EngineHost.RunSeconds(seconds);
     }
 
@@ -81,7 +56,7 @@ public class StoryTests : IDisposable
         LaunchToHome();
         // Up to the keeper; F plays his talk, Escape skips it, and the task is taken; the talk's
         // full-screen event opens the story screen.
-        Hold(Key.D, 3.4f);
+        TestGame.Hold(Key.D, 3.4f);
         Interact(1);
         Assert.Contains("The den beneath us has woken. Put its slime to rest, will you?", Shown("cinema_ui.prefab(Clone)"));
         TestGame.Press(Key.Escape);
@@ -141,7 +116,7 @@ public class StoryTests : IDisposable
         TestGame.LaunchAndStart();
         // The first map's guide shows until its move is made.
         Assert.Equal(new[] { "Left/Right", " Move   ", "Space", " Jump" }, Shown("scene_guide_ui.prefab(Clone)"));
-        Hold(Key.Space, 0.2f);
+        TestGame.Hold(Key.Space, 0.2f);
         EngineHost.RunSeconds(0.5f);
         Assert.Contains(1, Dpl.listSceneGuide);
         Assert.Empty(Shown("scene_guide_ui.prefab(Clone)"));
@@ -194,7 +169,7 @@ public class StoryTests : IDisposable
     {
         LaunchToHome();
         // The keeper's task talk comes first (its event opens the road's map), then his menu.
-        Hold(Key.D, 3.4f);
+        TestGame.Hold(Key.D, 3.4f);
         Interact(6);
         TestGame.Press(Key.Escape);
         Interact(1);
@@ -217,7 +192,7 @@ public class StoryTests : IDisposable
         Assert.Contains("Defeat all monsters (1 left)", Shown("endless_info_ui.prefab(Clone)"));
 
         // The warden's talk, then the level pass; Escape goes on.
-        Hold(Key.D, 0.85f);
+        TestGame.Hold(Key.D, 0.85f);
         Interact(3);
         Assert.Equal(new[] { "The Endless Road", "0", "0", "0" }, Shown("level_pass_ui.prefab(Clone)").FindAll(t => t.Length < 2 || t == "The Endless Road"));
         TestGame.Press(Key.Escape);

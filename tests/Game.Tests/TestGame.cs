@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.InputSystem;
@@ -77,11 +78,51 @@ static class TestGame
         EngineHost.RunSeconds(2);
     }
 
+    // The key held for the given time, then let go.
+    public static void Hold(Key key, float seconds)
+    {
+        Keyboard.current.SetPressed(key, true);
+        EngineHost.RunSeconds(seconds);
+        Keyboard.current.SetPressed(key, false);
+    }
+
     public static void Press(Key key)
     {
         Keyboard.current.SetPressed(key, true);
         EngineHost.Step();
         Keyboard.current.SetPressed(key, false);
         EngineHost.Step();
+    }
+}
+
+/// <summary>
+/// A test class whose games save into a folder of their own (UNITY_PERSISTENT_DATA_PATH, which the
+/// engine stand-in reads), dropped afterwards with the game's state.
+/// </summary>
+public abstract class GameTests : IDisposable
+{
+    readonly string previousPersistent = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
+    readonly string persistent;
+
+    protected GameTests()
+    {
+        persistent = Path.Combine(Path.GetTempPath(), GetType().Name + "-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", persistent);
+    }
+
+    public void Dispose()
+    {
+        TestGame.Reset();
+        AfterGame();
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", previousPersistent);
+        if (Directory.Exists(persistent))
+        {
+            Directory.Delete(persistent, true);
+        }
+    }
+
+    // What a class's tests changed beside the game, put back once the game is gone.
+    protected virtual void AfterGame()
+    {
     }
 }

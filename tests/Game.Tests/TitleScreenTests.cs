@@ -9,29 +9,19 @@ using Xunit;
 
 // The title screen's jobs, played with keys on the game started as the Player starts it.
 [Collection("Engine")]
-public class TitleScreenTests : IDisposable
+public class TitleScreenTests : GameTests
 {
-    readonly string previousPersistent = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
-    readonly string persistent = Path.Combine(Path.GetTempPath(), "title-" + Guid.NewGuid().ToString("N"));
-
     public TitleScreenTests()
     {
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", persistent);
         Environment.SetEnvironmentVariable("GAME_LANGUAGE", "en");
     }
 
-    public void Dispose()
+    protected override void AfterGame()
     {
-        TestGame.Reset();
         Gamepad.Disconnect();
         Screen.SetResolution(1920, 1080, true);
         EngineHost.Step();
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", previousPersistent);
         Environment.SetEnvironmentVariable("GAME_LANGUAGE", null);
-        if (Directory.Exists(persistent))
-        {
-            Directory.Delete(persistent, true);
-        }
     }
 
     // A new start of the program: of the last one only its files are left, then the title menu.
