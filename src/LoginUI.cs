@@ -428,7 +428,7 @@ class LoginUI : UI.UIScene
         // During the slide-in phase, each text moves 0.75 units left per frame. Its alpha equals
         // the fraction of its offset already covered. For example, button 1 (offset 40) that is 20
         // units from base has alpha 0.5.
-        if (btnLock > 0f && btnLock < 1f)
+        if (btnLock >= 0f && btnLock < 1f)
         {
             int max = this.finalFinished > 0 ? 5 : 4;
             for(int i = 0; i < max; i ++)

@@ -163,16 +163,19 @@ public class MapTests : GameTests
         Assert.Equal("background", back.sortingLayerName);
         UnityEngine.Rendering.Universal.Light2D light = RenderScene.Instance.self.root.GetComponentInChildren<UnityEngine.Rendering.Universal.Light2D>();
         Assert.Equal(9f, light.pointLightOuterRadius);
-        Transform far = MapMgr.Instance.curParallaxBg.transform.Find("Far");
-        float farX = far.localPosition.x, cameraX = Camera.main.transform.position.x;
+        Transform far = MapMgr.Instance.curParallaxBg.transform.Find("Far"), near = MapMgr.Instance.curParallaxBg.transform.Find("Near");
+        float farX = far.position.x, nearX = near.position.x, cameraX = Camera.main.transform.position.x;
 
-        // The box opens; walking on, the far background layer (under the camera) moves 0.8 of the
-        // camera's way more.
+        // The box opens; walking on, the background's layers (under the camera) move less than the
+        // camera, the far one more than the near one.
         Hold(Key.D, 1.8f);
         Use(2);
         Assert.Equal(2, Element<LgcBox>(2011).state);
         Assert.IsType<BhvIdle>(player.currBehavior);
-        Assert.Equal(0.8f * (Camera.main.transform.position.x - cameraX), far.localPosition.x - farX, 2);
+        float cameraMoved = Camera.main.transform.position.x - cameraX;
+        Assert.True(cameraMoved > 0.5f);
+        Assert.Equal(0.8f * cameraMoved, far.position.x - farX, 2);
+        Assert.Equal(0.4f * cameraMoved, near.position.x - nearX, 2);
 
         // The trap switch swaps the spikes: the first ones go down, the second ones come up.
         player.Transfer(new VInt2(49000, 1000));

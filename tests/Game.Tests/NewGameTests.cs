@@ -39,9 +39,13 @@ public class NewGameTests : GameTests
 
         Hold(Key.D, 0.5f);
         Assert.True(player.pos.x > 6000);
-        // The start room's west wall is the column x 0..1; the player is 700 wide.
+        // The start room's west wall is the column x 0..1; the player is 1000 wide, as wide as the
+        // rect standing needs free, so beside the wall he stands and walks away from it.
         Hold(Key.A, 3f);
-        Assert.Equal(new VInt2(1350, 1000), player.pos);
+        Assert.Equal(new VInt2(1500, 1000), player.pos);
+        Assert.IsType<BhvIdle>(player.currBehavior);
+        Hold(Key.D, 0.5f);
+        Assert.True(player.pos.x > 3000);
     }
 
     [Fact]

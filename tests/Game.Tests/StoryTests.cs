@@ -106,6 +106,13 @@ public class StoryTests : GameTests
         Screen<EndingUI>().Close();
         EngineHost.RunSeconds(5);
         Assert.Equal(new[] { "Start Game", "Load Game", "Settings", "Credits", "Exit Game" }, Shown("login_ui.prefab(Clone)").GetRange(0, 5));
+        // Once they have slid in, it takes keys: past the language panel this first launch opens
+        // again, the fourth entry plays the producer's video.
+        EngineHost.RunSeconds(2);
+        foreach (Key key in new[] { Key.Escape, Key.DownArrow, Key.DownArrow, Key.DownArrow, Key.Space })
+            TestGame.Press(key);
+        EngineHost.RunSeconds(1);
+        Assert.NotNull(UI.UIManager.Instance.FindScene<MovieUI>());
         Singleton<AccountAchievement>.Instance.init();
         Assert.Equal(1, Singleton<AchievementCustom>.Instance.getFinalEventFinished());
     }
