@@ -175,9 +175,22 @@ public class GrowthTests : GameTests
         EngineHost.RunSeconds(0.5f);
         TestGame.Hold(Key.F, 0.1f);
         EngineHost.RunSeconds(2);
-        Assert.NotNull(UIManager.Instance.FindScene<BlackTreeCardSelectUI>());
+        BlackTreeCardSelectUI gate = UIManager.Instance.FindScene<BlackTreeCardSelectUI>();
         Keys(Key.Escape);
         EngineHost.RunSeconds(2);
+        // Right passes the one card offered to the custom slot, whose Space opens the cards
+        // screen; its themes (no gap in their ids) turn both ways, wrapping; Left is back.
+        Keys(Key.RightArrow);
+        Assert.Equal("Look through your cards.", gate._rootTransform.GetComponent<UICache>().listText[1].text);
+        Keys(Key.Space);
+        Text theme = UIManager.Instance.FindScene<BlackTreeCardsUI>()._rootTransform.Find("Theme").GetComponent<Text>();
+        Assert.Equal("Damp Depths", theme.text);
+        Keys(Key.E);
+        Assert.Equal("Ember Grove", theme.text);
+        Keys(Key.Q, Key.Q);
+        Assert.Equal("Ember Grove", theme.text);
+        Keys(Key.Escape, Key.LeftArrow);
+        Assert.Equal("This card leads to Ember Grove.", gate._rootTransform.GetComponent<UICache>().listText[1].text);
         Keys(Key.Space);
         EngineHost.RunSeconds(2);
         Keys(Key.Space);
