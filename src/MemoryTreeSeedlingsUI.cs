@@ -11,8 +11,8 @@ public class MemoryTreeSeedlingsUI : UIScene
     private UICache[] listMapItemCache = new UICache[0];
     private Vector2 selectorPos;
     /// <summary>
-    /// Grid origin and cell step for map icons. Column c, row r would sit at startPos + (c*220,
-    /// r*200).
+    /// Grid origin and cell step for map icons, eight a row. Column c, row r sit at startPos +
+    /// (c*220, r*200).
     /// </summary>
     private Vector2 startPos = new Vector2(-800f, -360f);
     private Vector2 unitSize = new Vector2(220f, 200f);
@@ -104,8 +104,26 @@ public class MemoryTreeSeedlingsUI : UIScene
 
     private void Init()
     {
-        Cfgmap.GetAll();
+        foreach (UICache item in listMapItemCache)
+        {
+            Object.Destroy(item.gameObject);
+        }
+        listMapItemCache = new UICache[0];
         listMapId = new int[0];
+        foreach (Cfgmap cfg in Cfgmap.GetAll())
+        {
+            if (LgcSoulTree.CheckUnLockMap(cfg.id))
+            {
+                UICache item = Object.Instantiate(uiCache.listGameObject[0], uiCache.listGameObject[0].transform.parent).GetComponent<UICache>();
+                item.gameObject.SetActive(true);
+                item.listText[0].text = T.t(cfg.name);
+                (item.transform as RectTransform).anchoredPosition = startPos + new Vector2(listMapId.Length % 8 * unitSize.x, listMapId.Length / 8 * unitSize.y);
+                ArrayUtil.Add(ref listMapItemCache, item);
+                ArrayUtil.Add(ref listMapId, cfg.id);
+            }
+        }
+        selectorPos = startPos;
+        selectMapID = listMapId[0];
         SetSelector(selectorPos);
     }
 

@@ -244,6 +244,33 @@ public class GrowthTests : GameTests
     }
 
     [Fact]
+    public void TheSeedlingsOfferEachUnlockedMapAndSpaceTravelsToItsGate()
+    {
+        GoHome();
+        Dpl.AddBTCard(1);
+        EngineHost.RunSeconds(3.5f);
+        Keys(Key.Space, Key.Escape);
+        // The maps whose card gates were used: the hall's and the grove's, as the gates keep them.
+        Dpl.UnlockPortal(1301);
+        Dpl.UnlockMap(Cfgglobal.HOME_MAP_ID);
+        Dpl.UnlockPortal(1301);
+        Dpl.UnlockMap(1300);
+        TestGame.Hold(Key.D, 1.65f);
+        EngineHost.RunSeconds(0.3f);
+        TestGame.Hold(Key.F, 0.1f);
+        EngineHost.RunSeconds(1);
+        Keys(Key.DownArrow, Key.Space);
+        Transform seedlings = UIManager.Instance.FindScene<MemoryTreeSeedlingsUI>()._rootTransform;
+        Assert.Equal(new[] { "The Lantern Hall", "Ember Grove" }, seedlings.GetComponentsInChildren<UICache>().Skip(1).Select(icon => icon.listText[0].text));
+        // Right moves the selector to the grove's icon; Space goes there, to its gate.
+        Keys(Key.RightArrow, Key.Space);
+        EngineHost.RunSeconds(8);
+        Assert.Equal(1300, Dpl.mapId);
+        Assert.Equal(20000, Player.pos.x);
+        NoErrors();
+    }
+
+    [Fact]
     public void ASupplyPlatformOffersRoguelikeAbilitiesAndTheChosenOneActsOnThePlayer()
     {
         Dpl.EnterMap(1300, 0, 0);
