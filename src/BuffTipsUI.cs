@@ -61,7 +61,7 @@ internal class BuffTipsUI : UIScene
 			uiCache.listImage[2].sprite = ResCenter.Instance.Load<Sprite>(buff.icon);
 			uiCache.listText[0].text = T.t(buff.name);
 			uiCache.listText[1].text = T.t("tree_ability_type" + buff.tree_ability_type.ToString());
-			uiCache.listText[2].text = buff.desc;
+			uiCache.listText[2].text = T.t(buff.desc);
 			// The height is applied on two ticks, since the description's size may only settle
 			// after layout runs.
 			needSetTipsHeight = 2;

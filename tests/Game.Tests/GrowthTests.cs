@@ -225,10 +225,13 @@ public class GrowthTests : GameTests
         Dpl.AddBTCard(1);
         EngineHost.RunSeconds(3.5f);
         Keys(Key.Space, Key.Escape);
-        // A tree ability as a task's reward gives it (the code's only source); the player wears its
-        // buff and the memories list it with its tips.
-        ArrayUtil.Add(ref Dpl.soulAbility, Cfgbuff.Get(370));
+        // The ember slime's fall finishes the ability task (a tree ability comes only as such a
+        // task's reward): its pop-up, the buff on the player, the memories list it with its tips.
+        EventCenter.Dispatch_onMonsterDead(4500);
         EngineHost.RunSeconds(0.5f);
+        Assert.Equal("Rooted Strength", UIManager.Instance.FindScene<GetAbilityUI>()._rootTransform.GetComponent<UICache>().listText[0].text);
+        Keys(Key.Escape);
+        Assert.Contains(50, Dpl.dictFinishTask.Keys);
         Assert.NotNull(Player.GetBuff(370));
         TestGame.Hold(Key.D, 1.65f);
         EngineHost.RunSeconds(0.3f);
@@ -239,7 +242,7 @@ public class GrowthTests : GameTests
         EngineHost.RunSeconds(1);
         Assert.NotNull(UIManager.Instance.FindScene<MemoryAbilityUI>());
         Keys(Key.DownArrow);
-        Assert.NotNull(UIManager.Instance.FindScene<BuffTipsUI>());
+        Assert.Equal("Health +40, remembered by the tree.", UIManager.Instance.FindScene<BuffTipsUI>()._rootTransform.GetComponent<UICache>().listText[2].text);
         NoErrors();
     }
 
