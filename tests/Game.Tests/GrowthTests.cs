@@ -175,9 +175,22 @@ public class GrowthTests : GameTests
         EngineHost.RunSeconds(0.5f);
         TestGame.Hold(Key.F, 0.1f);
         EngineHost.RunSeconds(2);
-        Assert.NotNull(UIManager.Instance.FindScene<BlackTreeCardSelectUI>());
+        BlackTreeCardSelectUI gate = UIManager.Instance.FindScene<BlackTreeCardSelectUI>();
         Keys(Key.Escape);
         EngineHost.RunSeconds(2);
+        // Right passes the one card offered to the custom slot, whose Space opens the cards
+        // screen; its themes (no gap in their ids) turn both ways, wrapping; Left is back.
+        Keys(Key.RightArrow);
+        Assert.Equal("Look through your cards.", gate._rootTransform.GetComponent<UICache>().listText[1].text);
+        Keys(Key.Space);
+        Text theme = UIManager.Instance.FindScene<BlackTreeCardsUI>()._rootTransform.Find("Theme").GetComponent<Text>();
+        Assert.Equal("Damp Depths", theme.text);
+        Keys(Key.E);
+        Assert.Equal("Ember Grove", theme.text);
+        Keys(Key.Q, Key.Q);
+        Assert.Equal("Ember Grove", theme.text);
+        Keys(Key.Escape, Key.LeftArrow);
+        Assert.Equal("This card leads to Ember Grove.", gate._rootTransform.GetComponent<UICache>().listText[1].text);
         Keys(Key.Space);
         EngineHost.RunSeconds(2);
         Keys(Key.Space);
@@ -212,10 +225,13 @@ public class GrowthTests : GameTests
         Dpl.AddBTCard(1);
         EngineHost.RunSeconds(3.5f);
         Keys(Key.Space, Key.Escape);
-        // A tree ability as a task's reward gives it (the code's only source); the player wears its
-        // buff and the memories list it with its tips.
-        ArrayUtil.Add(ref Dpl.soulAbility, Cfgbuff.Get(370));
+        // The ember slime's fall finishes the ability task (a tree ability comes only as such a
+        // task's reward): its pop-up, the buff on the player, the memories list it with its tips.
+        EventCenter.Dispatch_onMonsterDead(4500);
         EngineHost.RunSeconds(0.5f);
+        Assert.Equal("Rooted Strength", UIManager.Instance.FindScene<GetAbilityUI>()._rootTransform.GetComponent<UICache>().listText[0].text);
+        Keys(Key.Escape);
+        Assert.Contains(50, Dpl.dictFinishTask.Keys);
         Assert.NotNull(Player.GetBuff(370));
         TestGame.Hold(Key.D, 1.65f);
         EngineHost.RunSeconds(0.3f);
@@ -226,7 +242,34 @@ public class GrowthTests : GameTests
         EngineHost.RunSeconds(1);
         Assert.NotNull(UIManager.Instance.FindScene<MemoryAbilityUI>());
         Keys(Key.DownArrow);
-        Assert.NotNull(UIManager.Instance.FindScene<BuffTipsUI>());
+        Assert.Equal("Health +40, remembered by the tree.", UIManager.Instance.FindScene<BuffTipsUI>()._rootTransform.GetComponent<UICache>().listText[2].text);
+        NoErrors();
+    }
+
+    [Fact]
+    public void TheSeedlingsOfferEachUnlockedMapAndSpaceTravelsToItsGate()
+    {
+        GoHome();
+        Dpl.AddBTCard(1);
+        EngineHost.RunSeconds(3.5f);
+        Keys(Key.Space, Key.Escape);
+        // The maps whose card gates were used: the hall's and the grove's, as the gates keep them.
+        Dpl.UnlockPortal(1301);
+        Dpl.UnlockMap(Cfgglobal.HOME_MAP_ID);
+        Dpl.UnlockPortal(1301);
+        Dpl.UnlockMap(1300);
+        TestGame.Hold(Key.D, 1.65f);
+        EngineHost.RunSeconds(0.3f);
+        TestGame.Hold(Key.F, 0.1f);
+        EngineHost.RunSeconds(1);
+        Keys(Key.DownArrow, Key.Space);
+        Transform seedlings = UIManager.Instance.FindScene<MemoryTreeSeedlingsUI>()._rootTransform;
+        Assert.Equal(new[] { "The Lantern Hall", "Ember Grove" }, seedlings.GetComponentsInChildren<UICache>().Skip(1).Select(icon => icon.listText[0].text));
+        // Right moves the selector to the grove's icon; Space goes there, to its gate.
+        Keys(Key.RightArrow, Key.Space);
+        EngineHost.RunSeconds(8);
+        Assert.Equal(1300, Dpl.mapId);
+        Assert.Equal(20000, Player.pos.x);
         NoErrors();
     }
 
