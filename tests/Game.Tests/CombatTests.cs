@@ -47,6 +47,19 @@ public class CombatTests : GameTests
         // Into the second room, near enough to wake it; it walks up and bites.
         TestGame.Hold(Key.D, 8.5f);
         Assert.True(RunUntil(() => Player.GetAttr(AttrType.HP) < 500, 5));
+        // A sword hit's weapon bonus is in thousandths: the worn Whetstone Charm's and Keen Edge
+        // I's (sacred 11, talent_equip 1) add 20% and 10%. The logic frames' rolls held at one value.
+        for (int i = 0; i < 20; i++)
+        {
+            LgcRandomNumber.Add(50);
+        }
+        Cfgskill slash = Cfgskill.Get(1000);
+        int hp = slime.GetAttr(AttrType.HP);
+        slime.ApplySkill(Player, slash, null, 0, 100, 0);
+        int plain = hp - slime.GetAttr(AttrType.HP);
+        hp = slime.GetAttr(AttrType.HP);
+        slime.ApplySkill(Player, slash, null, Cfgsacred.Get(11).equip_param + Cfgtalent_equip.Get(1).damage_ratio, 100, 0);
+        Assert.Equal(plain + plain * 3 / 10, hp - slime.GetAttr(AttrType.HP));
         // The sword's trait teaches Spark; set on the first skill key (as the talents screen sets
         // it), the key throws its bullet, which hits the slime.
         Assert.True(DplPlayer.Instance.EquipTalent(0, 100));

@@ -146,7 +146,7 @@ public class GrowthTests : GameTests
         Click(sacred._rootTransform.Find("TabWorn").gameObject);
         Keys(Key.Space);
         Assert.Equal(11, Dpl.arrEquipedSacred[0]);
-        Assert.Equal(20, Dpl.arrSacredWeapon[1]);
+        Assert.Equal(200, Dpl.arrSacredWeapon[1]);
         Keys(Key.DownArrow, Key.Space);
         Assert.True(Said("sacred_cost_out"));
         Keys(Key.DownArrow, Key.Space);
@@ -160,7 +160,7 @@ public class GrowthTests : GameTests
         Assert.True(Dpl.dictSacred.ContainsKey(10));
         Assert.Equal(3, Player.fullJumpEnergy);
         Assert.Equal(11, Dpl.arrEquipedSacred[0]);
-        Assert.Equal(20, Dpl.arrSacredWeapon[1]);
+        Assert.Equal(200, Dpl.arrSacredWeapon[1]);
         NoErrors();
     }
 
