@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using Google.Protobuf;
 using UnityEngine;
 using UnityEngine.InputSystem;
+using UnityEngine.InputSystem.Controls;
 using UnityEngine.UI;
 using Xunit;
 
@@ -145,6 +147,11 @@ public class TitleScreenTests : GameTests
         Assert.Equal(new[] { "Jump", "Left Shift", "Dash", "Space" }, Shown("FIRST/setting_ui.prefab(Clone)/Pages/setting_hotkey.prefab(Clone)").GetRange(1, 4));
         // The pad's A waits for a button; Y was the heavy attack's.
         PressOnPad("buttonSouth", "buttonNorth");
+        // Every key the page takes has its label (one without would show its text key, kb_j ...).
+        foreach (ButtonControl key in (ButtonControl[])typeof(InputManager).GetField("arrayCanUseKeyControl", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(InputManager.Instance))
+        {
+            Assert.NotEqual("kb_" + key.name, T.t("kb_" + key.name));
+        }
 
         Launch();
         InputManager input = InputManager.Instance;
