@@ -150,7 +150,7 @@ public class NpcTests : GameTests
         // Fuse without souls: the third step's Space is refused.
         Keys(1, Key.Escape, Key.DownArrow, Key.DownArrow, Key.Space);
         Keys(0.5f, Key.Space, Key.Space, Key.Space);
-        Assert.Equal("The fuse needs 3 souls; you have 0.", Said());
+        Assert.Equal("Not enough souls: 3 needed, you have 0.", Said());
         Keys(0.5f, Key.Escape, Key.Escape, Key.Escape);
 
         // Break down (R picks the hall sword, the last of the list): souls and both stones.
