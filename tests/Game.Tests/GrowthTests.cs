@@ -9,9 +9,9 @@ using Xunit;
 
 /// <summary>
 /// Growth the Player's way: talents learnt, reset, set on a key and cast; a relic picked up and its
-/// effect; a black-tree card chosen at the card portal; a memory-tree ability bought at the soul
-/// tree; a roguelike ability chosen on entering a map and acting on the player. Then the refusals
-/// the code has.
+/// effect; a pet set out, following and fighting; a black-tree card chosen at the card portal; a
+/// memory-tree ability bought at the soul tree; a roguelike ability chosen on entering a map and
+/// acting on the player. Then the refusals the code has.
 /// </summary>
 [Collection("Engine")]
 public class GrowthTests : GameTests
@@ -56,6 +56,15 @@ public class GrowthTests : GameTests
     static T Saved<T>(T part) where T : Google.Protobuf.IMessage<T>, new()
     {
         return new Google.Protobuf.MessageParser<T>(() => new T()).ParseFrom(Google.Protobuf.MessageExtensions.ToByteArray(part));
+    }
+
+    static bool RunUntil(Func<bool> done, float seconds)
+    {
+        for (int i = 0; i < seconds * 60 && !done(); i++)
+        {
+            EngineHost.Step();
+        }
+        return done();
     }
 
     static void NoErrors()
@@ -133,11 +142,18 @@ public class GrowthTests : GameTests
         Assert.True(Dpl.dictSacred.ContainsKey(10));
         Assert.Equal(3, Player.fullJumpEnergy);
         Keys(Key.Escape);
+        // The Lantern Shard (weight 4) lies west of the anchor.
+        TestGame.Hold(Key.A, 0.8f);
+        EngineHost.RunSeconds(0.5f);
+        TestGame.Hold(Key.F, 0.1f);
+        EngineHost.RunSeconds(3);
+        Assert.True(Dpl.dictSacred.ContainsKey(13));
+        Keys(Key.Escape);
 
-        // The sacred tab lists it among the kept relics; a worn relic not owned is refused, an
-        // owned one is worn and adds its bonus to the sword's hits, a third too heavy is refused.
+        // The sacred tab lists the feather among the kept relics; a worn relic not owned is
+        // refused, an owned one is worn and adds its bonus to the sword's hits, the shard is then
+        // too heavy.
         Dpl.dictSacred[11] = true;
-        Dpl.dictSacred[13] = true;
         Keys(Key.Escape, Key.DownArrow, Key.DownArrow, Key.Space);
         EngineHost.RunSeconds(2);
         SacredUI sacred = UIManager.Instance.FindScene<SacredUI>();
@@ -161,6 +177,35 @@ public class GrowthTests : GameTests
         Assert.Equal(3, Player.fullJumpEnergy);
         Assert.Equal(11, Dpl.arrEquipedSacred[0]);
         Assert.Equal(20, Dpl.arrSacredWeapon[1]);
+        NoErrors();
+    }
+
+    [Fact]
+    public void APetSetOutOnTheSacredTabFollowsThePlayerAndSingesTheMonsterItFights()
+    {
+        // The Lantern Moth, as the merchant sells it: the Sacred tab opens on the pets page, where
+        // Space sets it out; it comes beside the player at its place.
+        Dpl.dictSacred[2] = true;
+        Keys(Key.Escape, Key.DownArrow, Key.DownArrow, Key.Space);
+        EngineHost.RunSeconds(2);
+        Keys(Key.Space);
+        Assert.Equal(2, Dpl.equipedPet1);
+        Keys(Key.Escape, Key.Escape);
+        LgcPet pet = LogicScene.Instance.selfPet[0];
+        Assert.Equal(400, pet.sid);
+        Assert.Equal(new VInt2(-1500, 1500), pet.bornOffset);
+        // It follows the player into the next room and singes the slime that wakes there; what
+        // pet care adds (here +100%) doubles its hits.
+        TestGame.Hold(Key.D, 8.5f);
+        Assert.True(pet.pos.x > 40000);
+        LgcMonster slime = LogicScene.Instance.GetElement<LgcMonster>().Find(m => m.sid == 100);
+        int hp = slime.GetAttr(AttrType.HP);
+        Assert.True(RunUntil(() => slime.GetAttr(AttrType.HP) < hp, 6));
+        int singe = hp - slime.GetAttr(AttrType.HP);
+        Dpl.GetEnhance(2).AllValue = 100;
+        hp = slime.GetAttr(AttrType.HP);
+        Assert.True(RunUntil(() => slime.GetAttr(AttrType.HP) < hp, 6));
+        Assert.True(hp - slime.GetAttr(AttrType.HP) > singe * 3 / 2);
         NoErrors();
     }
 

@@ -35,11 +35,12 @@ public class ItemsTests : GameTests
         return UIManager.Instance.FindScene<TScene>()._rootTransform.Find(path).GetComponent<Text>().text;
     }
 
-    // The blade (equip 1200, level 2 from drop 150) lying beside the player, as a drop lies.
-    static LgcItem DropBlade()
+    // The blade (equip 1200, level 2 from drop 150), or another piece, lying beside the player, as
+    // a drop lies.
+    static LgcItem DropBlade(int sid = 1200)
     {
         LgcItem item = BaseLgcElement.Create<LgcItem>();
-        item.InitFromCfg(1200, 2);
+        item.InitFromCfg(sid, 2);
         item.pos = Player.pos + VInt2.right * 1000;
         item.id = DplPlayer.uniqueIdGen;
         LogicScene.Instance.AddElement(item);
@@ -160,16 +161,49 @@ public class ItemsTests : GameTests
         EngineHost.RunSeconds(0.5f);
         Assert.Null(LogicScene.Instance.GetElement(blade.id));
         Assert.Equal(1200, Assert.Single(data.listEquipment, e => e.mark).sid);
-        // Sold: only what may be discarded; the blade may not, so it stays.
+        // Sold: only what may be discarded; the blade may, for its price in coins (item 1, gold);
+        // the cave sword may not, so it stays.
         data.setDeelByQua(1, DEEL_EQUIP.QUICKLY_SELL);
         blade = DropBlade();
+        int gold = data.gold + blade.item.SellPrice;
         EngineHost.RunSeconds(0.5f);
-        Assert.NotNull(LogicScene.Instance.GetElement(blade.id));
-        // Broken down: gone, its extract (a tonic) in the bag.
+        Assert.Null(LogicScene.Instance.GetElement(blade.id));
+        Assert.Equal(gold, data.gold);
+        LgcItem sword = DropBlade(1000);
+        EngineHost.RunSeconds(0.5f);
+        Assert.NotNull(LogicScene.Instance.GetElement(sword.id));
+        // Broken down: gone, the blade's extract (a tonic) in the bag.
         data.setDeelByQua(1, DEEL_EQUIP.QUICKLY_DESTROY);
+        blade = DropBlade();
         EngineHost.RunSeconds(0.5f);
+        Assert.Null(LogicScene.Instance.GetElement(sword.id));
         Assert.Null(LogicScene.Instance.GetElement(blade.id));
         Assert.Equal(4, data.listEquipment.Count);
         Assert.Equal(1201, Assert.Single(data.listProp).sid);
+    }
+
+    [Fact]
+    public void VOnTheBagsTonicUsesOneAndItsBuffActsOnThePlayer()
+    {
+        AbsItem tonic = AbsItem.Create<Prop>(1201, 1);
+        tonic.count = 2;
+        DplPlayer.Instance.AddItem(tonic);
+        int def = Player.GetFinalAttr(AttrType.DEF);
+        TestGame.Press(Key.Escape);
+        EngineHost.RunSeconds(2);
+        TestGame.Press(Key.DownArrow);
+        TestGame.Press(Key.Space);
+        EngineHost.RunSeconds(2);
+        TestGame.Press(Key.V);
+        EngineHost.RunSeconds(0.5f);
+        Assert.Equal("1", Shown<PlayerInfoUI>("Pages/pi_bag.prefab(Clone)/Scroll/List/Row/Body/Count"));
+        Assert.Equal("Defence +10.", Shown<PlayerInfoUI>("Buffs/List/Buff/Desc"));
+        Assert.NotNull(Player.GetBuff(400));
+        TestGame.Press(Key.Escape);
+        EngineHost.RunSeconds(0.5f);
+        TestGame.Press(Key.Escape);
+        EngineHost.RunSeconds(0.5f);
+        Assert.Equal(def + 10, Player.GetFinalAttr(AttrType.DEF));
+        Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("Error") || line.StartsWith("Exception"));
     }
 }
