@@ -45,4 +45,16 @@ public class TextDataTests
 
         Assert.False(T.SetLanguage(LanguageType.CN));
     }
+
+    [Fact]
+    public void EveryLanguageTheGameLoadsHoldsEveryKeyTheEnglishTableHolds()
+    {
+        string source = Path.Combine(Application.streamingAssetsPath, "..", "..", "data", "language", "en.tsv");
+        string[] keys = Array.ConvertAll(Array.FindAll(File.ReadAllLines(source), line => line.Length > 0 && !line.StartsWith("#")), line => line.Split('\t')[0]);
+        foreach (LanguageType language in new[] { LanguageType.CN, LanguageType.DE, LanguageType.JP, LanguageType.TW })
+        {
+            T.SetLanguage(language);
+            Assert.Empty(Array.FindAll(keys, key => T.t(key) == key));
+        }
+    }
 }
