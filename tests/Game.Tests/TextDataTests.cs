@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -47,14 +50,20 @@ public class TextDataTests
     }
 
     [Fact]
-    public void EveryLanguageTheGameLoadsHoldsEveryKeyTheEnglishTableHolds()
+    public void EveryLanguageTheGameLoadsHoldsEveryKeyOfTheEnglishTableAndEveryKeyTheCodeNames()
     {
-        string source = Path.Combine(Application.streamingAssetsPath, "..", "..", "data", "language", "en.tsv");
-        string[] keys = Array.ConvertAll(Array.FindAll(File.ReadAllLines(source), line => line.Length > 0 && !line.StartsWith("#")), line => line.Split('\t')[0]);
-        foreach (LanguageType language in new[] { LanguageType.CN, LanguageType.DE, LanguageType.JP, LanguageType.TW })
+        string root = Path.Combine(Application.streamingAssetsPath, "..", "..");
+        string[] lines = File.ReadAllLines(Path.Combine(root, "data", "language", "en.tsv"));
+        HashSet<string> keys = new HashSet<string>(Array.ConvertAll(Array.FindAll(lines, line => line.Length > 0 && !line.StartsWith("#")), line => line.Split('\t')[0]));
+        foreach (string file in Directory.GetFiles(Path.Combine(root, "src"), "*.cs", SearchOption.AllDirectories))
+        {
+            foreach (Match literal in Regex.Matches(File.ReadAllText(file), "\\bT\\.t\\(\"([^\"]*)\"\\)"))
+                keys.Add(literal.Groups[1].Value);
+        }
+        foreach (LanguageType language in new[] { LanguageType.EN, LanguageType.CN, LanguageType.DE, LanguageType.JP, LanguageType.TW })
         {
             T.SetLanguage(language);
-            Assert.Empty(Array.FindAll(keys, key => T.t(key) == key));
+            Assert.Empty(keys.Where(key => T.t(key) == key));
         }
     }
 }
