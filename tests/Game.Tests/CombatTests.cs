@@ -29,15 +29,6 @@ public class CombatTests : GameTests
         EngineHost.RunSeconds(0.3f);
     }
 
-    static bool RunUntil(Func<bool> done, float seconds)
-    {
-        for (int i = 0; i < seconds * 60 && !done(); i++)
-        {
-            EngineHost.Step();
-        }
-        return done();
-    }
-
     [Fact]
     public void TheSlimeBitesAndTheSwordKillsItForItsExpGoldAndCoins()
     {
@@ -46,7 +37,7 @@ public class CombatTests : GameTests
 
         // Into the second room, near enough to wake it; it walks up and bites.
         TestGame.Hold(Key.D, 8.5f);
-        Assert.True(RunUntil(() => Player.GetAttr(AttrType.HP) < 500, 5));
+        Assert.True(TestGame.RunUntil(() => Player.GetAttr(AttrType.HP) < 500, 5));
         // A sword hit's weapon bonus is in thousandths: the worn Whetstone Charm's and Keen Edge
         // I's (sacred 11, talent_equip 1) add 20% and 10%. The logic frames' rolls held at one value.
         for (int i = 0; i < 20; i++)
@@ -65,7 +56,7 @@ public class CombatTests : GameTests
         Assert.True(DplPlayer.Instance.EquipTalent(0, 100));
         TestGame.Hold(Key.Digit1, 0.1f);
         Assert.Equal(1003, Assert.IsType<BhvUseSkill>(Player.currBehavior).cfgskill.id);
-        Assert.True(RunUntil(() => slime.GetAttr(AttrType.HP) < 300, 1));
+        Assert.True(TestGame.RunUntil(() => slime.GetAttr(AttrType.HP) < 300, 1));
         for (int i = 0; i < 20 && slime.GetAttr(AttrType.HP) > 0; i++)
         {
             Click("leftButton");
@@ -85,11 +76,11 @@ public class CombatTests : GameTests
         // Drop 100's fixed 10 to 20 coins, doubled by GOLD_UP; picked up with the interaction key.
         Assert.InRange(coins.item.count, 20, 40);
         int count = coins.item.count;
-        Assert.True(RunUntil(() => LogicScene.Instance.interactionEle == coins.id && Player.currBehavior is BhvIdle, 3));
+        Assert.True(TestGame.RunUntil(() => LogicScene.Instance.interactionEle == coins.id && Player.currBehavior is BhvIdle, 3));
         TestGame.Press(Key.F);
         EngineHost.RunSeconds(1);
         Assert.Equal(20 + count, DplPlayer.Instance.gold);
-        Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("Error") || line.StartsWith("Exception"));
+        TestGame.AssertNoErrors();
     }
 
     [Fact]
@@ -156,10 +147,10 @@ public class CombatTests : GameTests
     {
         TestGame.Hold(Key.D, 8.5f);
         LgcMonster slime = Slime;
-        Assert.True(RunUntil(() => slime.currBehavior is BhvMove_M, 5));
+        Assert.True(TestGame.RunUntil(() => slime.currBehavior is BhvMove_M, 5));
         // Out of reach it is walking towards the player.
         Assert.True(slime.pos.x - Player.pos.x > (slime.collideRect.x + Player.collideRect.x) / 2 + Cfgskill.Get(1010).release_max_x);
-        Assert.True(RunUntil(() => slime.currBehavior is BhvUseSkill_M, 5));
+        Assert.True(TestGame.RunUntil(() => slime.currBehavior is BhvUseSkill_M, 5));
         // It bites from within the bite's reach.
         Assert.True(slime.pos.x - Player.pos.x <= (slime.collideRect.x + Player.collideRect.x) / 2 + Cfgskill.Get(1010).release_max_x);
     }

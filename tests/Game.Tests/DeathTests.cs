@@ -32,7 +32,7 @@ public class DeathTests : GameTests
         Assert.Equal(Cfgglobal.HOME_MAP_ID, dpl.mapId);
         LgcPlayer player = LogicScene.Instance.self;
         Assert.Equal(player.GetFinalAttr(AttrType.MAX_HP), player.GetAttr(AttrType.HP));
-        Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("Error") || line.StartsWith("Exception"));
+        TestGame.AssertNoErrors();
 
         TestGame.Press(Key.Escape);
         EngineHost.RunSeconds(1);
@@ -69,6 +69,6 @@ public class DeathTests : GameTests
         Assert.Empty(dpl.listMapRoute);
         LgcPlayer player = LogicScene.Instance.self;
         Assert.Equal(player.GetFinalAttr(AttrType.MAX_HP), player.GetAttr(AttrType.HP));
-        Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("Error") || line.StartsWith("Exception"));
+        TestGame.AssertNoErrors();
     }
 }

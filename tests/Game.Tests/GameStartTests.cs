@@ -31,7 +31,7 @@ public class GameStartTests : GameTests
         TestGame.Launch();
         EngineHost.RunSeconds(6);
 
-        Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("Error") || line.StartsWith("Exception"));
+        TestGame.AssertNoErrors();
         Assert.Equal(StateType.Login, Singleton<StateManager>.Instance.currStateType);
 
         // A first launch: once the buttons settle, the language panel opens over the menu.

@@ -58,20 +58,6 @@ public class GrowthTests : GameTests
         return new Google.Protobuf.MessageParser<T>(() => new T()).ParseFrom(Google.Protobuf.MessageExtensions.ToByteArray(part));
     }
 
-    static bool RunUntil(Func<bool> done, float seconds)
-    {
-        for (int i = 0; i < seconds * 60 && !done(); i++)
-        {
-            EngineHost.Step();
-        }
-        return done();
-    }
-
-    static void NoErrors()
-    {
-        Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("Error") || line.StartsWith("Exception"));
-    }
-
     [Fact]
     public void ATalentIsLearntRefusedResetAndASkillTalentSetOnAKeyIsCast()
     {
@@ -115,7 +101,7 @@ public class GrowthTests : GameTests
         Dpl.DeserializeTalentProto(talents);
         Assert.Equal(200, Dpl.GetEquipedTalent()[0]);
         Assert.Equal(1, Dpl.GetTalentUpgradeLevel()[200]);
-        NoErrors();
+        TestGame.AssertNoErrors();
     }
 
     // Giving up on the start map as the Player does; home is reached after the death movie.
@@ -177,7 +163,7 @@ public class GrowthTests : GameTests
         Assert.Equal(3, Player.fullJumpEnergy);
         Assert.Equal(11, Dpl.arrEquipedSacred[0]);
         Assert.Equal(200, Dpl.arrSacredWeapon[1]);
-        NoErrors();
+        TestGame.AssertNoErrors();
     }
 
     [Fact]
@@ -200,13 +186,13 @@ public class GrowthTests : GameTests
         Assert.True(pet.pos.x > 40000);
         LgcMonster slime = LogicScene.Instance.GetElement<LgcMonster>().Find(m => m.sid == 100);
         int hp = slime.GetAttr(AttrType.HP);
-        Assert.True(RunUntil(() => slime.GetAttr(AttrType.HP) < hp, 6));
+        Assert.True(TestGame.RunUntil(() => slime.GetAttr(AttrType.HP) < hp, 6));
         int singe = hp - slime.GetAttr(AttrType.HP);
         Dpl.GetEnhance(2).AllValue = 100;
         hp = slime.GetAttr(AttrType.HP);
-        Assert.True(RunUntil(() => slime.GetAttr(AttrType.HP) < hp, 6));
+        Assert.True(TestGame.RunUntil(() => slime.GetAttr(AttrType.HP) < hp, 6));
         Assert.True(hp - slime.GetAttr(AttrType.HP) > singe * 3 / 2);
-        NoErrors();
+        TestGame.AssertNoErrors();
     }
 
     [Fact]
@@ -260,7 +246,7 @@ public class GrowthTests : GameTests
         Dpl.DeserializeBlackTreeProto(cards);
         Assert.Contains(1, Dpl.GetBTCards());
         Assert.True(Dpl.IsUnlockWorldSelect());
-        NoErrors();
+        TestGame.AssertNoErrors();
     }
 
     [Fact]
@@ -288,7 +274,7 @@ public class GrowthTests : GameTests
         Assert.NotNull(UIManager.Instance.FindScene<MemoryAbilityUI>());
         Keys(Key.DownArrow);
         Assert.Equal("Health +40, remembered by the tree.", UIManager.Instance.FindScene<BuffTipsUI>()._rootTransform.GetComponent<UICache>().listText[2].text);
-        NoErrors();
+        TestGame.AssertNoErrors();
     }
 
     [Fact]
@@ -315,7 +301,7 @@ public class GrowthTests : GameTests
         EngineHost.RunSeconds(8);
         Assert.Equal(1300, Dpl.mapId);
         Assert.Equal(20000, Player.pos.x);
-        NoErrors();
+        TestGame.AssertNoErrors();
     }
 
     [Fact]
@@ -353,6 +339,6 @@ public class GrowthTests : GameTests
         Dpl.DeserializeRoguelikeProto(run);
         Assert.Equal(chosen, Assert.Single(Dpl.listPlayerAbility));
         Assert.Contains(buff, Dpl.dictRogueBuff[RoleType.PLAYER]);
-        NoErrors();
+        TestGame.AssertNoErrors();
     }
 }

@@ -21,15 +21,6 @@ public class ItemsTests : GameTests
 
     static LgcPlayer Player => LogicScene.Instance.self;
 
-    static bool RunUntil(Func<bool> done, float seconds)
-    {
-        for (int i = 0; i < seconds * 60 && !done(); i++)
-        {
-            EngineHost.Step();
-        }
-        return done();
-    }
-
     static string Shown<TScene>(string path) where TScene : UIScene
     {
         return UIManager.Instance.FindScene<TScene>()._rootTransform.Find(path).GetComponent<Text>().text;
@@ -54,7 +45,7 @@ public class ItemsTests : GameTests
         TestGame.Hold(Key.D, 1.2f);
         EngineHost.RunSeconds(0.5f);
         TestGame.Hold(Key.F, 0.1f);
-        Assert.True(RunUntil(() => LogicScene.Instance.GetElement<LgcItem>().Exists(i => i.sid == 1200 && !i.isDroping), 3));
+        Assert.True(TestGame.RunUntil(() => LogicScene.Instance.GetElement<LgcItem>().Exists(i => i.sid == 1200 && !i.isDroping), 3));
         // F takes the nearest first: the two finds go into the bag with a notice, the blade opens
         // the pick-up screen, which compares it with the worn sword.
         for (int i = 0; i < 5 && UIManager.Instance.FindScene<PickEquipUI>() == null; i++)
@@ -89,7 +80,7 @@ public class ItemsTests : GameTests
         Assert.Equal("Ember Blade", Shown<PlayerInfoUI>("Pages/pi_equip.prefab(Clone)/List/Row/Body/Name"));
         Assert.Equal("Cave Sword", Shown<PlayerInfoUI>("Pages/pi_equip.prefab(Clone)/List/Row(Clone)/Body/Name"));
         Assert.Equal((atk + 12).ToString(), Shown<PlayerInfoUI>("Attributes/Atk/Value"));
-        Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("Error") || line.StartsWith("Exception"));
+        TestGame.AssertNoErrors();
     }
 
     [Fact]
@@ -204,6 +195,6 @@ public class ItemsTests : GameTests
         TestGame.Press(Key.Escape);
         EngineHost.RunSeconds(0.5f);
         Assert.Equal(def + 10, Player.GetFinalAttr(AttrType.DEF));
-        Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("Error") || line.StartsWith("Exception"));
+        TestGame.AssertNoErrors();
     }
 }

@@ -147,7 +147,7 @@ public class MapTests : GameTests
         InputSystemUIInputModule.PointerTarget = null;
         Assert.NotNull(UI.UIManager.Instance.FindScene<MapUI>());
         Assert.NotEmpty(SingletonDataPool<DplPlayer>.Instance.MiniMapData.maskData);
-        Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("Error") || line.StartsWith("Exception"));
+        TestGame.AssertNoErrors();
     }
 
     [Fact]
@@ -234,6 +234,6 @@ public class MapTests : GameTests
         Assert.Equal(2, Element<LgcTrapSwitch>(2005).state);
         Assert.Equal(2, Element<LgcSupplyPlatform>(2014).state);
         Assert.Equal(0, Element<LgcTrap>(2007).idleState);
-        Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("Error") || line.StartsWith("Exception"));
+        TestGame.AssertNoErrors();
     }
 }

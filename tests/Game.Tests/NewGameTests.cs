@@ -22,7 +22,7 @@ public class NewGameTests : GameTests
     {
         TestGame.LaunchAndStart();
 
-        Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("Error") || line.StartsWith("Exception"));
+        TestGame.AssertNoErrors();
         Assert.Equal(StateType.World, Singleton<StateManager>.Instance.currStateType);
         LgcPlayer player = LogicScene.Instance.self;
         Assert.Equal(new VInt2(4000, 1000), player.pos);

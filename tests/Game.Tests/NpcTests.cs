@@ -124,7 +124,7 @@ public class NpcTests : GameTests
         Assert.True(saved.IsPetUnlock(2));
         Assert.Contains(saved.listEquipment, e => e.sid == 1500);
         Assert.Equal(1, saved.GetSellScreeAuthority(6));
-        Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("Error") || line.StartsWith("Exception"));
+        TestGame.AssertNoErrors();
     }
 
     [Fact]
@@ -185,7 +185,7 @@ public class NpcTests : GameTests
         Assert.Equal(1, kept.enhancementLevel);
         Assert.Equal(7, kept.quality);
         Assert.Equal(1, kept.baptizeCount);
-        Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("Error") || line.StartsWith("Exception"));
+        TestGame.AssertNoErrors();
     }
 
     [Fact]
@@ -227,6 +227,6 @@ public class NpcTests : GameTests
         DplPlayer saved = Saved();
         Assert.Equal(enhance.AllValue, saved.GetEnhance(2).AllValue);
         Assert.Equal(2, saved.bt_world_level);
-        Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("Error") || line.StartsWith("Exception"));
+        TestGame.AssertNoErrors();
     }
 }

@@ -34,7 +34,7 @@ public class StartMapTests
         Scene.MapManager.Instance.Init(Cfgmap.Get(1001), 0, () => built = true);
 
         Assert.True(built);
-        Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("Error") || line.StartsWith("Exception"));
+        TestGame.AssertNoErrors();
         Room[] rooms = Scene.MapManager.Instance.getAllRooms();
         Assert.Equal(2, rooms.Length);
         // The second room lies against the first one's east side, the two openings joined.

@@ -4,6 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.SceneManagement;
+using Xunit;
 
 /// <summary>
 /// Launches the game as the Player does, in this process. A player process starts with no
@@ -92,6 +93,21 @@ static class TestGame
         EngineHost.Step();
         Keyboard.current.SetPressed(key, false);
         EngineHost.Step();
+    }
+
+    // Frames run until done holds, for at most the given time; whether it holds.
+    public static bool RunUntil(Func<bool> done, float seconds)
+    {
+        for (int i = 0; i < seconds * 60 && !done(); i++)
+        {
+            EngineHost.Step();
+        }
+        return done();
+    }
+
+    public static void AssertNoErrors()
+    {
+        Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("Error") || line.StartsWith("Exception"));
     }
 }
 

@@ -80,11 +80,6 @@ public class TitleScreenTests : GameTests
         }
     }
 
-    static void AssertNoErrors()
-    {
-        Assert.DoesNotContain(EngineHost.Log, line => line.StartsWith("Error") || line.StartsWith("Exception"));
-    }
-
     [Fact]
     public void ASavedSlotIsListedAndThenDeleted()
     {
@@ -110,7 +105,7 @@ public class TitleScreenTests : GameTests
         Assert.Equal(new[] { "Slot 1", "Empty", "Slot 2", "Empty" }, shown.GetRange(6, 4));
         Assert.DoesNotContain("Level 2", shown);
         Assert.Empty(saves.readSavedSlot(0).saveData.data);
-        AssertNoErrors();
+        TestGame.AssertNoErrors();
     }
 
     [Fact]
@@ -133,7 +128,7 @@ public class TitleScreenTests : GameTests
         EngineHost.Step();
         List<string> shown = Shown("FIRST/setting_ui.prefab(Clone)/Pages/setting_base.prefab(Clone)");
         Assert.Equal(new[] { "Music", "High", "Sound Effects", "Medium", "Window Mode", "Off", "Resolution", "1600*900" }, shown.GetRange(2, 8));
-        AssertNoErrors();
+        TestGame.AssertNoErrors();
     }
 
     [Fact]
@@ -159,7 +154,7 @@ public class TitleScreenTests : GameTests
         Assert.Same(Keyboard.current.spaceKey, input.arrKB[InputManager.I_SPRINT]);
         Assert.Same(Gamepad.current.yButton, input.arrGP[InputManager.I_JUMP]);
         Assert.Same(Gamepad.current.aButton, input.arrGP[InputManager.I_ATTACK2]);
-        AssertNoErrors();
+        TestGame.AssertNoErrors();
     }
 
     [Fact]
@@ -174,7 +169,7 @@ public class TitleScreenTests : GameTests
         Assert.Equal("Spiel starten", Shown("MAIN/login_ui.prefab(Clone)")[0]);
         Press(Key.R, Key.LeftArrow, Key.Escape);
         Assert.Equal("Start Game", Shown("MAIN/login_ui.prefab(Clone)")[0]);
-        AssertNoErrors();
+        TestGame.AssertNoErrors();
     }
 
     [Fact]
@@ -195,6 +190,6 @@ public class TitleScreenTests : GameTests
         // Escape skips it, then the fifth entry quits.
         Press(Key.Escape, Key.DownArrow, Key.Space);
         Assert.True(EngineHost.QuitRequested);
-        AssertNoErrors();
+        TestGame.AssertNoErrors();
     }
 }
