@@ -48,7 +48,7 @@ public class AccountAnalysis : Singleton<AccountAnalysis>
     /// </summary>
     public void deleteAnalysisFile()
     {
-        var path = FileUtils.WritablePath + fileName;
+        var path = getPath();
         if(File.Exists(path))
             File.Delete(path);
     }
