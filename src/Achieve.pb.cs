@@ -113,7 +113,7 @@ public sealed class playerAchieve : pb::IMessage<playerAchieve>, pb::IDeepClonea
       return;
     }
     // Keys already present are replaced by the values from other; keys found only here are kept.
-    achieves_.Add(other.achieves_);
+    foreach (var pair in other.achieves_) { achieves_[pair.Key] = pair.Value; }
     _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
   }
 
