@@ -120,17 +120,17 @@ class AchievementCustom : Singleton<AchievementCustom> {
     }
 
     /// <summary>
-    /// Calls config.maintype before the null check further down, so every stored id needs a config
-    /// row.
+    /// Stored ids without a config row are skipped, so a save may hold ids that config no longer
+    /// has.
     /// </summary>
     public void checkAllSpecialAchievement() {
-        foreach (KeyValuePair<int, AchievementData> dic in playerAchievement) {
+        foreach (KeyValuePair<int, AchievementData> dic in new List<KeyValuePair<int, AchievementData>>(playerAchievement)) {
             Cfgachievement config = Cfgachievement.Get(dic.Value.achieveID);
-            bool isSpecial = checkSpecialAchievement(config.maintype, config.subtype, config.targetid,config.targetlimit);
+            bool isSpecial = config != null && checkSpecialAchievement(config.maintype, config.subtype, config.targetid,config.targetlimit);
             if (isSpecial) {
-                // The result of rise is discarded. On a value-type copy taken from the enumerator,
-                // this does not change the stored entry.
-                dic.Value.rise(dic.Value.achieveLimit);
+                // The enumerator yields value-type copies, so the result of rise is written back
+                // into the dictionary.
+                playerAchievement[dic.Key] = dic.Value.rise(dic.Value.achieveLimit);
                 // An absent platform id reads as an empty string, not null, so this check still
                 // passes for rows without one.
                 if (config != null && config.steamachieveid != null) {
@@ -179,12 +179,12 @@ class AchievementCustom : Singleton<AchievementCustom> {
     }
 
     /// <summary>
-    /// The return of rise(1) is discarded here too, so stored entries keep their values.
+    /// The result of rise(1) is written back too, so entries at their limit become reached.
     /// </summary>
     public void checkAllAchievement() {
-        foreach(KeyValuePair<int, AchievementData> dic in playerAchievement) {
+        foreach(KeyValuePair<int, AchievementData> dic in new List<KeyValuePair<int, AchievementData>>(playerAchievement)) {
             if (dic.Value.achieveCount >= dic.Value.achieveLimit) {
-                dic.Value.rise(1);
+                playerAchievement[dic.Key] = dic.Value.rise(1);
 
                 Cfgachievement config = Cfgachievement.Get(dic.Value.achieveID);
                 if (config != null && config.steamachieveid != null) {
@@ -241,7 +241,7 @@ class AchievementCustom : Singleton<AchievementCustom> {
     public void achievementCountByID(int achID,int riseVal,bool isAdd = true) {
 
         // First progress for an id not yet stored. The record starts with a count of riseVal and
-        // the default limit, and it is added to the type index only if the index has already been
+        // the configured limit, and it is added to the type index only if the index has already been
         // built.
         if (!playerAchievement.ContainsKey(achID)) {
             Cfgachievement config = Cfgachievement.Get(achID);
@@ -252,6 +252,7 @@ class AchievementCustom : Singleton<AchievementCustom> {
             AchievementData ach = default;
             ach.isSteamAchieve = !string.IsNullOrEmpty(config.steamachieveid);
             ach.achieveID = achID;
+            ach.achieveLimit = config.targetlimit;
             ach.hasReached = false;
             ach.achieveCount = riseVal;
 
