@@ -77,15 +77,15 @@ public class ArrayUtil{
     {
         match = match == null ? () => true : match;
         int x = pos.x, y = pos.y;
-        // Rows with y > 1 are offset by y - 1 instead of y. dy gets the same rule.
-        int baseIndex = dstWidth * (y > 1 ? y - 1 : y) + x;
+        // Rows are offset by y. dy gets the same rule.
+        int baseIndex = dstWidth * y + x;
         // Elements are written in parallel. match takes no arguments, so it cannot filter
         // individual elements.
         Parallel.For(0, sourceArray.Length, (v) =>
         {
             int dy = v / sourceWidth;
             int dx = v - dy * sourceWidth;
-            int index = baseIndex + dstWidth * (dy > 1 ? dy - 1 : dy) + dx;
+            int index = baseIndex + dstWidth * dy + dx;
             if (match())
             {
                 dstArray[index] = sourceArray[v];
