@@ -38,7 +38,7 @@ class AudioUtil : Singleton<AudioUtil>
             {
                 // The background source is scaled by the fade percent. The other music sources
                 // take the raw volume.
-                bgSource.volume = _musicVolume * bgMusicVolumePercent;
+                bgSource.volume = Mathf.Abs(_musicVolume * bgMusicVolumePercent);
             }
             foreach (AudioSource source in musicList)
             {
