@@ -409,6 +409,12 @@ public class AutoShadow : MonoBehaviour
                                         pathChildB = new UnityEngine.Vector2[tilemapCollider.GetPathPointCount(polygons[i].children[j])];
                                         tilemapCollider.GetPath(polygons[i].children[j], pathChildB);
                                     }
+                                    else
+                                    {
+                                        UnityEngine.Vector2[] pathChildC = new UnityEngine.Vector2[tilemapCollider.GetPathPointCount(polygons[i].children[j])];
+                                        tilemapCollider.GetPath(polygons[i].children[j], pathChildC);
+                                        pathChildB = combineTwoPathes(pathChildB, pathChildC);
+                                    }
                                 }
                             }
 
