@@ -63,14 +63,15 @@ public class BaseBinarySave : BaseSave
 		{
 			obj = null;
 			bool ret = false;
+			byte[] loaded = null;
 			load(finish =>
 			{
 				if (finish)
 				{
-					byte[] loaded;
 					ret = getSavedObj(key, out loaded);
 				}
 			});
+			obj = loaded;
 			return ret;
 		}
 		if (saveData.data.ContainsKey(key))
