@@ -76,6 +76,7 @@ public class AccountAnalysis : Singleton<AccountAnalysis>
         if (File.Exists(path))
         {
             IFormatter fmtter = new BinaryFormatter();
+            fmtter.Binder = new BaseSave.SaveDataBinder();
             FileStream vStream = File.Open(path, FileMode.Open);
             
             if (vStream.Length != 0)

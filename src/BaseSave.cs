@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using Steamworks;
 using ThinkingAnalytics;
@@ -11,10 +12,26 @@ public class BaseSave
 	public BinaryData saveData;
 	public string fileName;
 
+	internal sealed class SaveDataBinder : SerializationBinder
+	{
+		public override Type BindToType(string assemblyName, string typeName)
+		{
+			Type type = Type.GetType(typeName + ", " + assemblyName);
+			bool allowed = type != null && !typeof(Delegate).IsAssignableFrom(type) && type.FullName != "System.DelegateSerializationHolder"
+				&& (type.Assembly == typeof(BinaryData).Assembly || (type.Assembly == typeof(object).Assembly && (type.Namespace == "System" || type.Namespace == "System.Collections" || type.Namespace == "System.Collections.Generic")));
+			if (!allowed)
+			{
+				throw new SerializationException("Unsupported type in save data: " + typeName);
+			}
+			return type;
+		}
+	}
+
 	public static BinaryData tryGetSaveData(string fn)
 	{
 		string path = getBasePath() + fn;
 		BinaryFormatter formatter = new BinaryFormatter();
+		formatter.Binder = new SaveDataBinder();
 		BinaryData ret = new BinaryData();
 		FileStream fileStream = null;
 		try
