@@ -158,7 +158,7 @@ public class BlackTreeCardCraftUI : UIScene
                 case 1:
                     // showCount gates each card, so only slots that SetCard filled are flipped;
                     // empty slots stay hidden.
-                    if (fadeDelta <= 1f && showCount > 0)
+                    if (fadeDelta <= 1f && (showCount & 1) != 0)
                     {
                         Vector3 euler = card1.localEulerAngles;
                         euler = Vector3.Lerp(euler, Vector3.zero, fadeDelta);
@@ -175,7 +175,7 @@ public class BlackTreeCardCraftUI : UIScene
                             BT_CardControl.HideCard(tempCache);
                         }
                     }
-                    if (fadeDelta * 0.8f <= 1f && showCount > 1)
+                    if (fadeDelta * 0.8f <= 1f && (showCount & 2) != 0)
                     {
                         Vector3 euler = card2.localEulerAngles;
                         euler = Vector3.Lerp(euler, Vector3.zero, fadeDelta * 0.8f);
@@ -190,7 +190,7 @@ public class BlackTreeCardCraftUI : UIScene
                         BT_CardControl.HideCard(tempCache);
                         }
                     }
-                    if (fadeDelta * 0.4f <= 1f && showCount > 2)
+                    if (fadeDelta * 0.4f <= 1f && (showCount & 4) != 0)
                     {
                         Vector3 euler = card3.localEulerAngles;
                         euler = Vector3.Lerp(euler, Vector3.zero, fadeDelta * 0.4f);
@@ -205,7 +205,7 @@ public class BlackTreeCardCraftUI : UIScene
                         BT_CardControl.HideCard(tempCache);
                         }
                     }
-                    if (fadeDelta * 0.2f <= 1f && showCount > 3)
+                    if (fadeDelta * 0.2f <= 1f && (showCount & 8) != 0)
                     {
                         Vector3 euler = card4.localEulerAngles;
                         euler = Vector3.Lerp(euler, Vector3.zero, fadeDelta * 0.2f);
@@ -224,19 +224,19 @@ public class BlackTreeCardCraftUI : UIScene
                     // cards 2 to 4 never quite reach the target.
                     if (fadeDelta >= 1f)
                     {
-                        if (showCount > 0){
+                        if ((showCount & 1) != 0){
                             card1.localEulerAngles = Vector3.zero;
                             BT_CardControl.ShowCard(card1.GetComponent<UICache>());
                         }
-                        if (showCount > 1){
+                        if ((showCount & 2) != 0){
                             card2.localEulerAngles = Vector3.zero;
                             BT_CardControl.ShowCard(card2.GetComponent<UICache>());
                         }
-                        if (showCount > 2){
+                        if ((showCount & 4) != 0){
                             card3.localEulerAngles = Vector3.zero;
                             BT_CardControl.ShowCard(card3.GetComponent<UICache>());
                         }
-                        if (showCount > 3){
+                        if ((showCount & 8) != 0){
                             card4.localEulerAngles = Vector3.zero;
                             BT_CardControl.ShowCard(card4.GetComponent<UICache>());
                         }
@@ -306,7 +306,7 @@ public class BlackTreeCardCraftUI : UIScene
 
     /// <summary>
     /// Fills slot index with card id. Ids with no config entry leave the slot hidden and do not
-    /// count. Valid cards are set up face down, and showCount rises so the flip stage reveals them.
+    /// count. Valid cards are set up face down, and the slot's bit is set in showCount so the flip stage reveals them.
     /// </summary>
     public void SetCard(int index, int id)
     {
@@ -318,7 +318,7 @@ public class BlackTreeCardCraftUI : UIScene
         }
         BT_CardControl.NormalCard(card, id);
         BT_CardControl.HideCard(card);
-        showCount++;
+        showCount |= 1 << index;
     }
     // 当fadeDelta>=0.5f时输入有效, 在这里处理键盘输入事件
     protected override void HandlePress(KeyCode code)
