@@ -188,16 +188,19 @@ public class BlackTreeCardsUI : UI.UIScene
         switch (keyboardCache.listGameObject.IndexOf(pointerEnter))
         {
             case 0:
+                var selectShown = _selectDeltailsUI?.isShow == true;
                 HandlePress(KeyCode.Space);
-                // HandlePress(Space) may have just opened the select panel, so this also sends
-                // that press to the panel.
-                if (_selectDeltailsUI?.isShow == true)
+                // Only a select panel that was already open before this click receives the press.
+                if (selectShown && _selectDeltailsUI?.isShow == true)
                 {
                     _selectDeltailsUI.HandleInput(KeyCode.Space);
                 }
                 break;
             case 2:
-                SetTheme(cardTheme + 1);
+                if (!CanNotMoveSelector())
+                {
+                    SetTheme(cardTheme + 1);
+                }
                 break;
             case 3:
                 HandlePress(KeyCode.V);
