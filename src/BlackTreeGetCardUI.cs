@@ -80,6 +80,7 @@ public class BlackTreeGetCardUI : UIScene
 
     protected override void InitFade(FadeState state)
     {
+        fadeDelta = 0;
         uiCache.listImage[1].color = Color.black;
     }
 
