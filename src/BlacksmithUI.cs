@@ -620,10 +620,10 @@ public class BlacksmithUI : UIScene
                     // right. With maxType 7 and type 7, a becomes 4 + 2 = 6.
                     a += 2 - (maxType - type);
                 }
-                else if (type < 2)
+                else if (type <= typeUI.listImage.Count / 4)
                 {
-                    // For types 0 and 1 the window has not scrolled yet, so the slot index and the
-                    // type are the same.
+                    // Up to the centre slot the window has not scrolled yet, so the slot index and
+                    // the type are the same.
                     a = type;
                 }
                 SelectType(type + j - a);
@@ -884,8 +884,8 @@ public class BlacksmithUI : UIScene
         List<AbsItem> costEquips = new List<AbsItem>();
         for (int i = 0; i < selectEquips.Count; i++)
         {
-            // Selected ids are looked up only in the current filtered list.
-            costEquips.Add(tempEquips.Find(x => x.id == selectEquips[i]));
+            // Selected ids are looked up in the full equipment list.
+            costEquips.Add(data.listEquipment.Find(x => x.id == selectEquips[i]));
         }
         GetRewardUI.OpenWith(data.Extractor(costEquips));
         // The refresh waits a frame after the extraction. Selecting index 0 waits one more frame
