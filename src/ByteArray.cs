@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 
@@ -34,9 +35,9 @@ public class ByteArray
     {
         _bt = bt;
         position = 0;
-        // Length starts at 0 even though the buffer is filled; reads do not check it, and only
+        // Length covers the whole supplied buffer; reads do not check it, and only
         // ReadByteArray compares against it.
-        _length = 0;
+        _length = _bt.Length;
     }
 
     public void Reset()
@@ -257,7 +258,7 @@ public class ByteArray
     public void WriteAsFloat(string v)
     {
         float value = 0f;
-        float.TryParse(v, out value);
+        float.TryParse(v, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value);
         Write(value);
     }
 
@@ -289,11 +290,11 @@ public class ByteArray
             return;
         }
         float x;
-        float.TryParse(parts[0], out x);
+        float.TryParse(parts[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out x);
         float y;
-        float.TryParse(parts[1], out y);
+        float.TryParse(parts[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out y);
         float z;
-        float.TryParse(parts[2], out z);
+        float.TryParse(parts[2], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out z);
         Write(x);
         Write(y);
         Write(z);
@@ -341,7 +342,7 @@ public class ByteArray
         for (int i = 0; i < count; i++)
         {
             float value;
-            float.TryParse(parts[i], out value);
+            float.TryParse(parts[i], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value);
             Write(value);
         }
     }
