@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Com.LuisPedroFonseca.ProCamera2D;
 using Scene;
@@ -265,7 +266,7 @@ public class CameraMgr : Singleton<CameraMgr>
         var go = new GameObject();
         go.transform.position = pos.vec3;
 
-        proCmr2dCore.AddCameraTarget(targetTrans, 1, 1, 0,
+        proCmr2dCore.AddCameraTarget(go.transform, 1, 1, 0,
             Singleton<MapMgr>.Instance.curMapCfg.defaultOffset);
         proCmr2dCore.OffsetX = defaultOffset.x;
         proCmr2dCore.OffsetY = defaultOffset.y;
@@ -875,13 +876,13 @@ public class CameraMgr : Singleton<CameraMgr>
         pos.y = Singleton<MapMgr>.Instance.curMapCfg.defaultOffset.y;
         if (item.Length >= 6)
         {
-            pos.x = Convert.ToSingle(item[4]);
-            pos.y = Convert.ToSingle(item[5]);
+            pos.x = Convert.ToSingle(item[4], CultureInfo.InvariantCulture);
+            pos.y = Convert.ToSingle(item[5], CultureInfo.InvariantCulture);
         }
 
-        addCinemachineTarget(target, pos, Convert.ToSingle(item[0]), Convert.ToSingle(item[1]), Convert.ToSingle(item[2]), Convert.ToByte(item[3]));
+        addCinemachineTarget(target, pos, Convert.ToSingle(item[0], CultureInfo.InvariantCulture), Convert.ToSingle(item[1], CultureInfo.InvariantCulture), Convert.ToSingle(item[2], CultureInfo.InvariantCulture), Convert.ToByte(item[3]));
 
-        return Convert.ToSingle(item[0]);
+        return Convert.ToSingle(item[0], CultureInfo.InvariantCulture);
     }
 
     public void setCinemachineEndParams(float time = 1, byte easetype = 0)
