@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// One row of the "global" key/value table; rows decode on first access and known keys also fill
@@ -601,7 +602,7 @@ public class Cfgglobal
 				{
 					ReadRow(arrID[i], i, arrRowDataPosition[i]);
 				}
-				if (float.TryParse(arrData[i].value, out var result))
+				if (float.TryParse(arrData[i].value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var result))
 				{
 					return result;
 				}
@@ -662,7 +663,7 @@ public class Cfgglobal
 				string s = array[j].Replace("{", "");
 				s = s.Replace("}", "");
 				// Any empty or non-numeric piece makes float.Parse throw.
-				array2[j] = float.Parse(s);
+				array2[j] = float.Parse(s, CultureInfo.InvariantCulture);
 			}
 			return array2;
 		}
@@ -726,7 +727,7 @@ public class Cfgglobal
 				float[] array4 = new float[array3.Length];
 				for (int k = 0; k < array4.Length; k++)
 				{
-					float.TryParse(array3[k], out array4[k]);
+					float.TryParse(array3[k], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out array4[k]);
 				}
 				array2[j] = array4;
 			}
