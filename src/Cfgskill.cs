@@ -609,9 +609,10 @@ public class Cfgskill
 
         // Walks forward from the other skill looking for this id.
         var skill = Get(skillId);
-        // Ends only when Get returns null. A combo cycle that never reaches this id would loop
-        // forever.
-        while (skill != null)
+        // Ends when Get returns null or after as many steps as there are rows, so a combo cycle
+        // that never reaches this id cannot loop forever.
+        var steps = 0;
+        while (skill != null && steps++ < _rowCount)
         {
             if (skill.combo == id) return true;
             skill = Get(skill.combo);
@@ -619,7 +620,8 @@ public class Cfgskill
 
         // Then walks forward from this skill looking for skillId.
         skill = this;
-        while (skill != null)
+        steps = 0;
+        while (skill != null && steps++ < _rowCount)
         {
             if (skill.combo == skillId) return true;
             skill = Get(skill.combo);
