@@ -326,7 +326,7 @@ public class ControllerIconManager
         if (controllerButtons.ContainsKey(name))
         {
             var button = controllerButtons[name];
-            for (int i = 0; i < button.gamePadKey.Length; i++)
+            for (int i = 0; !button.bg.IsDestroyed() && i < button.gamePadKey.Length; i++)
             {
                 var name1 = "ControllerBG_" + i;
                 var tran = button.bg.transform.Find(name1);
@@ -499,6 +499,10 @@ public class ControllerIconManager
             return;
         }
         var textInfo = controllerTexts[name];
+        if (textInfo.text.IsDestroyed())
+        {
+            return;
+        }
         switch (controller)
         {
             case Controller.Keyboard:
