@@ -169,7 +169,7 @@ public class DeathAnalysUI : UI.UIScene
         {
             return;
         }
-        if (eventData.pointerEnter == uiCache.listTransform[2])
+        if (eventData.pointerEnter == uiCache.listTransform[2].gameObject)
         {
             isDragText = true;
         }
@@ -507,6 +507,7 @@ public class DeathAnalysUI : UI.UIScene
             if (probemaxthemeid == -1)
             {
                 probemaxthemeid = kp.Key;
+                probmax = kp.Value.y / kp.Value.x;
                 continue;
             }
             if (kp.Value.y / kp.Value.x > probmax)
@@ -518,7 +519,7 @@ public class DeathAnalysUI : UI.UIScene
 
         if (probemaxthemeid >= 1 && probemaxthemeid <= 7 && Cfgtheme.Get(probemaxthemeid) != null)
         {
-            themeBestMet = T.t(Cfgtheme.Get(probemaxthemeid).name ?? "") + string.Format("({0}%)", Mathf.Round(probmax * 100) / 100);
+            themeBestMet = T.t(Cfgtheme.Get(probemaxthemeid).name ?? "") + string.Format("({0}%)", Mathf.Round(probmax * 100));
         }
 
         string[] descArr = new string[8];
