@@ -3768,7 +3768,7 @@ class DplPlayer : SingletonDataPool<DplPlayer>
         // Entries after index shift down one to keep the filled slots packed at the front.
         for (int i = index; i < epuipMemoryCount; i++)
         {
-            soulEquip[i] = soulEquip[i + 1];
+            soulEquip[i] = i + 1 < soulEquip.Length ? soulEquip[i + 1] : null;
         }
 
         epuipMemoryCount--;
@@ -4842,10 +4842,10 @@ class DplPlayer : SingletonDataPool<DplPlayer>
         {
             Cfgtask cfg = Cfgtask.Get(listWaitReceiveTask[i]);
             int indexTalkMonster = listAutoTalkSid.IndexOf(cfg.receive_npc);
-            if (indexTalkMonster >= 0 && cfg.finish_talk[0] == (int)TalkType.AUTOMATIC)
+            if (indexTalkMonster >= 0 && cfg.receive_talk[0] == (int)TalkType.AUTOMATIC)
             {
                 int targetId = LogicScene.Instance.listAutoTalkNpc[indexTalkMonster];
-                CinemaUI.OpenWith(cfg.finish_talk[1], OnWaitReceiveTaskTalkFinish, cfg.id, targetId);
+                CinemaUI.OpenWith(cfg.receive_talk[1], OnWaitReceiveTaskTalkFinish, cfg.id, targetId);
                 return;
             }
         }
