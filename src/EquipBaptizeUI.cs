@@ -376,8 +376,8 @@ public class EquipBaptizeUI : UIScene {
         AudioUtil.PlayPageTurning();
         currTabIndex += addIndex;
         // Tabs wrap in both directions over maxTabCount, which is 8.
-        currTabIndex = currTabIndex >= maxTabCount ? 0 : currTabIndex;
-        currTabIndex = currTabIndex < 0 ? maxTabCount - 1 : currTabIndex;
+        currTabIndex = currTabIndex >= maxTabCount ? currTabIndex - maxTabCount : currTabIndex;
+        currTabIndex = currTabIndex < 0 ? currTabIndex + maxTabCount : currTabIndex;
         // The five tab icons are centred on the current tab, and slot 2 uses the "b" sprite. With
         // tab 0 selected, the icons show tabs 6, 7, 0, 1, 2.
         for (int i = 0; i < 5; ++i) {
