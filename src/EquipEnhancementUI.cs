@@ -324,14 +324,14 @@ public class EquipEnhancementUI : UIScene
             if (typeUI.listImage[i * 2].gameObject == eventData.pointerEnter.gameObject)
             {
                 // The middle slot is a quarter of the image count, which is half the tab count. It
-                // moves toward the edges when type is within 2 of either end, so the tab strip
-                // does not scroll past type 0 or maxType.
+                // moves toward the edges when type is at most the middle slot or within 2 of
+                // maxType, so the tab strip does not scroll past type 0 or maxType.
                 var mid_pos = (int) Math.Floor((float)typeUI.listImage.Count / 4);
                 if (type > maxType - 2)
                 {
                     mid_pos += 2 - (maxType - type);
                 }
-                else if (type < 2)
+                else if (type <= typeUI.listImage.Count / 4)
                 {
                     mid_pos = type;
                 }
@@ -571,12 +571,12 @@ public class EquipEnhancementUI : UIScene
 
         var items = kvs?.Where((_, i) => i > 0).ToList();
         // Five slots: 0 and 4 show the equipment itself, and 1 to 3 show up to three cost pairs. A
-        // cost row with fewer than three pairs would index past the items list.
+        // slot without a matching pair is shown empty.
         for (int i = 0; i < 5; i++)
         {
             if (i > 0 && i < 4)
             {
-                if (cost != null && coll.Any())
+                if (cost != null && coll.Any() && items.Count >= i * 2)
                 {
                     var item_id = items[(i - 1) * 2];
                     var item_count = items[(i - 1) * 2 + 1];
