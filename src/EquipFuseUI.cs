@@ -830,8 +830,8 @@ public class EquipFuseUI : UIScene
         // The five tab icons show the current tab in the middle (slot 2, with the "b" sprite) and
         // the two tabs on each side, wrapping over the 8 tabs; for tab 0 the slots show 6, 7, 0,
         // 1, 2.
-        currTabIndex = currTabIndex >= maxTabCount ? 0 : currTabIndex;
-        currTabIndex = currTabIndex < 0 ? maxTabCount - 1 : currTabIndex;
+        currTabIndex = currTabIndex >= maxTabCount ? currTabIndex - maxTabCount : currTabIndex;
+        currTabIndex = currTabIndex < 0 ? currTabIndex + maxTabCount : currTabIndex;
         for (int i = 0; i < 5; i++)
         {
             int index = currTabIndex - 2 + i;
