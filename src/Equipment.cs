@@ -371,7 +371,7 @@ public class Equipment : AbsItem
         System.Array.Clear(attrs, 2, 19);
         var v = cfgequip.att_rnd_count[1] - cfgequip.att_rnd_count[0] + 1;
         // Rolls the number of random attributes within att_rnd_count's inclusive range.
-        var count = (Random.Range(0, 1000) * 10) % v + cfgequip.att_rnd_count[0];
+        var count = Random.Range(0, 1000) % v + cfgequip.att_rnd_count[0];
         var rndTypeLength = cfgequip.att_rnd_type.Length;
         var cfgequipTemplate = Cfgequip_template.GetByLevel(level);
 
