@@ -268,7 +268,7 @@ public static class FileUtils
         }
         else if (platform == RuntimePlatform.Android)
         {
-            _OrignalAssetRoot = "jar:file://" + Application.dataPath + "!assets";
+            _OrignalAssetRoot = "jar:file://" + Application.dataPath + "!/assets";
         }
         else
         {
