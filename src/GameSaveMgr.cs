@@ -234,6 +234,7 @@ public class GameSaveMgr
     public void deleteSaveSlotById(int idx)
     {
         gameDatas[idx] = createNewSaveSlot(idx);
+        gameData = idx == curSlotID ? gameDatas[idx] : gameData;
 
         deleteSaveFileById(idx);
     }
@@ -292,7 +293,7 @@ public class GameSaveMgr
         saveCurDisplayData();
         // create temporary
         // here we use save slot id
-        string fname = string.Format("gd_auto_proto_{0}.sg", curSlotID);
+        string fname = string.Format("gd_auto_proto_{0}_{1}.sg", VERSION_SAVE, curSlotID);
         autoSaver = gameData.copy(fname);
 
         // temp save file no need callback
@@ -402,7 +403,7 @@ public class GameSaveMgr
         }
 
         // other wise use director name
-        string[] segs = dirname.Split('_');
+        string[] segs = Path.GetFileName(dirname).Split('_');
         if (segs.Length <= 1)
         {
             return null;
@@ -588,6 +589,7 @@ public class GameSaveMgr
                 {
                     FileStream fileStream = File.Open(path, FileMode.Open);
                     BinaryFormatter formatter = new BinaryFormatter();
+                    formatter.Binder = new BaseSave.SaveDataBinder();
                     BinaryData mydata = (BinaryData)formatter.Deserialize(fileStream);
                     fileStream.Close();
                 }
