@@ -198,8 +198,7 @@ class HotkeyUI : UIScene
             showKeyboard = true;
             InputManager.Instance.SetKeyboardInput(this.currIndex, bc);
             FlushPage();
-            // Arming is cleared only after a keyboard bind; after a gamepad bind btnSet stays
-            // true, so the next accepted press rebinds the same row again.
+            // Arming is cleared after each bind, so the next press is not taken as a rebind.
             this.btnSet = false;
             return;
         }
@@ -210,6 +209,7 @@ class HotkeyUI : UIScene
             showKeyboard = false;
             InputManager.Instance.SetGamepadInput(this.currIndex, bc);
             FlushPage();
+            this.btnSet = false;
             return;
         }
     }
