@@ -207,6 +207,10 @@ public class ImageText : Text
             renderList[i].SetTexture(textureLoader.Invoke(listImage[i].name));
             renderList[i].SetMesh(mesh);
         }
+        for (int i = listImage.Count; renderList != null && i < renderList.Count; i++)
+        {
+            renderList[i].Clear();
+        }
         setIsUpdateImage(false);
 
     }

@@ -9,5 +9,7 @@ namespace UnityEngine
         public void SetTexture(Texture texture) { this.texture = texture; }
 
         public void SetMesh(Mesh mesh) { this.mesh = mesh; }
+
+        public void Clear() { texture = null; mesh = null; }
     }
 }
