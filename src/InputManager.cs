@@ -419,24 +419,24 @@ class InputManager : MonoBehaviour
             logicScene.newFrame.AddKeyCodeInput(InputType.JUMP_END, I_JUMP, 0);
         }
         /// 小攻击
-        if (bKB && arrKB[I_ATTACK1].wasPressedThisFrame && !IsMouseOverUI(I_ATTACK1)
+        if (bKB && arrKB[I_ATTACK1]?.wasPressedThisFrame == true && !IsMouseOverUI(I_ATTACK1)
             || (bGp && arrGP[I_ATTACK1].wasPressedThisFrame))
         {
             logicScene.newFrame.AddKeyCodeInput(InputType.USE_SKILL, 0, 0);
         }
-        else if (bKB && arrKB[I_ATTACK1].wasReleasedThisFrame && !IsMouseOverUI(I_ATTACK1)
+        else if (bKB && arrKB[I_ATTACK1]?.wasReleasedThisFrame == true && !IsMouseOverUI(I_ATTACK1)
             || bGp && arrGP[I_ATTACK1].wasReleasedThisFrame)
         {
             logicScene.newFrame.AddKeyCodeInput(InputType.RELEASE_SKILL, 0, 0);
         }
         if (currPlayer.cfg.skill.Length > 1)
         {
-            if (bKB && arrKB[I_ATTACK2].wasPressedThisFrame && !IsMouseOverUI(I_ATTACK2)
+            if (bKB && arrKB[I_ATTACK2]?.wasPressedThisFrame == true && !IsMouseOverUI(I_ATTACK2)
             || (bGp && arrGP[I_ATTACK2].wasPressedThisFrame))
             {
                 logicScene.newFrame.AddKeyCodeInput(InputType.USE_SKILL, 1, 0);
             }
-            else if (bKB && arrKB[I_ATTACK2].wasReleasedThisFrame && !IsMouseOverUI(I_ATTACK2)
+            else if (bKB && arrKB[I_ATTACK2]?.wasReleasedThisFrame == true && !IsMouseOverUI(I_ATTACK2)
                 || bGp && arrGP[I_ATTACK2].wasReleasedThisFrame)
             {
                 logicScene.newFrame.AddKeyCodeInput(InputType.RELEASE_SKILL, 1, 0);
@@ -458,9 +458,9 @@ class InputManager : MonoBehaviour
             }
         }
 
-        pressAttackKey = bKB && arrKB[2].isPressed && !IsMouseOverUI(I_ATTACK1)
+        pressAttackKey = bKB && arrKB[2]?.isPressed == true && !IsMouseOverUI(I_ATTACK1)
             || (bGp && arrGP[I_ATTACK1].isPressed) ? I_JUMP : -1;
-        pressAttackKey = pressAttackKey != 0 && (bKB && arrKB[3].isPressed && !IsMouseOverUI(I_ATTACK2) || (bGp && arrGP[I_ATTACK2].isPressed))
+        pressAttackKey = pressAttackKey != 0 && (bKB && arrKB[3]?.isPressed == true && !IsMouseOverUI(I_ATTACK2) || (bGp && arrGP[I_ATTACK2].isPressed))
             ? 1 : pressAttackKey;
     }
 
@@ -804,8 +804,8 @@ class InputManager : MonoBehaviour
         }
         arrKBDefault[I_JUMP] = kb.spaceKey;
         arrKBDefault[I_SPRINT] = kb.leftShiftKey;
-        arrKBDefault[I_ATTACK1] = mouse.leftButton;
-        arrKBDefault[I_ATTACK2] = mouse.rightButton;
+        arrKBDefault[I_ATTACK1] = mouse == null ? null : mouse.leftButton;
+        arrKBDefault[I_ATTACK2] = mouse == null ? null : mouse.rightButton;
         arrKBDefault[I_STORY_OR_SELL] = kb.rKey;
         arrKBDefault[I_INTERACTION] = kb.fKey;
         arrKBDefault[I_MAP] = kb.tabKey;
