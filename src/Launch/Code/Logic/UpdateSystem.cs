@@ -49,7 +49,7 @@ namespace Launch.Code.Logic
 
         public void InitialBackDownload()
         {
-            if (Global.USE_BUNDLE_RES) return;
+            if (!Global.USE_BUNDLE_RES) return;
 
             // Later calls start nothing new. They only reopen the notice while base resources are
             // still incomplete.
