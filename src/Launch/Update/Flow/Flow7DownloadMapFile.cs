@@ -69,7 +69,7 @@ namespace Launch.Update.Flow
             {
                 var data = this._currentData.VersionModelBaseList[index];
                 //当前版本大于等于需要版本
-                if (localBaseResVersion.CompareTo(data.ToVersion.Replace("。", ".")) >= 0)
+                if (CompareVersion(localBaseResVersion, data.ToVersion.Replace("。", ".")) >= 0)
                     allNeedDownloadMap.Add(data);
             }
 
@@ -141,6 +141,23 @@ namespace Launch.Update.Flow
                 }
             }
             return true;
+        }
+
+        private int CompareVersion(string a, string b)
+        {
+            string[] pa = a.Split('.');
+            string[] pb = b.Split('.');
+            int count = Math.Max(pa.Length, pb.Length);
+            for (int i = 0; i < count; i++)
+            {
+                string sa = i < pa.Length ? pa[i] : "0";
+                string sb = i < pb.Length ? pb[i] : "0";
+                long na, nb;
+                int c = (long.TryParse(sa, out na) && long.TryParse(sb, out nb)) ? na.CompareTo(nb) : sa.CompareTo(sb);
+                if (c != 0)
+                    return c;
+            }
+            return 0;
         }
 
         /// <summary>
