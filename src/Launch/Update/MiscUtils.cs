@@ -29,7 +29,7 @@ namespace Launch.Update
                 return null;
             }
 
-            return Encoding.Default.GetString(result);
+            return Encoding.Default.GetString(result, 0, readlen);
 
         }
     }
