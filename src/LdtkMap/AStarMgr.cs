@@ -221,8 +221,10 @@ namespace LdtkMap
             inStartPos = startPos;
             inEndPos = endPos;
             // 寻路算法使用的格子位置
-            startPos = new VInt2(startPos.x / 1000 * 1000, startPos.y / 1000 * 1000);
-            endPos = new VInt2(endPos.x / 1000 * 1000, endPos.y / 1000 * 1000);
+            startPos = new VInt2(startPos.x - (startPos.x % 1000 + 1000) % 1000,
+                startPos.y - (startPos.y % 1000 + 1000) % 1000);
+            endPos = new VInt2(endPos.x - (endPos.x % 1000 + 1000) % 1000,
+                endPos.y - (endPos.y % 1000 + 1000) % 1000);
             // A start and end in the same cell give null, so getNextPos returns the start.
             if (startPos == endPos)
             {
