@@ -178,8 +178,9 @@ namespace LdtkMap
 
             Screen.SetResolution(width, height, fs);
 
-            // Refreshes the camera base size only if the reported screen size actually changed.
-            if (oldW != Screen.width || oldH != Screen.height)
+            // Refreshes the camera base size only if the requested size differs from the current one
+            // and a map's camera is set up, which is only in the world.
+            if ((oldW != width || oldH != height) && Singleton<StateManager>.Instance.currState is SttWorld)
             {
                 CameraMgr.Instance.setBaseSize();
             }
