@@ -95,15 +95,29 @@ namespace LdtkMap
             return jArr;
         }
         
+        // Every room of the current style: the connector filters' source when none is given.
+        JSONArray getStyleRooms()
+        {
+            JSONArray rooms = new JSONArray();
+            foreach (var roomTyped in styleLevels)
+            {
+                foreach (var styledRoom in roomTyped.Value)
+                {
+                    rooms.Add(styledRoom.Value);
+                }
+            }
+            return rooms;
+        }
+
         // 节点获取“兼容匹配”可连接房间，需要房间可以被随机colInfo->dir方向 插入colInfo->count的外口
         // colInfo `0,0` 房间左边的一个接口
         public JSONArray getUnexceptbleRoom(connector con, JSONArray srclvls = null)
         {
-            // A null or empty source falls back to allLevels, so an empty filtered group widens
-            // the search to the whole config instead of returning nothing.
+            // A null or empty source falls back to every room of the current style, so an empty
+            // filtered group widens the search instead of returning nothing.
             if (srclvls == null || srclvls.Count == 0)
             {
-                srclvls = allLevels;
+                srclvls = getStyleRooms();
             }
             JSONArray detectedValues = new JSONArray();
             foreach (var e in srclvls)
@@ -124,7 +138,7 @@ namespace LdtkMap
         {
             if (srclvls == null || srclvls.Count == 0)
             {
-                srclvls = allLevels;
+                srclvls = getStyleRooms();
             }
             JSONArray detectedValues = new JSONArray();
             foreach (var e in srclvls)
@@ -144,7 +158,7 @@ namespace LdtkMap
         {
             if (srclvls == null || srclvls.Count == 0)
             {
-                srclvls = allLevels;
+                srclvls = getStyleRooms();
             }
             JSONArray detectedValues = new JSONArray();
             foreach (var e in srclvls)
@@ -335,9 +349,9 @@ namespace LdtkMap
             var c = lvlObj["_dirConnectors"].AsObject;
             var up = c[con._dir].AsArray;
             var down = c[Tools.CONNECTOR_MAP[con._dir]].AsArray;
-            // Rejects only when both sides hold several connectors; if just one side has several,
-            // its first entry alone is compared.
-            if (up.Count > 1 && down.Count > 1)
+            // Rejects when either side holds several connectors; otherwise the single entries
+            // are compared.
+            if (up.Count > 1 || down.Count > 1)
             {
                 return false;
             }
