@@ -347,8 +347,11 @@ namespace LdtkMap
             newNode.setTreeNodeType(TreeNodeType.LChild);
             newNode.LChild = p.LChild;
             newNode.Parent = p;
-            // Throws when p had no left child, because the moved child is dereferenced.
-            newNode.LChild.Parent = newNode;
+            // The moved child, if there is one, takes the new node as parent.
+            if (newNode.LChild != null)
+            {
+                newNode.LChild.Parent = newNode;
+            }
             p.LChild = newNode;
             return p.LChild;
         }
@@ -360,7 +363,10 @@ namespace LdtkMap
             newNode.setTreeNodeType(TreeNodeType.RChild);
             newNode.RChild = p.RChild;
             newNode.Parent = p;
-            newNode.RChild.Parent = newNode;
+            if (newNode.RChild != null)
+            {
+                newNode.RChild.Parent = newNode;
+            }
             p.RChild = newNode;
             return p.RChild;
         }
@@ -809,7 +815,7 @@ namespace LdtkMap
                 return null;
             }
             // Rebuilt nodes take only type and range from the text; the suffixes stay in baseDsc,
-            // and the nodes get no tree node type.
+            // and child nodes get their tree node type from their side.
             MapTreeNode node = new MapTreeNode(createNodeData(pres[pstart]));
             int index = map[pres[pstart]];
             int leftLen = index - istart;//左节点长度
@@ -820,11 +826,13 @@ namespace LdtkMap
             if (node.LChild != null)
             {
                 node.LChild.Parent = node;
+                node.LChild.setTreeNodeType(TreeNodeType.LChild);
             }
 
             if (node.RChild != null)
             {
                 node.RChild.Parent = node;
+                node.RChild.setTreeNodeType(TreeNodeType.RChild);
             }
             return node;
         }
@@ -846,12 +854,14 @@ namespace LdtkMap
             {
                 curRoot.LChild = getSavedTreeCopy(savedData.lChild);
                 curRoot.LChild.Parent = curRoot;
+                curRoot.LChild.setTreeNodeType(TreeNodeType.LChild);
             }
 
             if (savedData.rChild != null)
             {
                 curRoot.RChild = getSavedTreeCopy(savedData.rChild);
                 curRoot.RChild.Parent = curRoot;
+                curRoot.RChild.setTreeNodeType(TreeNodeType.RChild);
             }
 
             return curRoot;
