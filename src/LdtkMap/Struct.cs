@@ -51,9 +51,9 @@ namespace LdtkMap
 
         public override int GetHashCode()
         {
-            // Uses levelIdx and logicID, while Equals uses positions and levelIdx. Equal values
-            // with different logicID therefore hash differently.
-            return levelIdx * 49157 + logicID * 98317;
+            // Uses levelIdx only: Equals compares positions approximately, so positions cannot
+            // be hashed consistently with it.
+            return levelIdx * 49157;
         }
     }
 }
