@@ -123,6 +123,19 @@ public class LevelLoader : Singleton<LevelLoader>
         return ret;
     }
 
+    private int getUnusedConnectorIndex(Room lvl, string dir, int count)
+    {
+        var list = lvl._dirConnectors[dir];
+        for (int i = 0; i < list.Count; i++)
+        {
+            if (!list[i]._used && list[i]._count == count)
+            {
+                return i;
+            }
+        }
+        return 0;
+    }
+
     /// <summary>
     /// 连接器对比计算
     /// </summary>
@@ -234,21 +247,23 @@ public class LevelLoader : Singleton<LevelLoader>
                 string lpath = Tools.exchangeLdtklPath((string)jbk["_path"]);
                 Rect size = Tools.getRectByString((string)jbk["_size"]);
                 var curpos = lvl.gameObject.transform.position;
-                var blockLockPos = lvl._dirConnectors[csc._dir][0]._position;
+                int blockLockIdx = getUnusedConnectorIndex(lvl, csc._dir, csc._count);
+                var blockLockPos = lvl._dirConnectors[csc._dir][blockLockIdx]._position;
                 var blockKeyPos = Tools.getPosByString((string)jbkpos["_pos"]);
                 var blockpos = this.preCalculatingRoomPos(csc._dir, curpos, lvl.gameObject.GetComponent<LDtkComponentLevel>().BorderRect, size, blockLockPos, blockKeyPos);
                 Room blockRoom = LevelFactory.Instance.createSingleLevel(lpath, jbk);
-                // A block room with a different cutTop is skipped. Note that it has already been
-                // created by the factory at this point.
+                // A block room with a different cutTop is skipped. It has already been created by
+                // the factory at this point, so it is destroyed.
                 if (lvl.cutTop != blockRoom.cutTop)
                 {
+                    UnityEngine.Object.Destroy(blockRoom.gameObject);
                     continue;
                 };
                 blockRoom.gameObject.transform.parent = MapMgr.Instance.mapRoot.transform;
                 blockRoom.gameObject.transform.position = blockpos;
 
-                lvl._dirConnectors[csc._dir][0]._used = true;
-                lvl._dirConnectors[csc._dir][0]._user = connectorUser.Block;
+                lvl._dirConnectors[csc._dir][blockLockIdx]._used = true;
+                lvl._dirConnectors[csc._dir][blockLockIdx]._user = connectorUser.Block;
                 blockRoom._dirConnectors[matchConnector._dir][0]._used = true;
                 blockRoom._dirConnectors[matchConnector._dir][0]._user = connectorUser.Parent;
                 //检测并记录整个地图边界
@@ -256,9 +271,9 @@ public class LevelLoader : Singleton<LevelLoader>
                 blockRoom._roomIdx = MapMgr.Instance.curRooms.Count;
                 blockRoom.onCreatingFinish();
                 MapMgr.Instance.addNewRoom(blockRoom);
-                // Only the first fitting block is used per opening. The return then ends the whole
-                // method, so just one unused connector is sealed per call.
-                return;
+                // Only the first fitting block is used per opening. The break then moves on to the
+                // next unused connector.
+                break;
             }
         }
     }
@@ -277,7 +292,7 @@ public class LevelLoader : Singleton<LevelLoader>
         nextDt.subStyle = this._curTreeNode.Data.subStyle;
         nextDt.baseDsc = "spread";
         MapTreeNode spreadNode;
-        string subStyleTag = (nextDt.subStyle.Length > 0) ? "_" + nextDt.subStyle : "";
+        string subStyleTag = (nextDt.subStyle != null && nextDt.subStyle.Length > 0) ? "_" + nextDt.subStyle : "";
         nextDt.roomType = "Connect" + subStyleTag;
         JSONArray varialblePathes = MapTopology.Instance.getStyledLevelFileDataByIdxArea(nextDt.roomType, new int[0]);
         varialblePathes = MapTopology.Instance.getNumMatchConInGroup(varialblePathes, 2);
@@ -410,6 +425,8 @@ public class LevelLoader : Singleton<LevelLoader>
          
         connector dir = null;
         connector dirMatchToLast = null;
+        int lockIdx = 0;
+        int keyIdx = 0;
 
         Vector3 pos = new Vector3();
         if (_lastSingleLevel != null)
@@ -443,14 +460,17 @@ public class LevelLoader : Singleton<LevelLoader>
                 Vector2? dirMatchKeyPos = null;
                 // The key is the first connector on the matching side whose _count equals the
                 // lock's _count. Openings of different widths never pair up.
+                int k = 0;
                 foreach (var dm in connectors[dirMatchToLast._dir])
                 {
                     JSONObject kv = (JSONObject)dm.Value;
                     if (kv["_count"].AsInt == dir._count)
                     {
                         dirMatchKeyPos = LdtkMap.Tools.getPosByString((string)kv["_pos"]);
+                        keyIdx = k;
                         break;
                     };
+                    k++;
                 }
                 if (!dirMatchKeyPos.HasValue)
                 {
@@ -491,9 +511,10 @@ public class LevelLoader : Singleton<LevelLoader>
                 }
                 //计算新位置
                 Vector3 curpos = _lastSingleLevel.gameObject.transform.position;
-                // Only the first connector on each side is used as the lock position, and the same
-                // index-0 entry is marked used below.
-                Vector2 lockPos = _lastSingleLevel._dirConnectors[dir._dir][0]._position;
+                // The first free connector of matching size on the side is used as the lock
+                // position, and the same entry is marked used below.
+                lockIdx = getUnusedConnectorIndex(_lastSingleLevel, dir._dir, dir._count);
+                Vector2 lockPos = _lastSingleLevel._dirConnectors[dir._dir][lockIdx]._position;
                 pos = preCalculatingRoomPos(dir._dir, curpos, _lastSingleLevel.gameObject.GetComponent<LDtkComponentLevel>().BorderRect, 
                     ownRect, lockPos, dirMatchKeyPos.Value);
 
@@ -550,12 +571,12 @@ public class LevelLoader : Singleton<LevelLoader>
         {
             if (_lastSingleLevel != null)
             {
-                _curSingleLevel._dirConnectors[dirMatchToLast._dir][0]._used = true;
-                _curSingleLevel._dirConnectors[dirMatchToLast._dir][0]._user = connectorUser.Parent;
-                _lastSingleLevel._dirConnectors[dir._dir][0]._used = true;
+                _curSingleLevel._dirConnectors[dirMatchToLast._dir][keyIdx]._used = true;
+                _curSingleLevel._dirConnectors[dirMatchToLast._dir][keyIdx]._user = connectorUser.Parent;
+                _lastSingleLevel._dirConnectors[dir._dir][lockIdx]._used = true;
                 // The previous room records which child used its connector, so tree direction is
                 // kept on the connector.
-                _lastSingleLevel._dirConnectors[dir._dir][0]._user = _curTreeNode.getTreeNodeType() == TreeNodeType.LChild ? connectorUser.Lchild : connectorUser.Rchild;
+                _lastSingleLevel._dirConnectors[dir._dir][lockIdx]._user = _curTreeNode.getTreeNodeType() == TreeNodeType.LChild ? connectorUser.Lchild : connectorUser.Rchild;
 
             }
             else
