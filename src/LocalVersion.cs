@@ -307,10 +307,13 @@ public class LocalVersion : Singleton<LocalVersion>
         {
             pathname = FileUtils.GetAssetRoot() + "/LocalVersion.xml";
         }
-        // announcementURL is not written, so a saved file no longer has it.
+        // announcementURL is written along with the other fields.
         SecurityElement localInfoNode = new SecurityElement("local_info");
         SecurityElement tmpNode = new SecurityElement("serverListURL");
         tmpNode.Text = m_serverListURL;
+        localInfoNode.AddChild(tmpNode);
+        tmpNode = new SecurityElement("announcementURL");
+        tmpNode.Text = m_announcementURL;
         localInfoNode.AddChild(tmpNode);
         tmpNode = new SecurityElement("VersionInfoURL");
         tmpNode.Text = m_remoteVersionURL;
