@@ -214,6 +214,7 @@ class LoginUI : UI.UIScene
             }
             int index = i;
             uiCache.listButton[i].gameObject.SetActive(true);
+            uiCache.listButton[i].onClick.RemoveAllListeners();
             uiCache.listButton[i].onClick.AddListener(() => { BtnHandler(index); });
             uiCache.listImage[i].enabled = false;
             uiCache.listImage[i + 7].enabled = false;
@@ -225,6 +226,7 @@ class LoginUI : UI.UIScene
 
         // Slot 5 is the language button. It goes through BtnHandler, which opens the language
         // panel instead of selecting.
+        uiCache.listButton[5].onClick.RemoveAllListeners();
         uiCache.listButton[5].onClick.AddListener(() => { BtnHandler(5); });
     }
     protected override void OnReappear()
@@ -659,6 +661,7 @@ class LoginUI : UI.UIScene
         uiCache.listGameObject[0].SetActive(false);
         uiCache.listGameObject[1].SetActive(false);
         uiCache.listGameObject[2].SetActive(false);
+        uiCache.listGameObject[3].SetActive(true);
         uiCache.listGameObject[4].SetActive(false);
         int max = this.finalFinished > 0 ? 5 : 4;
         for(int i = 0; i < max; i ++)
@@ -812,7 +815,7 @@ class LoginUI : UI.UIScene
         uiCache.listGameObject[0].SetActive(false);
         uiCache.listGameObject[1].SetActive(false);
         uiCache.listGameObject[2].SetActive(false);
-        // The title area (object 3) is hidden only here. Nothing shown re-enables it.
+        // The title area (object 3) is hidden only here. showButtons re-enables it.
         uiCache.listGameObject[3].SetActive(false);
         uiCache.listGameObject[4].SetActive(true);
         for (int i = 0; i < this.uiCache.listButton.Count; i++)
