@@ -485,7 +485,7 @@ public class MapUI : UIScene
         leftEdge = 0;
         downEdge = 15;
         // The edges are kept in map units, the same units as moveX and moveY.
-        rightEdge = (seeArea.x - uiCache.listRawImage[0].texture.width) / 5;
+        rightEdge = (seeArea.x - uiCache.listRawImage[0].texture.width) / 4;
         upEdge = (seeArea.y - uiCache.listRawImage[0].texture.height) / 4;
         if (uiCache.listRawImage[0].texture.height > seeArea.y)
         {
