@@ -43,7 +43,7 @@ class MathUtil
         float signAngle = angle * dirn;
         // Sign returns 1 for a zero cross product, so parallel vectors give 0 and opposite ones
         // 180; a negative signed -90 becomes 270.
-        return signAngle > 0 ? signAngle : 360 + signAngle;
+        return signAngle >= 0 ? signAngle : 360 + signAngle;
     }
 
     public static float AngleZ(Vector3 a, Vector3 b)
@@ -52,7 +52,7 @@ class MathUtil
         // Same mapping as AngleY but measured around the forward axis, which suits the 2D plane.
         float dirn = Mathf.Sign(Vector3.Dot(Vector3.forward, Vector3.Cross(a, b)));
         float signAngle = angle * dirn;
-        return signAngle > 0 ? signAngle : 360 + signAngle;
+        return signAngle >= 0 ? signAngle : 360 + signAngle;
     }
 
     /// <summary>
