@@ -272,9 +272,9 @@ public class MemoryEquipUI : UIScene
         itemCache.listImage[2].sprite = UIUtil.GetListItemBg(selectEquip == count);
         itemCache.listText[0].text = T.t(equipment.cfg.name);
         itemCache.listText[1].text = "";
-        // The price label is filled only while it is still empty, so a pooled row keeps the number
-        // it first received.
-        itemCache.listText[2].text = ((itemCache.listText[2].text == string.Empty) ? Scene.LgcRandomNumber.Get().ToString() : itemCache.listText[2].text);
+        // The price label is refilled with the item's buy price on every draw, so a pooled row
+        // always shows the current item's price.
+        itemCache.listText[2].text = equipment.BuySoulPrice.ToString();
         // The label turns red unless the player's soul is strictly greater than the shown number.
         itemCache.listText[2].color = ((Convert.ToInt32(itemCache.listText[2].text) < SingletonDataPool<DplPlayer>.Instance.soul) ? Color.white : Color.red);
     }
@@ -443,9 +443,9 @@ public class MemoryEquipUI : UIScene
     }
 
     /// <summary>
-    /// With focus on the bag, the selection is recorded while the shown slot count is under
+    /// With focus on the bag, the selection is recorded while the recorded slot count is under
     /// equipMemoryMax. Otherwise focus moves to the memory side. With focus on the memory side,
-    /// tempEquip is recorded and focus returns to the bag.
+    /// tempEquip is recorded if set and a slot is free, and focus returns to the bag.
     /// </summary>
     private void Sign()
     {
@@ -453,7 +453,7 @@ public class MemoryEquipUI : UIScene
         {
             if (tempEquip != null)
             {
-                if (listSoulEquips.Length < SingletonDataPool<DplPlayer>.Instance.equipMemoryMax)
+                if (SingletonDataPool<DplPlayer>.Instance.epuipMemoryCount < SingletonDataPool<DplPlayer>.Instance.equipMemoryMax)
                 {
                     SingletonDataPool<DplPlayer>.Instance.SetSoulEquipMemory(tempEquip, SingletonDataPool<DplPlayer>.Instance.epuipMemoryCount);
                     FlushSoulEquips();
@@ -467,7 +467,10 @@ public class MemoryEquipUI : UIScene
         }
         // Reached when signFocus is 1, so tempEquip may be the last equipment focused on either
         // side, or null.
-        SingletonDataPool<DplPlayer>.Instance.SetSoulEquipMemory(tempEquip, SingletonDataPool<DplPlayer>.Instance.epuipMemoryCount);
+        if (tempEquip != null && SingletonDataPool<DplPlayer>.Instance.epuipMemoryCount < SingletonDataPool<DplPlayer>.Instance.equipMemoryMax)
+        {
+            SingletonDataPool<DplPlayer>.Instance.SetSoulEquipMemory(tempEquip, SingletonDataPool<DplPlayer>.Instance.epuipMemoryCount);
+        }
         signFocus = 0;
         FLushBagEquips();
         FlushSoulEquips();
@@ -488,9 +491,9 @@ public class MemoryEquipUI : UIScene
 
     private void Buy()
     {
-        if (tempEquip != null)
+        if (tempEquip != null && SingletonDataPool<DplPlayer>.Instance.soul >= tempEquip.BuySoulPrice)
         {
-            // Soul is deducted and one copy is added to the inventory on every press; the reward
+            // Soul is deducted and one copy is added to the inventory on every affordable press; the reward
             // popup shows sid with a count of 1.
             SingletonDataPool<DplPlayer>.Instance.CostSoul(tempEquip.BuySoulPrice);
             AbsItem absItem = tempEquip.Copy();
@@ -717,15 +720,15 @@ public class MemoryEquipUI : UIScene
             if (num != -1)
             {
                 selectSignEquip = num;
-                FLushBagEquips();
                 signFocus = 0;
+                FLushBagEquips();
             }
             int num2 = Array.FindIndex(listSoulEquips, (UICache x) => x.gameObject == gameObject);
             if (num2 != -1)
             {
                 selectSoulEquip = num2;
-                FlushSoulEquips();
                 signFocus = 1;
+                FlushSoulEquips();
             }
         }
         else
@@ -740,10 +743,16 @@ public class MemoryEquipUI : UIScene
             int num4 = Array.FindIndex(listClassCache, (UICache x) => x.gameObject == gameObject);
             if (num4 != -1)
             {
-                // The index is the clicked slot in the visible window, not an absolute class
-                // number. FlushEquips is not called here.
-                classID = num4;
+                // The index is the clicked slot in the visible window, so the window start is
+                // added to get the absolute class number.
+                int start = Math.Max(classID - 2, 0);
+                if (start + visibleMaxClass > maxClass)
+                {
+                    start = maxClass - 4;
+                }
+                classID = start + num4;
                 FlushClass();
+                FlushEquips();
             }
         }
         // Button checks run after the row lookups in both modes, except when a buy-list row click
