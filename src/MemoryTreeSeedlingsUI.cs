@@ -54,7 +54,7 @@ public class MemoryTreeSeedlingsUI : UIScene
     /// Searches for the nearest icon in the same row (horizontal move) or the same column (vertical
     /// move) that lies on the side named by vector. Distance is selectorPos minus the icon
     /// position, so the sign picks the side. If nothing qualifies, the first icon is returned and
-    /// selectMapID is left unchanged.
+    /// selectMapID is set to its map.
     /// </summary>
     private Vector2 FindMap(Vector2 vector)
     {
@@ -68,6 +68,7 @@ public class MemoryTreeSeedlingsUI : UIScene
             if (result == Vector2.zero)
             {
                 result = vector2;
+                selectMapID = listMapId[i];
             }
             float num2 = 0f;
             if (vector.x != 0f && vector.y == 0f && vector2.y == selectorPos.y)
@@ -168,7 +169,8 @@ public class MemoryTreeSeedlingsUI : UIScene
         if (num != -1)
         {
             selectMapID = listMapId[num];
-            SetSelector((listMapItemCache[num].transform as RectTransform).anchoredPosition);
+            selectorPos = (listMapItemCache[num].transform as RectTransform).anchoredPosition;
+            SetSelector(selectorPos);
         }
         else if (gameObject == uiCache.listGameObject[1])
         {
