@@ -145,7 +145,7 @@ namespace MiniMap
             );
 
             // Strip to the left of the room, ten units outside and one unit inside its left edge.
-            // A candidate is tested by its right edge, at half its own Y.
+            // A candidate is tested by its right edge, at its own Y.
             Rect rect2 = new Rect(
                 curRoom._intPosition.vec2 + (Vector2.left * 10),
                 new Vector2(11, curRoom._intBorderSize.vec2.y)
@@ -160,7 +160,7 @@ namespace MiniMap
             );
 
             // Strip below the room, reaching ten units down and one unit into the room. A
-            // candidate is tested by its top edge, at half its own X.
+            // candidate is tested by its top edge, at its own X.
             Rect rect4 = new Rect(
                 curRoom._intPosition.vec2 + (Vector2.down * 10),
                 new Vector2(curRoom._intBorderSize.vec2.x, 11)
@@ -188,7 +188,7 @@ namespace MiniMap
                 }
 
                 // 左侧房间
-                Vector2 point = new Vector2(tempRoom._intPosition.vec2.x, tempRoom._intPosition.vec2.y / 2f) + Vector2.right * tempRoom._intBorderSize.vec2.x;
+                Vector2 point = new Vector2(tempRoom._intPosition.vec2.x, tempRoom._intPosition.vec2.y) + Vector2.right * tempRoom._intBorderSize.vec2.x;
                 // The tests run in the order left, up, right, down, and the first match wins, so a
                 // room in two strips takes the earlier slot only.
                 if (rect2.Contains(point))
@@ -220,7 +220,7 @@ namespace MiniMap
                 else
                 {
                     // 下方房间
-                    point = new Vector2(tempRoom._intPosition.vec2.x / 2f, tempRoom._intPosition.vec2.y + tempRoom._intBorderSize.vec2.y);
+                    point = new Vector2(tempRoom._intPosition.vec2.x, tempRoom._intPosition.vec2.y + tempRoom._intBorderSize.vec2.y);
                     if (rect4.Contains(point))
                     {
                         if (sideRoom[3] == null || sideRoom[3]._roomIdx != tempRoom._roomIdx)
@@ -318,6 +318,10 @@ namespace MiniMap
             // Without it, rooms drawn before would be skipped and left blank.
             ArrayUtil.Clear(ref SingletonDataPool<DplPlayer>.Instance.MiniMapData.rendeedMap);
 
+            if (iconRT != null) iconRT.Release();
+            if (maskRT != null) maskRT.Release();
+            if (mapRT != null) mapRT.Release();
+
             // The textures use 4 pixels per map unit. A 100×60 map gives 400×240 textures.
             iconRT = Singleton<TextureUtil>.Instance.CreateRenderTexture(width * 4, height * 4);
             iconRT.filterMode = FilterMode.Point;
@@ -347,7 +351,7 @@ namespace MiniMap
             }
             else
             {
-                offsetX = MapMgr.Instance.minX;
+                offsetX = -MapMgr.Instance.minX;
             }
 
             if (MapMgr.Instance.minY < 0)
@@ -356,7 +360,7 @@ namespace MiniMap
             }
             else
             {
-                offsetY = MapMgr.Instance.minY;
+                offsetY = -MapMgr.Instance.minY;
             }
 
             // Each room gets a darker background, then its cells. The background runs one unit

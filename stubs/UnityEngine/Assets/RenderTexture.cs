@@ -16,5 +16,7 @@ namespace UnityEngine
         public bool enableRandomWrite { get; set; }
 
         public bool Create() => true;
+
+        public void Release() { }
     }
 }
