@@ -320,6 +320,7 @@ class MiniMapUI : UIScene
 					cache.gameObject.SetActive(true);
 				} else {
 					cache = mapEvents.listTransform[0].GetChild(i).GetComponent<UICache>();
+					cache.gameObject.SetActive(true);
 				}
 
 				bool over = dpl.listEvent.Contains(cfg.id);
@@ -363,7 +364,7 @@ class MiniMapUI : UIScene
 			                                       T.t(exploring_title), over_color, dpl.HaveEventCount(events), events.Length);
 			//更新探索点状态图片
 			var defaultCard =  DplPlayer.Instance.GetBTCardByMap();
-			if (Cfgblack_tree_card.Get(DplPlayer.Instance.GetBTCardByMap()).event_.Length != 0) {
+			if (Cfgblack_tree_card.Get(DplPlayer.Instance.GetBTCardByMap())?.event_.Length == 0 && !dpl.isHomeMap) {
 				string cardStatus = dpl.HaveAllEvent(events) ? "over" : "not_over";
 				mapEvents.listImage[0].sprite = ResCenter.Instance.Load<Sprite>("ui/atlas/talent_main/bt_card_" + cardStatus + ".png");
 				mapEvents.listImage[0].gameObject.SetActive(true);
