@@ -34,12 +34,15 @@ class MobileRightUI : UIScene
 
 	protected override void OnUIResLoaded() {
 		ls = LogicScene.Instance;
+		fadePos1 = uiCache.listTransform[0].localPosition;
+		fadePos2 = fadePos1;
+		UIManager.Instance.onAllFullScreenUIClose += OnAllFullScreenUIClose;
 	}
 
 	protected override void OnPointerDown(PointerEventData eventData) {
 		base.OnPointerDown(eventData);
-		 // The press uses the raycast captured at press time; the release uses whatever is under
-		 // the pointer then. So releasing off the button sends no JUMP_END or RELEASE_SKILL.
+		 // The press uses the raycast captured at press time; the release checks the same pressed
+		 // object, so releasing off the button still sends JUMP_END or RELEASE_SKILL.
 		 var pointerEnter = eventData.pointerPressRaycast.gameObject;
 		if (pointerEnter == uiCache.listGameObject[1]) {
 			ls.newFrame.AddKeyCodeInput(InputType.JUMP_START, 0, 0);
@@ -64,7 +67,7 @@ class MobileRightUI : UIScene
 
 	protected override void OnPointerUp(PointerEventData eventData) {
 		base.OnPointerUp(eventData);
-		var pointerEnter = eventData.pointerEnter;
+		var pointerEnter = eventData.pointerPressRaycast.gameObject;
         if (pointerEnter == uiCache.listGameObject[1])
         {
             ls.newFrame.AddKeyCodeInput(InputType.JUMP_END, 0, 0);
@@ -85,7 +88,7 @@ class MobileRightUI : UIScene
 			return;
 		}
 
-		if (pointerEnter == uiCache.listGameObject[5]) {
+		if (eventData.pointerEnter == uiCache.listGameObject[5]) {
 			// Interaction fires on release only, and only over its button.
 			Interaction();
 		}
