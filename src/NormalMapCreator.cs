@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Rendering.Universal;
 using LDtkUnity;
@@ -21,10 +22,10 @@ public struct mapShaderParams
             return "";
         }
         string v = shaderName;
-        // Each float goes through ToString with the current culture, so fromSaveString must parse
-        // under the same culture.
+        // Each float goes through ToString with the invariant culture, so fromSaveString reads it
+        // the same under any locale.
         for (int i = 0; i < floatParams.Length; i++) {
-            v = v + "|" + floatParams[i].ToString();
+            v = v + "|" + floatParams[i].ToString(CultureInfo.InvariantCulture);
         }
         return v;
     }
@@ -45,7 +46,8 @@ public struct mapShaderParams
         // an empty array.
         floatParams = new float[p.Length - 1];
         for (int i = 0; i < floatParams.Length; i++) {
-            if (!float.TryParse(p[i + 1], out floatParams[i])) {
+            if (!float.TryParse(p[i + 1], NumberStyles.Float, CultureInfo.InvariantCulture, out floatParams[i])
+                && !float.TryParse(p[i + 1], out floatParams[i])) {
                 Debug.LogError("error shader params : " + p[i + 1]);
                 // The fallback is taken from one slot further on, DEFAULT_PARAMS[i + 1], not
                 // DEFAULT_PARAMS[i].
