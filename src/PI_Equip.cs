@@ -543,9 +543,10 @@ internal class PI_Equip : BaseSubUI
 				pUI.FlushAttrShow(!showEquipList);
 				FlushTips();
 			}
-			int num3 = uiCache.listImage.GetRange(2, 6).FindIndex((Image x) => x.gameObject == gameObject);
+			int num3 = uiCache.listImage.GetRange(2, 10).FindIndex((Image x) => x.gameObject == gameObject);
 			if (num3 != -1)
 			{
+				num3 %= 5;
 				if (showEquipList)
 				{
 					int num4 = currEquipTabIndex;
