@@ -44,8 +44,8 @@ public class ParallaxBackground : MonoBehaviour
         SpriteRenderer sr;
         if (TryGetComponent<SpriteRenderer>(out sr) && sr.sprite != null && sr.sprite.texture != null)
         {
-            textureUnitSizeX = sr.sprite.pivot.x*2 / sr.sprite.pixelsPerUnit * transform.localScale.x;
-            textureUnitSizeY = sr.sprite.pivot.y*2 / sr.sprite.pixelsPerUnit * transform.localScale.y;
+            textureUnitSizeX = sr.sprite.rect.width / sr.sprite.pixelsPerUnit * transform.localScale.x;
+            textureUnitSizeY = sr.sprite.rect.height / sr.sprite.pixelsPerUnit * transform.localScale.y;
         }
     }
 
