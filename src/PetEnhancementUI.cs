@@ -25,6 +25,7 @@ public class PetEnhancementUI : UIScene {
     private float downPress;
     private int isPress;
     private bool isEnhance;
+    private int enhancePetId;
 
     private UICache bottom_btn;
 
@@ -95,6 +96,7 @@ public class PetEnhancementUI : UIScene {
         }
         // Blocks further Enhance calls until AnimOver clears the flag at the end of the timeline.
         isEnhance = true;
+        enhancePetId = cfgsacredId;
 
         EnhancementAnim();
     }
@@ -185,7 +187,7 @@ public class PetEnhancementUI : UIScene {
 
         UpdateItems();
         UpdatePetStone();
-        RepeatedField<int> values = SingletonDataPool<DplPlayer>.Instance.petEnhance[petData[index]].Values;
+        RepeatedField<int> values = SingletonDataPool<DplPlayer>.Instance.petEnhance[enhancePetId].Values;
         int soundIndex = values[values.Count - 1] > 0 ? 5 : 6;
         Singleton<AudioUtil>.Instance.Play2dEffect($"Sound/Equip_{soundIndex}.mp3", 0);
 
