@@ -1,4 +1,5 @@
 using Scene;
+using System.Collections.Generic;
 internal static class PreloadUtil
 {
     /// <summary>
@@ -219,10 +220,22 @@ internal static class PreloadUtil
         PreloadAuraRes(skillRow.self_aura);
         PreloadBuffRes(skillRow.self_buff);
         PreloadBuffRes(skillRow.aim_buff);
-        // Follows the combo chain recursively; a combo that loops back to an earlier skill would
-        // recurse without end.
-        PreloadSkillRes(skillRow.combo);
+        // Follows the combo chain recursively; a combo that loops back to a skill already in the
+        // chain stops there.
+        if (skillChain.Add(id))
+        {
+            try
+            {
+                PreloadSkillRes(skillRow.combo);
+            }
+            finally
+            {
+                skillChain.Remove(id);
+            }
+        }
     }
+
+    static readonly HashSet<int> skillChain = new HashSet<int>();
 
     static void PreloadActionRes(IAtlas atlas, ActionType type, int animationId)
     {
