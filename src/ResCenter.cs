@@ -53,6 +53,9 @@ public class ResCenter
     private Dictionary<string, int[]> dictBundleRef = new Dictionary<string, int[]>();
     private string bundleRoot;
     private int idGen;
+    private int unloadGen;
+    private int pendingBundleIndex = -1;
+    private AssetBundleCreateRequest pendingBundleReq;
 
     /// <summary>
     /// Background queues. Bundle indexes are handled front first, and the ObjIndex/ObjPath pair
@@ -303,6 +306,15 @@ public class ResCenter
             {
                 continue;
             }
+            if (index == pendingBundleIndex && pendingBundleReq != null)
+            {
+                bundle = pendingBundleReq.assetBundle;
+                if (bundle != null)
+                {
+                    arrLoadedBundle[index] = bundle;
+                    continue;
+                }
+            }
             Hash128 hash = Hash128.Compute(arrPrefabPath[index]);
 
             sbPath.Clear();
@@ -407,14 +419,21 @@ public class ResCenter
                 }
 
                 int index = listWaitAsyncLoadBundleIndex[0];
-                // A synchronous LoadAllRef may already have filled this slot, so only the queue
-                // entries are dropped.
+                // A synchronous LoadAllRef may already have filled this slot, so the bundle is not
+                // read again and a requested asset is taken from the loaded bundle.
                 if (arrLoadedBundle[index] != null)
                 {
                     listWaitAsyncLoadBundleIndex.RemoveAt(0);
                     int key = listWaitAsyncLoadBundleObjIndex.IndexOf(index);
                     if (key >= 0)
                     {
+                        UnityEngine.Object obj = arrLoadedBundle[index].LoadAsset(arrPrefabPath[index]);
+                        string objPath = listWaitAsyncLoadBundleObjPath[key];
+                        if (obj != null && !dictObjPool.ContainsKey(objPath))
+                        {
+                            dictObjPool.Add(objPath, obj);
+                            listNotGlobalObj.Add(objPath);
+                        }
                         listWaitAsyncLoadBundleObjIndex.RemoveAt(key);
                         listWaitAsyncLoadBundleObjPath.RemoveAt(key);
                     }
@@ -467,9 +486,21 @@ public class ResCenter
                 }
 
 
+                int gen = unloadGen;
                 AssetBundleCreateRequest req = AssetBundle.LoadFromMemoryAsync(bt);
+                pendingBundleIndex = index;
+                pendingBundleReq = req;
                 yield return req;
+                pendingBundleReq = null;
                 AssetBundle bundle = req.assetBundle;
+                if (gen != unloadGen)
+                {
+                    if (bundle != null && arrLoadedBundle[index] != bundle)
+                    {
+                        bundle.Unload(false);
+                    }
+                    continue;
+                }
 
                 if (bundle != null)
                 {
@@ -555,7 +586,7 @@ public class ResCenter
                 for (int i = arr.Length - 1; i >= 0; i--)
                 {
                     int index = arr[i];
-                    if (arrLoadedBundle[index] != null)
+                    if (arrLoadedBundle[index] != null && i != 0)
                     {
                         continue;
                     }
@@ -663,6 +694,7 @@ public class ResCenter
         listWaitAsyncLoadBundleIndex.Clear();
         listWaitAsyncLoadBundleObjIndex.Clear();
         listWaitAsyncLoadBundleObjPath.Clear();
+        ++unloadGen;
     }
 }
 

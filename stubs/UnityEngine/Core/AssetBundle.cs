@@ -44,6 +44,12 @@ namespace UnityEngine
             return new T[] { (T)Resources.Placeholder(name, typeof(T)) };
         }
 
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            destroyed = true;
+            loaded.Remove(this);
+        }
+
         public static void UnloadAllAssetBundles(bool unloadAllObjects)
         {
             foreach (AssetBundle b in loaded) b.destroyed = true;
