@@ -737,8 +737,8 @@ namespace Scene
             bool blockShield = false;
             bool crit = false;
             // Attack direction is the source's movement this frame; if it did not move
-            // horizontally, its side relative to this actor is used. isFront is true when the
-            // attack comes from the side the actor faces.
+            // horizontally, its side relative to this actor is used. Despite its name, isFront is
+            // true for a hit from behind, the isBackHit of JudgeCrit and HandleAttackEquipSkill.
             bool isFront = faceRight != (src.GetLastFramePos().x == src.pos.x ? src.GetLastFramePos().x > pos.x : src.GetLastFramePos().x > src.pos.x);
             // A nonzero attribute 31 means a fixed damage of that percentage of max HP instead of
             // the normal formula.
@@ -775,8 +775,8 @@ namespace Scene
 
                     if (cfgskill.ignore_role_shield == 0)
                     {
-                        // Shield type 1 blocks hits from behind and type 2 blocks hits from the
-                        // front; the damage is scaled by shield_damage per mille.
+                        // Shield type 1 blocks hits from the front and type 2 blocks hits from
+                        // behind; the damage is scaled by shield_damage per mille.
                         if (cfg.shield_type == 1 && !isFront || cfg.shield_type == 2 && isFront)
                         {
                             blockShield = true;
