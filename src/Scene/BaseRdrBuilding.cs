@@ -84,7 +84,7 @@ namespace Scene
                 }
                 animationAudioPath[index] = animationAudios[i];
                 animationAudioLoop[index] = animationAudios[i + 1] == "1";
-                animationAudioStartTime[index] = Convert.ToInt16(animationAudios[i + 2]);
+                animationAudioStartTime[index] = Convert.ToInt32(animationAudios[i + 2]);
                 index++;
             }
             CameraCutGameObject.Instance.AddCullSpine(go);
