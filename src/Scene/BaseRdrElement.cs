@@ -213,7 +213,7 @@ namespace Scene
                     }
                     var spr = ElementSpriteCache.Instance.GetSprite(element.atlas, spriteIndex);
                     cache.renderer.sprite = spr;
-                    if (element.dissolve > 0)
+                    if (element.dissolve > 0 && spr != null)
                     {
                         cache.renderer.GetPropertyBlock(propertyBlock);
                         var rect = spr.rect;
@@ -626,6 +626,7 @@ namespace Scene
 
             root = null;
             normalMapIndex = -1;
+            needSetNormalMap = false;
             animatDelta = 0;
             oldDssolve = 0;
         }
