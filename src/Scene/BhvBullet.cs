@@ -23,6 +23,8 @@ namespace Scene {
 
         private bool useWave;
         private int waveAngle;
+        private int waveRemainder;
+        private int circleRemainder;
         private VInt2 waveOffset;
         protected override void OnStart(BaseBehavior lastBehavior) {
             lgcBullet = element as LgcBullet;
@@ -33,6 +35,7 @@ namespace Scene {
             // Weave applies only to motion 0 to 2, and wave is [start angle in degrees, amplitude,
             // degrees per 1000 time units].
             useWave = cfgbullet.motion < 3 && cfgbullet.wave.Length >= 3;
+            waveRemainder = circleRemainder = 0;
             if (useWave) {
                 waveAngle = cfgbullet.wave[0];
                 waveOffset.x = 0;
@@ -56,7 +59,9 @@ namespace Scene {
             }
             var inertancePos = element.GetInertancePos(delta);
             if (useWave) {
-                waveAngle += cfgbullet.wave[2] * delta / 1000;
+                var waveStep = cfgbullet.wave[2] * delta + waveRemainder;
+                waveAngle += waveStep / 1000;
+                waveRemainder = waveStep % 1000;
                 // Keeps the table index within 0 to 359, assuming the angular speed is not
                 // negative.
                 waveAngle %= 360;
@@ -149,7 +154,9 @@ namespace Scene {
                 }
                 collideDoor = collideTrap = collideWall = false;
 
-                lgcBullet.circleAngle += delta * cfgbullet.speed / 1000;
+                var circleStep = delta * cfgbullet.speed + circleRemainder;
+                lgcBullet.circleAngle += circleStep / 1000;
+                circleRemainder = circleStep % 1000;
                 var offset = VInt2ForwardTable.ForwardRotateNormalizeTo1000(lgcBullet.circleAngle);
                 offset.NormalizeTo(lgcBullet.circleDis);
                 offset += targetActor.pos + VInt2.up * 1800;
