@@ -107,8 +107,11 @@ namespace Scene
             Singleton<LogicScene>.Instance.self.AddBuff(19, 0);
             element.genGhost = false;
             // The state is reset again so an early exit still frees the transfer.
-            lgcSelfTransfer.state = 0;
-            lgcSelfTransfer.SetChangeFlag(9);
+            if (lgcSelfTransfer != null)
+            {
+                lgcSelfTransfer.state = 0;
+                lgcSelfTransfer.SetChangeFlag(9);
+            }
         }
 
     }
