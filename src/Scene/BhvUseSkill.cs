@@ -352,6 +352,8 @@ namespace Scene
         protected void InitMove()
         {
             needFlashMove = false;
+            moveStart = totalTime * cfgskill.move_start / 100;
+            moveEnd = totalTime * cfgskill.move_end / 100;
             if (cfgskill.move_type == 0) return;
 
             // Type 3 (flash) works out its destination only when the move window opens, in
@@ -361,8 +363,6 @@ namespace Scene
                 needFlashMove = true;
             }
 
-            moveStart = totalTime * cfgskill.move_start / 100;
-            moveEnd = totalTime * cfgskill.move_end / 100;
             // An empty or reversed move window leaves endPos at zero, which later code reads as
             // "no fixed destination".
             if (moveEnd <= moveStart)
@@ -877,7 +877,7 @@ namespace Scene
                 // drops the remainders, so the total can come up short.
                 if (cfgskill.move_type == 2 && (endPos == VInt2.zero || cfgskill.inertia != 0))
                 {
-                    newPos.x += moveDis * delta / (moveEnd - moveStart) * (element.faceRight ? 1 : -1);
+                    newPos.x += moveDis * (delta * element.animatSpeedScale / 100) / (moveEnd - moveStart) * (element.faceRight ? 1 : -1);
                     if (cfgskill.inertia == 0) newPos.y = oldPos.y;
 
                     Singleton<LogicScene>.Instance.CheckCollideDoor(oldPos, element.collideRect, newPos, out newPos);
