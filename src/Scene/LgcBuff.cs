@@ -234,9 +234,9 @@ namespace Scene
                 remainTime = 0;
                 return false;
             }
-            // The check runs before the increment, so with max 3 it fires on counts 0 to 3, four
+            // The check runs before the increment, so with max 3 it fires on counts 0 to 2, three
             // times in all.
-            if (cfg.max_trigger_count > 0 && triggerCount > cfg.max_trigger_count)
+            if (cfg.max_trigger_count > 0 && triggerCount >= cfg.max_trigger_count)
             {
                 return false;
             }
