@@ -48,7 +48,14 @@ namespace Scene
             if (boomerangState == 2) //追踪状态
             {
                 int x = speed.x + cfgbullet.deceleration * delta / 1000;
-                VInt2 aim = Singleton<LogicScene>.Instance.GetElement(ownerId).pos + VInt2.up * 2000;
+                BaseLgcElement owner = Singleton<LogicScene>.Instance.GetElement(ownerId);
+                if (owner == null)
+                {
+                    boomerangState = 3;
+                    return pos;
+                }
+
+                VInt2 aim = owner.pos + VInt2.up * 2000;
                 VInt2 dis = aim - pos;
                 int sqrDis = dis.sqrMagnitude;
                 dis.NormalizeTo(x);
