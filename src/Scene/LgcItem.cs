@@ -232,7 +232,7 @@ namespace Scene
                         playerData.AddEndlessPickItem(item);
                         playerData.AddItem(item);
                         Equipment equipment = item as Equipment;
-                        equipment.mark = true;
+                        if (equipment != null) equipment.mark = true;
                         item = null;
                         if (equipment != null)
                         {
