@@ -39,6 +39,7 @@ namespace Scene
 			this.skillTime = 0;
 			// Pendulum hangs from 180 degrees, the middle of its swing.
 			this.rotation = this.cfg.motion == 2 ? 180 : 0;
+			this.rotationRemainder = 0;
             motion5State = 0;
             idleState = 0;
             this.InitCfg();
@@ -270,7 +271,9 @@ namespace Scene
         {
             // motion_param[0] is degrees per second; rotation is wrapped to [0, 360) and a sound
             // plays each full turn.
-            this.rotation += this.cfg.motion_param[0] * delta / 1000;
+            int rotationStep = this.cfg.motion_param[0] * delta + this.rotationRemainder;
+            this.rotation += rotationStep / 1000;
+            this.rotationRemainder = rotationStep % 1000;
             if (this.rotation >= 360 || this.rotation < 0)
             {
                 if (!string.IsNullOrEmpty(this.cfg.audio))
@@ -460,14 +463,14 @@ namespace Scene
 				bool hitAny = false;
 				for (int j = 0; j < this.listCollide.Count; j++)
 				{
-					hitAny |= this.listCollide[j].ApplySkill(element, cfgskill, cfgtalent_skill, 0, 100, 0);
+					hitAny |= element != null && this.listCollide[j].ApplySkill(element, cfgskill, cfgtalent_skill, 0, 100, 0);
 					// A talent skill, when present, replaces the skill's follow-up buff and its
 					// odds.
 					int buffId = (cfgtalent_skill == null) ? cfgskill.aim_buff : cfgtalent_skill.re_aim_buff;
 					int buffOdds = (cfgtalent_skill == null) ? cfgskill.aim_buff_odds : cfgtalent_skill.re_aim_buff_odds;
 					if (buffId != 0 && this.listCollide[j].GetAttr(1) > 0 && buffOdds >= LgcRandomNumber.Get())
 					{
-						this.listCollide[j].AddBuff(buffId, element.id, cfgskill.hurt_type == 2, false);
+						this.listCollide[j].AddBuff(buffId, (element != null) ? element.id : this.id, cfgskill.hurt_type == 2, false);
 					}
 					if (cfgskill.aim_aura != 0 && this.listCollide[j].GetAttr(1) > 0)
 					{
@@ -565,6 +568,8 @@ namespace Scene
 		private int delayDelta;
 
 		public int rotation;
+
+		private int rotationRemainder;
 
 		private int pendulumPermillage;
 
