@@ -51,7 +51,10 @@ namespace Scene
                         // animation plays out. It reads the state when the timer fires.
                         TimerUtil.SetTimeOut(0.6f, () =>
                         {
-                            goAura.SetActive(lgcBox.state == 1);
+                            if (goAura != null)
+                            {
+                                goAura.SetActive(lgcBox.state == 1);
+                            }
                         });
                     }
                 }
