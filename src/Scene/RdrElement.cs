@@ -22,6 +22,7 @@ namespace Scene
             createRootFlag = 99;
             BaseLgcElement elementNow = Singleton<LogicScene>.Instance.GetElement(id);
             cache = template.GetComponent<ElementCache>();
+            transRenderer = cache.renderer.transform;
             root = template.transform;
             root.SetParent(Singleton<RenderScene>.Instance.Root);
             LgcBullet bullet = elementNow as LgcBullet;
@@ -97,7 +98,7 @@ namespace Scene
                 if (oldAngle == float.MaxValue)
                 {
                     rotationType = 0;
-                    oldAngle = transRenderer.rotation.eulerAngles.x;
+                    oldAngle = transRenderer.rotation.eulerAngles.z;
                     float rightDelta = element.faceRight ? 0.64f : -0.64f;
                     shakeRotatePoint = root.position + transRenderer.right * rightDelta;
                     shakeAngle = 30;
