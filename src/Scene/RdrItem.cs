@@ -101,7 +101,7 @@ namespace Scene
             LgcItem element = LogicScene.Instance.GetElement(this.id) as LgcItem;
             // Dropping is polled only while it is true; once the drop ends the light turns on and
             // polling stops.
-            if (this.isDroping & isNewFrame)
+            if ((element != null) && (this.isDroping & isNewFrame))
             {
                 this.isDroping = element.isDroping;
                 this.goMount.SetActive(!this.isDroping);
