@@ -58,6 +58,7 @@ namespace Scene
                 else
                 {
                     this.armature.AnimationState.SetAnimation(0, "close", true);
+                    this.goVfx.SetActive(false);
                 }
             }
         }
