@@ -158,6 +158,7 @@ namespace Scene
                 // Without active perception, the monster only targets the player after the player
                 // has hit it.
                 targetElementId = logicScene.self.id;
+                target = logicScene.GetElement(targetElementId);
             }
 
             isRunToTarget = false;
