@@ -129,8 +129,8 @@ namespace Scene {
                 // Line of sight is tested between the vertical centres of both collide rects; a
                 // blocked line drops the target.
                 var from = self.pos + VInt2.up * self.collideRect.y / 2;
-                var to = target.pos + VInt2.up * target.collideRect.y / 2;
-                if (scene.CheckCollide(from, VInt2.one, to, out var _)) {
+                var to = target == null ? VInt2.zero : target.pos + VInt2.up * target.collideRect.y / 2;
+                if (target == null || scene.CheckCollide(from, VInt2.one, to, out var _)) {
                     targetElementId = 0;
                 }
             } else if (targetElementId == 0 && cfg.perceive_type == 1) {
