@@ -531,7 +531,10 @@ class SellUI : UIScene
                 hasTickChange = true;
                 // Holding R while scrolling toggles each item passed over.
                 if (isJDown)
+                {
+                    currNum = listChooseNum[currIndex] > 0 ? listChooseNum[currIndex] : listItem[currIndex].count;
                     OnBtnChoose();
+                }
             }
         }
 
@@ -659,6 +662,7 @@ class SellUI : UIScene
         SortItem();
         FlushItemList();
         FlushTips();
+        currNum = listItem.Count == 0 ? 0 : listChooseNum[currIndex] > 0 ? listChooseNum[currIndex] : listItem[currIndex].count;
         FlushSingleSellPrice();
         FlushTotalSellPrice();
     }
