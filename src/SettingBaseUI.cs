@@ -467,10 +467,12 @@ public class SettingBaseUI : BaseSubUI
     {
         YesNoUI.OpenWith(T.t("setting_dsc_8"), T.t("yes"), T.t("no"), string.Empty, delegate (int b)
         {
-            // Result 1 is the yes button. Defaults are applied to the working values only;
-            // isChanged stays as it was, so restoring defaults by itself triggers no save prompt.
+            // Result 1 is the yes button. Defaults are applied to the working values and count as
+            // an unsaved change, so leaving the panel asks whether to save them.
             if (b == 1)
             {
+                isSaved = false;
+                isChanged = true;
                 Singleton<SystemSettingMgr>.Instance.setDefaultSetting();
                 Singleton<SystemSettingMgr>.Instance.reinitial();
                 FlushSetting();
