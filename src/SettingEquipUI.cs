@@ -143,7 +143,7 @@ public class SettingEquipUI : BaseSubUI
     {
         sUI.selfUICache.listImage[4].gameObject.SetActive(sUI.isSetMode);
 
-        if (currIndex < 0)
+        if (currIndex < 0 && !selectFadeOut)
         {
             selectFadeOut = false;
             selectFadeIn = false;
