@@ -157,11 +157,11 @@ public class SettingHelpUI : BaseSubUI
     #region 按钮选中阶段
     /// <summary>
     /// Runs the highlight animation. It is skipped while the current topic is missing from
-    /// itemTypes or is the last one, so the last topic never animates.
+    /// itemTypes.
     /// </summary>
     public override void Tick(float delta)
     {
-        if (itemTypes.IndexOf(currIndex) < 0 || itemTypes.IndexOf(currIndex) >= itemTypes.Count - 1)
+        if (itemTypes.IndexOf(currIndex) < 0 || itemTypes.IndexOf(currIndex) >= itemTypes.Count)
             return;
         if (selectFadeOut)
         {
@@ -334,15 +334,14 @@ public class SettingHelpUI : BaseSubUI
     // 退出设置模式 or 变回按键状态
     public void loseAccurate()
     {
-        // Only starts the fade-out. Tick finishes the exit, and only if the current topic is not
-        // the last one.
+        // Only starts the fade-out. Tick finishes the exit.
         selectFadeOut = true;
     }
 
     // 进入设置模式 or 变成设置状态
     private void OnSetBtn()
     {
-        // An out-of-range or last topic falls back to topic 1, matching the range check in Tick.
+        // An out-of-range or last topic falls back to topic 1.
         if (itemTypes.IndexOf(currIndex) < 0 || itemTypes.IndexOf(currIndex) >= itemTypes.Count - 1)
         {
             currIndex = 1;
