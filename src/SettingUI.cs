@@ -263,14 +263,13 @@ public class SettingUI : UIScene
             AddSubUI(subEquipUI, uiCache.listTransform[0]);
         }
         uiCache.listTransform[1].gameObject.SetActive(true);
-        // Indices 3 and above hide every page. It reads subEquipUI without a state check, so it
-        // relies on being in the World state when reached.
+        // Indices 3 and above hide every page. The equip page is only hidden when it exists.
         if (panelIdx >= 3)
         {
             subHelpUI.isShow = false;
             subBaseUI.isShow = false;
             subHotkeyUI.isShow = false;
-            subEquipUI.isShow = false;
+            if (subEquipUI != null) subEquipUI.isShow = false;
             uiCache.listTransform[2].gameObject.SetActive(true);
         }
         else
@@ -314,7 +313,7 @@ public class SettingUI : UIScene
                 }
                 return;
             case 3:
-                if (!subEquipUI.isShow)
+                if (subEquipUI != null && !subEquipUI.isShow)
                 {
                     subEquipUI.isShow = true;
                     subHelpUI.isShow = false;
