@@ -66,15 +66,16 @@ public class SpineGroupControl : MonoBehaviour
     }
 
     /// <summary>
-    /// Assumes the last timeline is the one AddTimeline added and that the handler index equals
-    /// anim, so calls must pair in reverse order.
+    /// Assumes the last timeline and the last handler are the ones AddTimeline added, so calls
+    /// must pair in reverse order.
     /// </summary>
     public void RemoveTimeline(int groupIndex, int anim)
     {
         var ts = group[groupIndex].spines[anim].AnimationState.Tracks.Items[0].Animation.Timelines;
         ts.RemoveAt(ts.Count - 1);
-        group[groupIndex].spines[anim].AnimationState.Event -= group[groupIndex].trackEntryEvents[anim];
-        group[groupIndex].trackEntryEvents.RemoveAt(anim);
+        var handlers = group[groupIndex].trackEntryEvents;
+        group[groupIndex].spines[anim].AnimationState.Event -= handlers[handlers.Count - 1];
+        handlers.RemoveAt(handlers.Count - 1);
     }
     #endregion
 
