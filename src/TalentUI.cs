@@ -222,7 +222,7 @@ public class TalentUI : UIScene
         GameObject pointObj = eventData.pointerEnter;
         if (pointObj == null) return;
         int index = -1;
-        for (int i = 0; i < arrNode.Length; i++)
+        for (int i = 0; i < genCount; i++)
         {
             if (arrNode[i].gameObject == pointObj)
             {
