@@ -195,7 +195,10 @@ public class TaskUI : UIScene
 		// list settles before the selection is shown.
 		if (itemPosLerp >= 2.6f)
 		{
-			FlushDetail();
+			if (maxListCount > 0)
+			{
+				FlushDetail();
+			}
 			ScrollToSelect();
 			return true;
 		}
