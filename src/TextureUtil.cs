@@ -23,19 +23,19 @@ public class TextureUtil : Singleton<TextureUtil>
     }
 
     /// <summary>
-    /// Replaces the caller's reference with a new width x height texture. Source is bound to that
-    /// new texture, not the one passed in, so the kernel reads from the fresh texture rather than
-    /// from the old pixels.
+    /// Replaces the caller's reference with a new width x height texture. Source is bound to the
+    /// texture passed in, so the kernel reads from the old pixels.
     /// </summary>
     public void ChangeSize(ref Texture2D texture, int width, int height)
     {
         var resTexture = new RenderTexture(width, height, 24, RenderTextureFormat.ARGB32);
+        var source = texture;
         texture = new Texture2D(width, height, TextureFormat.RGBA32, false);
         // Random write must be set before Create(), or the kernel cannot write to Result.
         resTexture.enableRandomWrite = true;
         resTexture.Create();
         var kernelHandle = this.textureScale.FindKernel("ChangeSize");
-        this.textureScale.SetTexture(kernelHandle, "Source", texture);
+        this.textureScale.SetTexture(kernelHandle, "Source", source);
         this.textureScale.SetInt("Width", width);
         this.textureScale.SetInt("Height", height);
         this.textureScale.SetTexture(kernelHandle, "Result", resTexture);
@@ -43,6 +43,7 @@ public class TextureUtil : Singleton<TextureUtil>
         // groups.
         this.textureScale.Dispatch(kernelHandle, texture.width, texture.height, 1);
         Graphics.ConvertTexture(resTexture, texture);
+        resTexture.Release();
     }
 
     /// <summary>
@@ -92,6 +93,8 @@ public class TextureUtil : Singleton<TextureUtil>
         this.textureFill.Dispatch(kernelHandle, width / 8, height / 8, 1);
         // Copies the filled render texture back into the Texture2D through ReadPixels.
         RenderToTexture(texture, fillTexture);
+        RenderTexture.active = null;
+        fillTexture.Release();
     }
 
     /// <summary>
