@@ -234,7 +234,7 @@ public class ThemeEventUI : UI.UIScene
 
         // Sub nodes are built only after every event is placed. ShowSubNode checks neighbouring
         // slots (3 and 4) to decide its offset, so all of them must already be filled.
-        for (int i = 0; i < 12; i++)
+        for (int i = 1; i <= 12; i++)
         {
             for (int j = 1; j <= 4; j++)
             {
