@@ -48,6 +48,7 @@ public class TipsUI_V2 : UIScene
         uiCache.listGameObject[0].GetComponent<RectTransform>().sizeDelta = new Vector2(uiCache.listText[0].preferredWidth < 600 ? 600 : uiCache.listText[0].preferredWidth, 110);
         maskHeight = startMaskSize;
         rootGroup = rootGameObject.GetComponent<CanvasGroup>();
+        rootGroup.alpha = 1;
         tick = 0;
         uiCache.listGameObject[0].SetActive(true);
         uiCache.listGameObject[1].SetActive(true);
@@ -101,7 +102,8 @@ public class TipsUI_V2 : UIScene
             case FadeState.Open:
                 return NormalOpenAnimation(delta);
             case FadeState.Close:
-                return NormalCloseAnimation(delta);
+                // A repeat Init during the close (tick back under showTime) opens again.
+                return tick < showTime ? NormalOpenAnimation(delta) : NormalCloseAnimation(delta);
             default:
                 break;
         }
