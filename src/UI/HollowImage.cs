@@ -99,13 +99,13 @@ namespace UI
 
         protected override void OnPopulateMesh(VertexHelper toFill)
         {
+            toFill.Clear();
             // Before SetHollow has been called, the mesh is left empty.
             if (!hasInit)
             {
                 return;
             }
 
-            toFill.Clear();
             FillSizeData();
             Color32 color32 = color;
             for (int i = 0; i < arrPos.Length; i++)
