@@ -26,6 +26,7 @@ namespace UI
         {
             if (listPos == null)
             {
+                vh.Clear();
                 return;
             }
             var color32 = (Color32)color;
