@@ -457,10 +457,9 @@ namespace UI
 							talent.param_dark : talent.param, level).skill);
 						
 						var cd = logicScene.GetSkillCD(self.id, skill.cd_group, out int skillTotalCD);
-                        // Integer division when both operands are int: a remaining cd of 300
-                        // against a total of 1000 gives 0, so the ring only reads 1 while cd
-                        // equals the total.
-                        var value = cd == 0 ? 0 : cd / skillTotalCD;
+                        // Remaining cd as a fraction of the total: a remaining cd of 300
+                        // against a total of 1000 gives 0.3.
+                        var value = cd == 0 ? 0 : (float)cd / skillTotalCD;
                         uiCache.listImage[i + 6].fillAmount = value;
                         // The cooldown-finished effect plays once, on the first refresh where a
                         // slot that was cooling reads zero; arrInCd remembers the previous refresh
@@ -651,6 +650,8 @@ namespace UI
             // Resets the map-level banner to its start so the slide in Tick replays from (-236,
             // -160).
             uiCache.listImage[4].rectTransform.anchoredPosition = new Vector2(-236, -160);
+            mapLevelUpAnim = 0;
+            mapLevelUp = true;
         }
 
         protected override bool DoFade(FadeState state, float delta)
