@@ -547,11 +547,11 @@ namespace UI
                 findScene._rootTransform.SetAsLastSibling();
                 findScene.SetReappear();
                 ResetGroupOrder(findScene.Group);
-                if (findScene.isFullScreen)
+                if (!arrGroupHideState[(int)findScene.Group] && findScene.isFullScreen)
                     fullScreenUICount++;
-                if (findScene.InterruptEvent)
+                if (!arrGroupHideState[(int)findScene.Group] && findScene.InterruptEvent)
                     interruptEventUICount++;
-                if (findScene.PauseGame)
+                if (!arrGroupHideState[(int)findScene.Group] && findScene.PauseGame)
                     pauseGameUICount++;
 
                 return findScene;
@@ -572,13 +572,13 @@ namespace UI
             LoadUIGameObject(findScene.PrefabPath, findScene.sceneId, sync);
             ResetGroupOrder(findScene.Group);
 
-            if (findScene.isFullScreen)
+            if (!arrGroupHideState[(int)findScene.Group] && findScene.isFullScreen)
                 fullScreenUICount++;
 
-            if (findScene.InterruptEvent)
+            if (!arrGroupHideState[(int)findScene.Group] && findScene.InterruptEvent)
                 interruptEventUICount++;
 
-            if (findScene.PauseGame)
+            if (!arrGroupHideState[(int)findScene.Group] && findScene.PauseGame)
                 pauseGameUICount++;
 
             return findScene;
@@ -594,15 +594,16 @@ namespace UI
                 listCachedScene.Add(scene);
             }
 
-            // The counters drop only while the group root object still exists.
+            // The counters drop only while the group root object still exists and the group is
+            // not hidden, since a hidden group's panels are not counted until ShowGroup.
             if (scene.isFullScreen &&
-                arrSceneGroupRoot[(int)scene.Group])
+                arrSceneGroupRoot[(int)scene.Group] && !arrGroupHideState[(int)scene.Group])
                 fullScreenUICount--;
             if (scene.InterruptEvent &&
-                arrSceneGroupRoot[(int)scene.Group])
+                arrSceneGroupRoot[(int)scene.Group] && !arrGroupHideState[(int)scene.Group])
                 interruptEventUICount--;
             if (scene.PauseGame &&
-                arrSceneGroupRoot[(int)scene.Group])
+                arrSceneGroupRoot[(int)scene.Group] && !arrGroupHideState[(int)scene.Group])
                 pauseGameUICount--;
 
             if (!scene.InterruptEvent)
