@@ -274,7 +274,7 @@ public class UpgradeUI : UIScene
                 break;
             case KeyCode.J:
                 AudioUtil.PlayClick();
-                if (dpl.soul < dpl.curUpgradeCfg.cost)
+                if (dpl.curUpgradeCfg == null || dpl.soul < dpl.curUpgradeCfg.cost)
                 {
                     return;
                 }
@@ -285,7 +285,7 @@ public class UpgradeUI : UIScene
                 break;
             case KeyCode.K:
                 AudioUtil.PlayClick();
-                if (dpl.soul < dpl.curUpgradeCfg.cost)
+                if (dpl.curUpgradeCfg == null || dpl.soul < dpl.curUpgradeCfg.cost)
                 {
                     return;
                 }
@@ -393,6 +393,7 @@ public class UpgradeUI : UIScene
             cache.gameObject.SetActive(false);
             return;
         }
+        cache.gameObject.SetActive(true);
         string attName = this.transAttrName(attT);
         cache.listImage[3].sprite = ResCenter.Instance.Load<Sprite>("ui/atlas/player_info/" + attName + ".png");
         cache.listText[0].text = T.t(attName) + string.Format("<color=#02e001>+{0}</color>", attV);
