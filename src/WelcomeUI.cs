@@ -26,8 +26,7 @@ using UnityEngine;
             uiCache.listButton[0].onClick.AddListener(OnBtnYes);
             uiCache.listButton[2].onClick.AddListener(OnBtnChoose);
             uiCache.listButton[1].onClick.AddListener(OnBtnBack);
-            // Tab buttons 3 to 5 select tabs 0 to 2 and act at once, but SelectTab rejects 0, so
-            // button 3 acts on whichever tab is already selected.
+            // Tab buttons 3 to 5 select tabs 0 to 2 and act at once.
             uiCache.listButton[3].onClick.AddListener(() => { SelectTab(0); OnBtnYes(); });
             uiCache.listButton[4].onClick.AddListener(() => { SelectTab(1); OnBtnYes(); });
             uiCache.listButton[5].onClick.AddListener(() => { SelectTab(2); OnBtnYes(); });
@@ -75,7 +74,7 @@ using UnityEngine;
                 case KeyCode.Space:
                     OnBtnYes();
                     break;
-                // Up and down step the index by one. SelectTab ignores anything outside 1..2, so
+                // Up and down step the index by one. SelectTab ignores anything outside 0..2, so
                 // stepping does not wrap.
                 case KeyCode.UpArrow:
                     SelectTab(currIndex - 1);
@@ -117,8 +116,7 @@ using UnityEngine;
         {
             AudioUtil.PlayClick();
             
-            // Cycles 1, 2, then 0. SelectTab rejects 0, so from tab 2 the Choose button has no
-            // effect.
+            // Cycles 1, 2, then 0.
             int index = this.currIndex + 1;
             index = index > 2 ? 0 : index;
             SelectTab(index);
@@ -133,13 +131,13 @@ using UnityEngine;
         #endregion
 
         /// <summary>
-        /// Only indices 1 and 2 are accepted. The selected label is listText[index + 4] and the
+        /// Only indices 0 to 2 are accepted. The selected label is listText[index + 4] and the
         /// highlight moves to listButton[index + 3].
         /// </summary>
         private void SelectTab(int index)
         {
             // Also guards the index arithmetic below against reading outside the cached lists.
-            if (index < 1 || index > 2)
+            if (index < 0 || index > 2)
                 return;
 
             if (currIndex == index)
