@@ -30,6 +30,8 @@ public class flowDust : MonoBehaviour
         Color cld_clr = (startcolor + overlefttimecolor) / 2;
         // Reading .material gives this renderer its own material instance, so other clouds sharing
         // the asset keep their fog colour.
+        if (cloud == null && transform.Find("cloud") != null) cloud = transform.Find("cloud").GetComponent<SpriteRenderer>();
+        if (cloud == null) return;
         cloud.material.SetColor("_FogColor",cld_clr);
     }
 
