@@ -457,9 +457,9 @@ public sealed class playerUpgrade : pb::IMessage<playerUpgrade>
       if (other.LastUpgradeLevel != 0) {
         LastUpgradeLevel = other.LastUpgradeLevel;
       }
-      // Map entries from other are added into this map. Code that relies on this must allow for
-      // keys already present.
-      attrValues_.Add(other.attrValues_);
+      // Map entries from other are added into this map; a key already present takes other's
+      // value.
+      attrValues_.MergeFrom(other.attrValues_);
       _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
     }
 
