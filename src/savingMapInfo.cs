@@ -114,7 +114,7 @@ public sealed class savingMapInfo : pb::IMessage<savingMapInfo>
     }
     // Entries from other are added to this map. IsPlayerInjured can only be turned on by a merge,
     // never back off.
-    createdMap_.Add(other.createdMap_);
+    createdMap_.MergeFrom(other.createdMap_);
     if (other.IsPlayerInjured != false) {
       IsPlayerInjured = other.IsPlayerInjured;
     }
