@@ -157,7 +157,7 @@ public void MergeFrom(playerShop other) {
   }
   // Map merge adds or replaces by key, so shop types present in both take the other side's value;
   // the list below is appended, not replaced, so merging twice doubles its entries.
-  goods_.Add(other.goods_);
+  goods_.MergeFrom(other.goods_);
   dictShopLastFlushTime_.Add(other.dictShopLastFlushTime_);
   _unknownFields = Google.Protobuf.UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
 }
@@ -530,7 +530,7 @@ public void MergeFrom(playerTask other) {
   }
   // Map fields merge by key with the other side winning; the four lists are appended, so a task id
   // already present appears twice after merging.
-  finishTasks_.Add(other.finishTasks_);
+  finishTasks_.MergeFrom(other.finishTasks_);
   waitRecvTasks_.Add(other.waitRecvTasks_);
   waitRecvConditionTasks_.Add(other.waitRecvConditionTasks_);
   doingTasks_.Add(other.doingTasks_);
