@@ -491,7 +491,7 @@ public sealed class playerSacred : pb::IMessage<playerSacred>
     if (other.SacredCount != 0) {
       SacredCount = other.SacredCount;
     }
-    sacredMap_.Add(other.sacredMap_);
+    sacredMap_.MergeFrom(other.sacredMap_);
     // Maps take in other's entries, and lists are appended in full. Scalars are overwritten only
     // when other's value is non-zero.
     equipedSacred_.Add(other.equipedSacred_);
@@ -501,8 +501,8 @@ public sealed class playerSacred : pb::IMessage<playerSacred>
     if (other.PetCount != 0) {
       PetCount = other.PetCount;
     }
-    petLevel_.Add(other.petLevel_);
-    petExp_.Add(other.petExp_);
+    petLevel_.MergeFrom(other.petLevel_);
+    petExp_.MergeFrom(other.petExp_);
     funcUnlock_.Add(other.funcUnlock_);
     if (other.ImmuneBuffCount != 0) {
       ImmuneBuffCount = other.ImmuneBuffCount;
