@@ -309,13 +309,13 @@ public sealed class playerTalent : pb::IMessage<playerTalent>, pb::IMessage {
     if (other.TalentPoint != 0) {
       TalentPoint = other.TalentPoint;
     }
-    // For maps, Add inserts the other record's entries. Lists are appended, not replaced, so
+    // For maps, other's entries are inserted or replace by key. Lists are appended, not replaced, so
     // merging twice duplicates equipped entries.
-    dictTalentUpgradeLevel_.Add(other.dictTalentUpgradeLevel_);
-    dictTalentEquipSkillLevel_.Add(other.dictTalentEquipSkillLevel_);
+    dictTalentUpgradeLevel_.MergeFrom(other.dictTalentUpgradeLevel_);
+    dictTalentEquipSkillLevel_.MergeFrom(other.dictTalentEquipSkillLevel_);
     arrEquipedTalent_.Add(other.arrEquipedTalent_);
-    dictTalentUpgradeLevel2_.Add(other.dictTalentUpgradeLevel2_);
-    dictTalentUpgradeLevel3_.Add(other.dictTalentUpgradeLevel3_);
+    dictTalentUpgradeLevel2_.MergeFrom(other.dictTalentUpgradeLevel2_);
+    dictTalentUpgradeLevel3_.MergeFrom(other.dictTalentUpgradeLevel3_);
     arrEquipedTalent2_.Add(other.arrEquipedTalent2_);
     arrEquipedTalent3_.Add(other.arrEquipedTalent3_);
     if (other.CurrTalentMemory != 0) {
