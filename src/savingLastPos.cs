@@ -98,7 +98,7 @@ public sealed class savingLastPos : pb::IMessage<savingLastPos>
       return;
     }
     // Entries from other are added alongside the ones already here.
-    savedPos_.Add(other.savedPos_);
+    savedPos_.MergeFrom(other.savedPos_);
     _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);
   }
 
