@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using Google.Protobuf;
 using Scene;
 using UnityEngine;
 using UnityEngine.InputSystem;
@@ -38,6 +40,28 @@ public class DeathTests : GameTests
         EngineHost.RunSeconds(1);
         TestGame.Press(Key.Q);
         Assert.Null(UI.UIManager.Instance.FindScene<YesNoUI>());
+    }
+
+    [Fact]
+    public void GivingUpWithAKeptAchievementTheTablesNoLongerHoldStillGoesHomeWithoutAnError()
+    {
+        // The account's achievements keep an id that the tables of this version do not have.
+        playerAchieve kept = new playerAchieve();
+        kept.Achieves.Add(999, new achieve { AchieveID = 999, AchieveCount = 1, AchieveLimit = 1 });
+        Directory.CreateDirectory(Path.GetDirectoryName(Singleton<AccountAchievement>.Instance.getPath()));
+        File.WriteAllBytes(Singleton<AccountAchievement>.Instance.getPath(), kept.ToByteArray());
+        TestGame.LaunchAndStart();
+        TestGame.Press(Key.Escape);
+        EngineHost.RunSeconds(1);
+        TestGame.Press(Key.Q);
+        TestGame.Press(Key.UpArrow);
+        TestGame.Press(Key.Space);
+        EngineHost.RunSeconds(4);
+        TestGame.Press(Key.Escape);
+        EngineHost.RunSeconds(6);
+
+        Assert.Equal(Cfgglobal.HOME_MAP_ID, SingletonDataPool<DplPlayer>.Instance.mapId);
+        TestGame.AssertNoErrors();
     }
 
     [Fact]
