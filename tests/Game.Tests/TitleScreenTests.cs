@@ -132,6 +132,19 @@ public class TitleScreenTests : GameTests
     }
 
     [Fact]
+    public void TheTitleMusicPlaysOnAtTheMusicVolumeChangedInTheSettings()
+    {
+        Launch();
+        AudioSource music = GameObject.Find("BgMusic").GetComponent<AudioSource>();
+        UI.UIManager.Instance.FindOrOpenScene<SettingUI>();
+        // Into the game page, the music one step up.
+        Press(Key.Space, Key.DownArrow, Key.RightArrow);
+        Assert.Equal(1f, AudioUtil.Instance.musicVolume);
+        Assert.Equal(1f, music.volume);
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
     public void AReboundKeyAndButtonAreStoredAndReadBackAtTheNextStart()
     {
         Launch();
