@@ -151,6 +151,21 @@ public class MapTests : GameTests
     }
 
     [Fact]
+    public void TheMapScreenPansRightUntilTheMapMeetsTheViewsRightSide()
+    {
+        EnterTheMine();
+        TestGame.Press(Key.Tab);
+        EngineHost.RunSeconds(0.5f);
+        RectTransform view = (RectTransform)GameObject.Find("map_ui.prefab(Clone)").transform.Find("View");
+        RectTransform content = (RectTransform)view.Find("Content");
+        int mapWidth = content.Find("Map").GetComponent<UnityEngine.UI.RawImage>().texture.width;
+        // Held right, the map moves right, step by step (16 UI units), as far as the view's right side.
+        Hold(Key.RightArrow, 3f);
+        Assert.InRange(content.anchoredPosition.x + mapWidth, view.rect.width - 16, view.rect.width);
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
     public void TheOtherElementsAndTheRenderHelpersDoTheirPartAndTheSaveKeepsTheElementsStates()
     {
         LgcPlayer player = EnterTheMine();
