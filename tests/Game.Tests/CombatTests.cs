@@ -124,6 +124,32 @@ public class CombatTests : GameTests
     }
 
     [Fact]
+    public void AnAbsoluteCritOf100CritsOnlyAFrontalHit()
+    {
+        // The slime awake, to the standing player's right: facing left, the slash meets its front.
+        TestGame.Hold(Key.D, 8.5f);
+        Assert.True(TestGame.RunUntil(() => Player.GetAttr(AttrType.HP) < 500, 5));
+        Assert.True(TestGame.RunUntil(() => Player.currBehavior is BhvIdle && Player.GetLastFramePos() == Player.pos, 3));
+        LgcMonster slime = Slime;
+        // The rolls held at 99: no miss and no rolled crit.
+        for (int i = 0; i < 20; i++)
+        {
+            LgcRandomNumber.Add(99);
+        }
+        Player.AddAttr(AttrType.ABS_CRIT, 100, 0, 0, 0);
+        Cfgskill slash = Cfgskill.Get(1000);
+        int hp = slime.GetAttr(AttrType.HP);
+        slime.faceRight = false;
+        slime.ApplySkill(Player, slash, null, 0, 100, 0);
+        int front = hp - slime.GetAttr(AttrType.HP);
+        hp = slime.GetAttr(AttrType.HP);
+        // Facing away, the same slash meets its back and is a plain hit.
+        slime.faceRight = true;
+        slime.ApplySkill(Player, slash, null, 0, 100, 0);
+        Assert.True(front > hp - slime.GetAttr(AttrType.HP));
+    }
+
+    [Fact]
     public void ABuffChangesAttributesUntilItRunsOut()
     {
         LgcPlayer player = Player;
