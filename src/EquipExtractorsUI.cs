@@ -394,10 +394,10 @@ public class EquipExtractorsUI : UIScene
                     // 2.
                     center += 2 - (maxType - type);
                 }
-                else if (type < 2)
+                else if (type <= typeUI.listImage.Count / 4)
                 {
-                    // Below 2 the strip is not scrolled, so the slot index equals the category
-                    // index.
+                    // Up to the centre slot the strip is not scrolled, so the slot index equals
+                    // the category index.
                     center = type;
                 }
                 SelectType(type + (i - center));
