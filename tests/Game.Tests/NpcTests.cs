@@ -189,6 +189,22 @@ public class NpcTests : GameTests
     }
 
     [Fact]
+    public void AnItemPickedForBreakDownIsBrokenDownFromAnotherTypeTab()
+    {
+        Equipment hall = GiveEquip(1500, 1);
+        TalkTo(2.2f);
+        // Break down (its help page first): R picks the hall sword, the last of the list; E twice
+        // to a tab without it.
+        Keys(1, Key.DownArrow, Key.Space);
+        Keys(0.5f, Key.Escape, Key.DownArrow, Key.DownArrow, Key.DownArrow, Key.DownArrow, Key.R);
+        Assert.Equal(new[] { hall.id }, UIManager.Instance.FindScene<BlacksmithUI>().selectEquips);
+        Keys(0.5f, Key.E, Key.E, Key.Space);
+        Assert.DoesNotContain(Data.listEquipment, e => e == hall);
+        Assert.Equal(10, Data.soul);
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
     public void TheKeeperStrengthensThePetAndChangesTheWorld()
     {
         Give(2, 1);
