@@ -42,6 +42,9 @@ class MobileLeftUI : UIScene
 	protected override void OnUIResLoaded() {
 		controlTransform = uiCache.listImage[0].rectTransform;
 		controlBgPos = uiCache.listImage[1].rectTransform.localPosition;
+		fadePos1 = uiCache.listTransform[0].localPosition;
+		fadePos2 = fadePos1;
+		UIManager.Instance.onAllFullScreenUIClose += OnAllFullScreenUIClose;
 	}
 
     public void ReturnCenter()
