@@ -29,6 +29,8 @@ class MobileCenterUI : UIScene
 	}
 
 	protected override void OnUIResLoaded() {
+		fadePos1 = uiCache.listTransform[0].localPosition;
+		fadePos2 = fadePos1;
 		UIManager.Instance.onAllFullScreenUIClose += OnAllFullScreenUIClose;
 		EventCenter.onUsedItem += OnUsedItem;
 
