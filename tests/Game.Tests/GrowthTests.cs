@@ -305,6 +305,33 @@ public class GrowthTests : GameTests
     }
 
     [Fact]
+    public void TheSeedlingsTravelToTheMapWhoseIconTheSelectorIsOn()
+    {
+        GoHome();
+        Dpl.AddBTCard(1);
+        EngineHost.RunSeconds(3.5f);
+        Keys(Key.Space, Key.Escape);
+        Dpl.UnlockPortal(1301);
+        Dpl.UnlockMap(Cfgglobal.HOME_MAP_ID);
+        Dpl.UnlockPortal(1301);
+        Dpl.UnlockMap(1300);
+        TestGame.Hold(Key.D, 1.65f);
+        EngineHost.RunSeconds(0.3f);
+        TestGame.Hold(Key.F, 0.1f);
+        EngineHost.RunSeconds(1);
+        Keys(Key.DownArrow, Key.Space);
+        UICache seedlings = UIManager.Instance.FindScene<MemoryTreeSeedlingsUI>()._rootTransform.GetComponent<UICache>();
+        // Right past the grove's icon, the last, brings the selector back to the hall's; Space
+        // there goes nowhere, the hall being the map one is in.
+        Keys(Key.RightArrow, Key.RightArrow);
+        UICache hall = seedlings.GetComponentsInChildren<UICache>().Skip(1).First();
+        Assert.Equal((hall.transform as RectTransform).anchoredPosition, seedlings.listImage[0].rectTransform.anchoredPosition);
+        Keys(Key.Space);
+        EngineHost.RunSeconds(8);
+        Assert.Equal(Cfgglobal.HOME_MAP_ID, Dpl.mapId);
+    }
+
+    [Fact]
     public void ASupplyPlatformOffersRoguelikeAbilitiesAndTheChosenOneActsOnThePlayer()
     {
         Dpl.EnterMap(1300, 0, 0);
