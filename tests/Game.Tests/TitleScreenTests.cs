@@ -186,6 +186,21 @@ public class TitleScreenTests : GameTests
     }
 
     [Fact]
+    public void InTheWorldEscapeOnTheLastHelpTopicGivesTheMenuBackItsKeys()
+    {
+        TestGame.LaunchAndStart();
+        SettingUI settings = UI.UIManager.Instance.FindOrOpenScene<SettingUI>();
+        EngineHost.RunSeconds(1);
+        // Into the help page, down to its last topic, out again; down then goes to the game page.
+        Press(Key.Space, Key.DownArrow, Key.Escape);
+        EngineHost.RunSeconds(1);
+        Press(Key.DownArrow);
+        Assert.False(settings.isSetMode);
+        Assert.True(settings.subBaseUI.isShow);
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
     public void OnceTheEndingIsReachedTheFourthEntryPlaysItsVideoAndTheFifthQuits()
     {
         playerAchieve reached = new playerAchieve();
