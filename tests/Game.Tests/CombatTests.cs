@@ -180,4 +180,25 @@ public class CombatTests : GameTests
         // It bites from within the bite's reach.
         Assert.True(slime.pos.x - Player.pos.x <= (slime.collideRect.x + Player.collideRect.x) / 2 + Cfgskill.Get(1010).release_max_x);
     }
+
+    [Fact]
+    public void TheHudsCooldownRingEmptiesAsTheSkillCoolsAndTheLevelBannerSlidesBackAfterAScreen()
+    {
+        // Spark on the first skill key cools for 800 ms: the key's ring shows the part left.
+        Assert.True(DplPlayer.Instance.EquipTalent(0, 100));
+        TestGame.Hold(Key.Digit1, 0.1f);
+        EngineHost.RunSeconds(0.3f);
+        UICache shortcut = GameObject.Find("shortcut_ui.prefab(Clone)").GetComponent<UICache>();
+        Assert.InRange(shortcut.listImage[6].fillAmount, 0.1f, 0.9f);
+        EngineHost.RunSeconds(1);
+        Assert.Equal(0, shortcut.listImage[6].fillAmount);
+
+        // A full-screen screen closed, the top left slides back in with its level banner.
+        TestGame.Press(Key.Escape);
+        EngineHost.RunSeconds(1);
+        TestGame.Press(Key.Escape);
+        EngineHost.RunSeconds(2);
+        UICache topLeft = GameObject.Find("top_left_ui.prefab(Clone)").GetComponent<UICache>();
+        Assert.Equal(new Vector2(0, -160), topLeft.listImage[4].rectTransform.anchoredPosition);
+    }
 }
