@@ -737,14 +737,14 @@ namespace Scene
             bool blockShield = false;
             bool crit = false;
             // Attack direction is the source's movement this frame; if it did not move
-            // horizontally, its side relative to this actor is used. Despite its name, isFront is
-            // true for a hit from behind, the isBackHit of JudgeCrit and HandleAttackEquipSkill.
-            bool isFront = faceRight != (src.GetLastFramePos().x == src.pos.x ? src.GetLastFramePos().x > pos.x : src.GetLastFramePos().x > src.pos.x);
+            // horizontally, its side relative to this actor is used. isBackHit is true
+            // when the attack comes from behind the actor.
+            bool isBackHit = faceRight != (src.GetLastFramePos().x == src.pos.x ? src.GetLastFramePos().x > pos.x : src.GetLastFramePos().x > src.pos.x);
             // A nonzero attribute 31 means a fixed damage of that percentage of max HP instead of
             // the normal formula.
             if (damage == 0)
             {
-                crit = FightMath.JudgeCrit(srcActorOrMaster == null ? srcActor : srcActorOrMaster, isFront);
+                crit = FightMath.JudgeCrit(srcActorOrMaster == null ? srcActor : srcActorOrMaster, isBackHit);
                 damage = FightMath.CalculateBaseDamage(srcActorOrMaster == null ? srcActor : srcActorOrMaster, this, crit, cfgskill.hurt_type == 2);
                 //技能计算伤害的比例
                 int level = dplPlayer.GetSkillAbilityLevel(srcType, RogueSkillAbility.DAMAGE_RATIO);
@@ -770,14 +770,14 @@ namespace Scene
 
                     if (player != null)
                     {
-                        damage = player.HandleAttackEquipSkill(player, monster, damage, isFront, srcType == 1 ? 0 : 2, cfgskill.hurt_type == 2, cfgskill.id);
+                        damage = player.HandleAttackEquipSkill(player, monster, damage, isBackHit, srcType == 1 ? 0 : 2, cfgskill.hurt_type == 2, cfgskill.id);
                     }
 
                     if (cfgskill.ignore_role_shield == 0)
                     {
                         // Shield type 1 blocks hits from the front and type 2 blocks hits from
                         // behind; the damage is scaled by shield_damage per mille.
-                        if (cfg.shield_type == 1 && !isFront || cfg.shield_type == 2 && isFront)
+                        if (cfg.shield_type == 1 && !isBackHit || cfg.shield_type == 2 && isBackHit)
                         {
                             blockShield = true;
                             damage = damage > 1000000
@@ -860,7 +860,7 @@ namespace Scene
                     if (player != null)
                     {
                         // The equipment-skill hook runs again with zero damage after a kill.
-                        player.HandleAttackEquipSkill(player, monster, 0,  isFront, srcType == 1 ? 0 : 2, cfgskill.hurt_type == 2, cfgskill.id);
+                        player.HandleAttackEquipSkill(player, monster, 0,  isBackHit, srcType == 1 ? 0 : 2, cfgskill.hurt_type == 2, cfgskill.id);
                     }
                 }
             }
