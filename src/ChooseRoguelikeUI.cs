@@ -556,10 +556,10 @@ internal class ChooseRoguelikeUI : UIScene
     }
 
     /// <summary>
-    /// Despite its name, this raises alpha toward 1, fading in the object at the given index; the
-    /// hiding is done by lowering item 3's alpha.
+    /// Raises alpha toward 1, fading in the object at the given index; the hiding is done by
+    /// lowering item 3's alpha.
     /// </summary>
-    private void HideCardBy(float delta, int index)
+    private void FadeInCardBy(float delta, int index)
     {
         if (uiCache.listGameObject[index].GetComponent<CanvasGroup>().alpha < 1)
         {
@@ -569,7 +569,7 @@ internal class ChooseRoguelikeUI : UIScene
 
     private void HideSelectPlayerAbilityCard(float delta)
     {
-        HideCardBy(delta, 5);
+        FadeInCardBy(delta, 5);
         // In player-only mode the second icon (item 4) is kept hidden, so only one ability icon
         // flies to the top.
         uiCache.listGameObject[4].GetComponent<CanvasGroup>().alpha = 0;
@@ -586,7 +586,7 @@ internal class ChooseRoguelikeUI : UIScene
 
     private void HideGetAbilityCard(float delta)
     {
-        HideCardBy(delta, 5);
+        FadeInCardBy(delta, 5);
         if (uiCache.listGameObject[3].GetComponent<CanvasGroup>().alpha > 0)
         {
             uiCache.listGameObject[3].GetComponent<CanvasGroup>().alpha -= delta;
@@ -602,7 +602,7 @@ internal class ChooseRoguelikeUI : UIScene
     {
         for (int i = 4; i < 6; i++)
         {
-            HideCardBy(delta, i);
+            FadeInCardBy(delta, i);
         }
         if (uiCache.listGameObject[3].GetComponent<CanvasGroup>().alpha > 0)
         {
