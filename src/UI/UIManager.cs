@@ -547,12 +547,16 @@ namespace UI
                 findScene._rootTransform.SetAsLastSibling();
                 findScene.SetReappear();
                 ResetGroupOrder(findScene.Group);
-                if (!arrGroupHideState[(int)findScene.Group] && findScene.isFullScreen)
-                    fullScreenUICount++;
-                if (!arrGroupHideState[(int)findScene.Group] && findScene.InterruptEvent)
-                    interruptEventUICount++;
-                if (!arrGroupHideState[(int)findScene.Group] && findScene.PauseGame)
-                    pauseGameUICount++;
+                // A hidden group's panels are counted by ShowGroup.
+                if (!arrGroupHideState[(int)findScene.Group])
+                {
+                    if (findScene.isFullScreen)
+                        fullScreenUICount++;
+                    if (findScene.InterruptEvent)
+                        interruptEventUICount++;
+                    if (findScene.PauseGame)
+                        pauseGameUICount++;
+                }
 
                 return findScene;
             }
@@ -572,14 +576,17 @@ namespace UI
             LoadUIGameObject(findScene.PrefabPath, findScene.sceneId, sync);
             ResetGroupOrder(findScene.Group);
 
-            if (!arrGroupHideState[(int)findScene.Group] && findScene.isFullScreen)
-                fullScreenUICount++;
+            if (!arrGroupHideState[(int)findScene.Group])
+            {
+                if (findScene.isFullScreen)
+                    fullScreenUICount++;
 
-            if (!arrGroupHideState[(int)findScene.Group] && findScene.InterruptEvent)
-                interruptEventUICount++;
+                if (findScene.InterruptEvent)
+                    interruptEventUICount++;
 
-            if (!arrGroupHideState[(int)findScene.Group] && findScene.PauseGame)
-                pauseGameUICount++;
+                if (findScene.PauseGame)
+                    pauseGameUICount++;
+            }
 
             return findScene;
         }
@@ -596,15 +603,15 @@ namespace UI
 
             // The counters drop only while the group root object still exists and the group is
             // not hidden, since a hidden group's panels are not counted until ShowGroup.
-            if (scene.isFullScreen &&
-                arrSceneGroupRoot[(int)scene.Group] && !arrGroupHideState[(int)scene.Group])
-                fullScreenUICount--;
-            if (scene.InterruptEvent &&
-                arrSceneGroupRoot[(int)scene.Group] && !arrGroupHideState[(int)scene.Group])
-                interruptEventUICount--;
-            if (scene.PauseGame &&
-                arrSceneGroupRoot[(int)scene.Group] && !arrGroupHideState[(int)scene.Group])
-                pauseGameUICount--;
+            if (arrSceneGroupRoot[(int)scene.Group] && !arrGroupHideState[(int)scene.Group])
+            {
+                if (scene.isFullScreen)
+                    fullScreenUICount--;
+                if (scene.InterruptEvent)
+                    interruptEventUICount--;
+                if (scene.PauseGame)
+                    pauseGameUICount--;
+            }
 
             if (!scene.InterruptEvent)
                 return;
