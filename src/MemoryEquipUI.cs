@@ -107,13 +107,10 @@ public class MemoryEquipUI : UIScene
     }
 
     /// <summary>
-    /// Draws a sliding window of visibleMaxClass class icons roughly centred on classID. With
-    /// classID 1 the window starts at 0. With classID 12 it starts at maxClass - 4 = 8, so the loop
-    /// reaches 12.
+    /// First class index of the window FlushClass draws, which click slots are counted from.
     /// </summary>
-    private void FlushClass()
+    private int GetClassWindowStart()
     {
-        int num = 0;
         int value = classID - 2;
         if (value < 0)
         {
@@ -124,6 +121,18 @@ public class MemoryEquipUI : UIScene
         {
             value = maxClass - 4;
         }
+        return value;
+    }
+
+    /// <summary>
+    /// Draws a sliding window of visibleMaxClass class icons roughly centred on classID. With
+    /// classID 1 the window starts at 0. With classID 12 it starts at maxClass - 4 = 8, so the loop
+    /// reaches 12.
+    /// </summary>
+    private void FlushClass()
+    {
+        int num = 0;
+        int value = GetClassWindowStart();
         for (int i = value; i < value + visibleMaxClass; i++)
         {
             // Icon slots are cloned lazily and kept; the window is always visibleMaxClass wide, so
@@ -745,12 +754,7 @@ public class MemoryEquipUI : UIScene
             {
                 // The index is the clicked slot in the visible window, so the window start is
                 // added to get the absolute class number.
-                int start = Math.Max(classID - 2, 0);
-                if (start + visibleMaxClass > maxClass)
-                {
-                    start = maxClass - 4;
-                }
-                classID = start + num4;
+                classID = GetClassWindowStart() + num4;
                 FlushClass();
                 FlushEquips();
             }
