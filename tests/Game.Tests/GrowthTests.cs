@@ -277,14 +277,14 @@ public class GrowthTests : GameTests
         TestGame.AssertNoErrors();
     }
 
-    [Fact]
-    public void TheSeedlingsOfferEachUnlockedMapAndSpaceTravelsToItsGate()
+    // At home, the tree's seedlings opened with the maps whose card gates were used: the hall's
+    // and the grove's, as the gates keep them.
+    static Transform OpenTheSeedlingsWithTheHallAndTheGroveUnlocked()
     {
         GoHome();
         Dpl.AddBTCard(1);
         EngineHost.RunSeconds(3.5f);
         Keys(Key.Space, Key.Escape);
-        // The maps whose card gates were used: the hall's and the grove's, as the gates keep them.
         Dpl.UnlockPortal(1301);
         Dpl.UnlockMap(Cfgglobal.HOME_MAP_ID);
         Dpl.UnlockPortal(1301);
@@ -294,7 +294,13 @@ public class GrowthTests : GameTests
         TestGame.Hold(Key.F, 0.1f);
         EngineHost.RunSeconds(1);
         Keys(Key.DownArrow, Key.Space);
-        Transform seedlings = UIManager.Instance.FindScene<MemoryTreeSeedlingsUI>()._rootTransform;
+        return UIManager.Instance.FindScene<MemoryTreeSeedlingsUI>()._rootTransform;
+    }
+
+    [Fact]
+    public void TheSeedlingsOfferEachUnlockedMapAndSpaceTravelsToItsGate()
+    {
+        Transform seedlings = OpenTheSeedlingsWithTheHallAndTheGroveUnlocked();
         Assert.Equal(new[] { "The Lantern Hall", "Ember Grove" }, seedlings.GetComponentsInChildren<UICache>().Skip(1).Select(icon => icon.listText[0].text));
         // Right moves the selector to the grove's icon; Space goes there, to its gate.
         Keys(Key.RightArrow, Key.Space);
@@ -307,20 +313,7 @@ public class GrowthTests : GameTests
     [Fact]
     public void TheSeedlingsTravelToTheMapWhoseIconTheSelectorIsOn()
     {
-        GoHome();
-        Dpl.AddBTCard(1);
-        EngineHost.RunSeconds(3.5f);
-        Keys(Key.Space, Key.Escape);
-        Dpl.UnlockPortal(1301);
-        Dpl.UnlockMap(Cfgglobal.HOME_MAP_ID);
-        Dpl.UnlockPortal(1301);
-        Dpl.UnlockMap(1300);
-        TestGame.Hold(Key.D, 1.65f);
-        EngineHost.RunSeconds(0.3f);
-        TestGame.Hold(Key.F, 0.1f);
-        EngineHost.RunSeconds(1);
-        Keys(Key.DownArrow, Key.Space);
-        UICache seedlings = UIManager.Instance.FindScene<MemoryTreeSeedlingsUI>()._rootTransform.GetComponent<UICache>();
+        UICache seedlings = OpenTheSeedlingsWithTheHallAndTheGroveUnlocked().GetComponent<UICache>();
         // Right past the grove's icon, the last, brings the selector back to the hall's; Space
         // there goes nowhere, the hall being the map one is in.
         Keys(Key.RightArrow, Key.RightArrow);
