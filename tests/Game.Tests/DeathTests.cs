@@ -13,17 +13,22 @@ using Xunit;
 [Collection("Engine")]
 public class DeathTests : GameTests
 {
-    [Fact]
-    public void GivingUpOnTheStartMapEndsAliveAtHomeWhereGivingUpIsRefused()
+    // Esc opens the player-info screen, Q gives up, up selects yes.
+    static void GiveUp()
     {
-        TestGame.LaunchAndStart();
-        // Esc opens the player-info screen, Q gives up, up selects yes.
         TestGame.Press(Key.Escape);
         EngineHost.RunSeconds(1);
         TestGame.Press(Key.Q);
         TestGame.Press(Key.UpArrow);
         TestGame.Press(Key.Space);
         EngineHost.RunSeconds(4);
+    }
+
+    [Fact]
+    public void GivingUpOnTheStartMapEndsAliveAtHomeWhereGivingUpIsRefused()
+    {
+        TestGame.LaunchAndStart();
+        GiveUp();
         Assert.IsType<BhvDead>(LogicScene.Instance.self.currBehavior);
         // Dying on the start map plays its movie, then goes home.
         Assert.NotNull(UI.UIManager.Instance.FindScene<MovieUI>());
@@ -51,12 +56,7 @@ public class DeathTests : GameTests
         Directory.CreateDirectory(Path.GetDirectoryName(Singleton<AccountAchievement>.Instance.getPath()));
         File.WriteAllBytes(Singleton<AccountAchievement>.Instance.getPath(), kept.ToByteArray());
         TestGame.LaunchAndStart();
-        TestGame.Press(Key.Escape);
-        EngineHost.RunSeconds(1);
-        TestGame.Press(Key.Q);
-        TestGame.Press(Key.UpArrow);
-        TestGame.Press(Key.Space);
-        EngineHost.RunSeconds(4);
+        GiveUp();
         TestGame.Press(Key.Escape);
         EngineHost.RunSeconds(6);
 
