@@ -166,6 +166,9 @@ public class LevelFactory : Singleton<LevelFactory>
             nextPositions.Add(new VInt2(i, t));
         }
         nextPositions.Sort((a, b) => { return a.y - b.y; });
+        // A walk boxed in by its own rooms stops here; getChainByLevelID then starts it again.
+        if (nextPositions.Count == 0)
+            return;
         curDir = getNextDir(nextPositions.ToArray()); //下一个方向
 
         //定房间
@@ -438,6 +441,8 @@ public class LevelFactory : Singleton<LevelFactory>
         roomsSequence.Add(VInt2.zero);
         //随机落点岔路
         createPointRoom(VInt2.zero, curDir);
+        if (createdRooms.Count < roomLimit)
+            return getChainByLevelID(levelid, count);
         //最终地图节点字符串拼接
         getFinalPathStr();
 
@@ -563,6 +568,7 @@ public class LevelFactory : Singleton<LevelFactory>
         for (var i = 0; i < groundInfos.Length; i++)
         {
             var tv = resetWallValLongTepe(rGrids[i]);
+            gs.hasSide = false;
             // Cells run row by row from the top. Example: width 20, i 45 is column 5, row 2,
             // stored below as y = height - 3.
             var gx = i % t.x;
