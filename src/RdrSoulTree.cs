@@ -18,6 +18,7 @@ internal class RdrSoulTree : Scene.BaseRdrBuilding
 		{
 			return;
 		}
+		soulTree = Singleton<Scene.LogicScene>.Instance.GetElement(id) as LgcSoulTree;
 		if ((Object)goMount != (Object)null)
 		{
 			armature = goMount.GetComponentInChildren<SkeletonAnimation>();
@@ -28,7 +29,6 @@ internal class RdrSoulTree : Scene.BaseRdrBuilding
 			// "active" without advancing it.
 			armature.timeScale = 0f;
 			armature.AnimationState.GetCurrent(0).AnimationStart = 0f;
-			soulTree = Singleton<Scene.LogicScene>.Instance.GetElement(id) as LgcSoulTree;
 			// State 2 means the tree is already awake, so it goes straight to the looping
 			// animation instead of the frozen pose.
 			if (soulTree.state == 2)
@@ -38,8 +38,6 @@ internal class RdrSoulTree : Scene.BaseRdrBuilding
 				armature.timeScale = 1f;
 			}
 		}
-		// This runs even when goMount is null or createRootFlag check passed without a mount, so
-		// soulTree must already be set or this throws.
 		soulTree.ready = true;
 	}
 
