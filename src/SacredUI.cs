@@ -130,8 +130,7 @@ public class SacredUI : UIScene
 
   protected override void OnReappear()
   {
-    // -2 means no tab is chosen yet. The first SelectTab(true) after the book animation adds 2,
-    // giving tab 0 (pets).
+    // -2 means no tab is chosen yet. The book animation's end then opens tab 0 (pets).
     this.currTabIndex = -2;
     for (int index = 0; index < 3; ++index)
       this.uiCache.listGameObject[index].SetActive(false);
@@ -165,7 +164,7 @@ public class SacredUI : UIScene
     this.uiCache.listGameObject[9].SetActive(false);
     this.uiCache.listGameObject[14].SetActive(true);
     if (this.currTabIndex == -2)
-      this.SelectTab(true);
+      this.SelectTab(0);
     // Starts the fade-in. Tick raises the alpha only while it is strictly between 0 and 1, so 0
     // means idle.
     this.cfItemAlpha = 0.1f;
@@ -193,10 +192,9 @@ public class SacredUI : UIScene
 
   private void SelectTab(bool addIndex)
   {
-    // Steps by 2 and relies on the wrap in SelectTab(int). From 0, +2 gives 2 and -2 gives -2,
-    // which wraps to 2. From 2, +2 gives 4, which wraps to 0. From 1, +2 gives 3 (wraps to 0) and
-    // -2 gives -1 (wraps to 2).
-    int addIndex1 = this.currTabIndex + (addIndex ? 2 : -2);
+    // Steps by 1 and relies on the wrap in SelectTab(int): from 2, +1 gives 3, which wraps to 0;
+    // from 0, -1 wraps to 2.
+    int addIndex1 = this.currTabIndex + (addIndex ? 1 : -1);
     this.SelectTab(addIndex1);
   }
 
@@ -335,6 +333,7 @@ public class SacredUI : UIScene
       // The equip tab uses only the right column of relic cards (3-5) and shows the three equip
       // slots.
       this.listItemCache[index + 3].gameObject.SetActive(true);
+      this.listItemCache[index + 6].gameObject.SetActive(false);
       this.uiCache.listGameObject[index + 4].SetActive(true);
     }
     this.rtItemEquip1.anchoredPosition = (Vector2) this.vctrItemEquip1Pos1;

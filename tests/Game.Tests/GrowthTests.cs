@@ -143,6 +143,10 @@ public class GrowthTests : GameTests
         Keys(Key.Escape, Key.DownArrow, Key.DownArrow, Key.Space);
         EngineHost.RunSeconds(2);
         SacredUI sacred = UIManager.Instance.FindScene<SacredUI>();
+        // E turns one tab on: the worn relics, without the pets' cards left over them, then the kept.
+        Keys(Key.E);
+        Assert.True(sacred._rootTransform.Find("Worn").gameObject.activeSelf);
+        Assert.DoesNotContain(sacred._rootTransform.Find("Items/Cards").Cast<Transform>(), t => t.name == "PetCard(Clone)" && t.gameObject.activeSelf);
         Keys(Key.E);
         Assert.Equal("Updraft Feather", sacred._rootTransform.Find("Items/Cards/Card").GetComponent<UICache>().listText[0].text);
         Click(sacred._rootTransform.Find("TabWorn").gameObject);
