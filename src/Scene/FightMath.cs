@@ -142,7 +142,7 @@ namespace Scene
             if (reduct == 0)
                 return damage;
             // Damage reduction is capped at 25%.
-            damage -= damage * Mathf.Min(dst.GetAttr(AttrType.GF) / 100 * reduct, 25) / 100;//黑暗减幅
+            damage -= (int)((long)damage * Mathf.Min(dst.GetAttr(AttrType.GF) / 100 * reduct, 25) / 100);//黑暗减幅
             return damage;
         }
         /// <summary>
