@@ -132,11 +132,11 @@ public class Room : MonoBehaviour
                         {
                             foreach (var item in t.GetComponentsInChildren<Renderer>())
                             {
+                                item.material = matr;
                                 if (normalMapTex)
                                 {
                                     item.material.SetTexture("_NormalMap",normalMapTex);
                                 }
-                                item.material = matr;
                                 if (Singleton<MapMgr>.Instance.curMapCfg.shaderParams != null&& Singleton<MapMgr>.Instance.curMapCfg.shaderParams.Length>0)
                                 {
                                     Singleton<NormalMapCreator>.Instance.setMapShaderParams(item.material, Singleton<MapMgr>.Instance.curMapCfg.shaderParams);
