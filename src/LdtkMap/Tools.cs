@@ -280,8 +280,8 @@ public static class Tools
     }
 
     /// <summary>
-    /// Rounds thousandths down to a whole unit: 2500 gives 2000, -2500 gives -3000. Zero has sign
-    /// 0, takes the negative branch and gives -1000.
+    /// Rounds thousandths down to a whole unit: 2500 gives 2000, -2500 gives -3000, -2000 and 0
+    /// stay as they are.
     /// </summary>
     public static int getVIntFloor(int x)
     {
@@ -291,7 +291,7 @@ public static class Tools
 
         int res = x / 1000 * 1000;
 
-        return sign * res + (sign > 0 ? 0 : -1000);
+        return sign * res + (sign < 0 && res != x ? -1000 : 0);
     }
 
 
@@ -365,8 +365,8 @@ public static class Tools
     public static bool rectCrossingSeg(VInt2 Pi, VInt2 Pj, VInt2 Q, out VInt2 point)
     {
         point = Pj;
-        // Division truncates toward zero, so -1500 snaps to -1000, not -2000.
-        VInt2 Qx = new VInt2(Q.x / 1000 * 1000, Q.y / 1000 * 1000);
+        // Snaps down to the cell holding Q: -1500 gives -2000.
+        VInt2 Qx = new VInt2(getVIntFloor(Q.x), getVIntFloor(Q.y));
         VInt2 f = VInt2.zero;
         f = f.Copy(Qx);
         int b1 = onSide(Pi, Pj, f);
@@ -652,18 +652,19 @@ public static class Tools
     {
         int x = pos.x / 1000;
         int y = pos.y / 1000;
-        // Zero and negative values take the 20000 offset. (3500, 0) gives x 10003 and y 20000, so
-        // the result is 1000320000. An x above 11474 overflows int.
-        x = (x > 0 ? 10000 : 20000) + x;
-        y = (y > 0 ? 10000 : 20000) + y;
+        // Zero and negative values take the 20000 offset with their size. (3500, 0) gives x 10003
+        // and y 20000, so the result is 1000320000; (-3500, 0) gives x 20003. An x above 11474 or
+        // below -1474 overflows int.
+        x = (x > 0 ? 10000 + x : 20000 - x);
+        y = (y > 0 ? 10000 + y : 20000 - y);
         return x * 100000 + y;
     }
     public static VInt2 getWorldPosVI2(int pos)
     {
         int x = pos / 100000;
         int y = pos % 100000;
-        x = (x / 10000 == 1) ? x % 1000 : x - 20000;
-        y = (y / 10000 == 1) ? y % 1000 : y - 20000;
+        x = (x / 10000 == 1) ? x - 10000 : 20000 - x;
+        y = (y / 10000 == 1) ? y - 10000 : 20000 - y;
 
         return new VInt2(x, y);
     }
