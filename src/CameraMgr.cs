@@ -813,6 +813,7 @@ public class CameraMgr : Singleton<CameraMgr>
     {
         isLockMainCmr = true;
         proCmr2dCore.isLock = true;
+        Camera.main.transform.position = pos;
 
         for (int i = 0; i < zoomTriggerDic.Count; i++)
         {
