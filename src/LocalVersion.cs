@@ -41,8 +41,8 @@ public class LocalVersion : Singleton<LocalVersion>
     {
         get 
         {
-            // Each empty getter reloads the whole file, which overwrites every field, including
-            // values set in code but not saved.
+            // Each empty getter reloads the file, which fills the fields still empty; values set
+            // in code are kept.
             if (string.IsNullOrEmpty(m_appVersion))
                 LoadFile();
             return m_appVersion;
@@ -238,31 +238,31 @@ public class LocalVersion : Singleton<LocalVersion>
                     {
                         continue;
                     }
-                    if  (tmpNode.Tag == "serverListURL")
+                    if  (tmpNode.Tag == "serverListURL" && string.IsNullOrEmpty(m_serverListURL))
                     {
                         m_serverListURL = tmpNode.Text;
                     }
-                    else if (tmpNode.Tag == "announcementURL")
+                    else if (tmpNode.Tag == "announcementURL" && string.IsNullOrEmpty(m_announcementURL))
                     {
                         m_announcementURL = tmpNode.Text;
                     }
-                    else if (tmpNode.Tag == "VersionInfoURL")
+                    else if (tmpNode.Tag == "VersionInfoURL" && string.IsNullOrEmpty(m_remoteVersionURL))
                     {
                         m_remoteVersionURL = tmpNode.Text;
                     }
-                    else if (tmpNode.Tag == "local_patch_res_version")
+                    else if (tmpNode.Tag == "local_patch_res_version" && string.IsNullOrEmpty(m_resVersion))
                     {
                         m_resVersion = tmpNode.Text;
                     }
-                    else if (tmpNode.Tag == "local_app_version")
+                    else if (tmpNode.Tag == "local_app_version" && string.IsNullOrEmpty(m_appVersion))
                     {
                         m_appVersion = tmpNode.Text;
                     }
-                    else if (tmpNode.Tag == "platform_fid")
+                    else if (tmpNode.Tag == "platform_fid" && string.IsNullOrEmpty(m_platformName))
                     {
                         m_platformName = tmpNode.Text;
                     }
-                    else if (tmpNode.Tag == "local_base_res_version")
+                    else if (tmpNode.Tag == "local_base_res_version" && m_pkgLevel == 0)
                     {
                         string ver = tmpNode.Text;
                         int nVer = 0;
@@ -271,7 +271,7 @@ public class LocalVersion : Singleton<LocalVersion>
                         // "3.0".
                         pkgLevel = nVer;
                     }
-                    else if (tmpNode.Tag == "fgi")
+                    else if (tmpNode.Tag == "fgi" && m_nFGI == 0)
                     {
                         int.TryParse(tmpNode.Text, out m_nFGI);
                     }
@@ -287,7 +287,7 @@ public class LocalVersion : Singleton<LocalVersion>
                     {
                         bool.TryParse(tmpNode.Text, out m_enableDownload);
                     }
-                    else if (tmpNode.Tag == "BI_URL")
+                    else if (tmpNode.Tag == "BI_URL" && string.IsNullOrEmpty(m_BI_URL))
                     {
                         m_BI_URL = tmpNode.Text;
                     }
